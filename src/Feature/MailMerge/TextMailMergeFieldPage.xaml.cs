@@ -1,0 +1,44 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Collections.Generic;
+
+namespace PAShell.Feature.MailMerge
+{
+    /// <summary>
+    /// Interaction logic for TextMailMergeFieldPage.xaml
+    /// </summary>
+    public partial class TextMailMergeFieldPage : System.Windows.Controls.UserControl
+    {
+        public delegate void OnTextMailMergeFieldChanged();
+        public event OnTextMailMergeFieldChanged TextMailMergeFieldChanged;
+
+        public TextMailMergeFieldPage()
+        {
+            InitializeComponent();
+        }
+
+        public List<string> GetInsertTags()
+        {
+            List<string> insertTags = new List<string>();
+            string text = _tbxText.Text;
+            text.TrimStart();
+            text.TrimEnd();
+            string[] tokens = text.Split(' ');
+            foreach (string token in tokens)
+            {
+                token.TrimStart();
+                token.TrimEnd();
+                if (string.IsNullOrEmpty(token)) continue;
+                insertTags.Add(token);
+            }
+            return insertTags;
+        }
+
+        private void tbxText_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (TextMailMergeFieldChanged != null)
+                TextMailMergeFieldChanged();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace PAShell.Toolbar
+{
+    interface IContextToolbar
+    {
+        Visibility VisualStatus { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace PAShell.Toolbar
+{
+    public enum TextFillMode
+    {
+        StretchToFrame,
+        FixedPoint
+    }
+}
