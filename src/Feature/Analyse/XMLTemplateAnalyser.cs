@@ -66,7 +66,7 @@ namespace PAShell.Feature.Analyse
                             int fontname_begin = font.IndexOf(' ');
                             if (-1 != fontname_begin)
                             {
-                                int fontname_end = FindTerminate(font, fontname_begin, ' ', ';');
+                                int fontname_end = font.IndexOf(';', fontname_begin);
                                 if (-1 != fontname_end)
                                 {
                                     string fontname = font.Substring(fontname_begin, fontname_end - fontname_begin);
