@@ -79,13 +79,20 @@ namespace PAShell.Feature.Email
         }
 
         /// <summary>
-        /// Opens a session; alreadyLogon tells that this object already had one open.
+        /// Opens a session: the mail program's shared one when it has one open (alreadyLogon is then
+        /// true), else a new one, asking the user to log on when the mail program needs it.
         /// </summary>
         public bool LogOn(ref bool alreadyLogon)
         {
-            alreadyLogon = _session != IntPtr.Zero;
-            if (alreadyLogon) return false;
-            return MAPILogon(IntPtr.Zero, null, null, MAPI_LOGON_UI, 0, out _session) == SUCCESS_SUCCESS;
+            alreadyLogon = Logon(0);
+            return alreadyLogon || Logon(MAPI_LOGON_UI);
+        }
+
+        private bool Logon(int flags)
+        {
+            if (MAPILogon(IntPtr.Zero, null, null, flags, 0, out _session) == SUCCESS_SUCCESS) return true;
+            _session = IntPtr.Zero;
+            return false;
         }
 
         public void LogOff()
