@@ -23,6 +23,7 @@ namespace Telranix.ContentBrowser.Extension.Misc
         {
             ItemsControl owner = ItemsControl.GetItemsOwner(this);
             int count = owner == null ? 0 : owner.Items.Count;
+            UIElementCollection children = InternalChildren;   // makes the generator ready
             IItemContainerGenerator generator = ItemContainerGenerator;
             if (count > 0 && InternalChildren.Count == 0)
                 Realize(generator, 0, 0);
