@@ -33,7 +33,8 @@ namespace ContentBroswer.Core
 
         internal IEnumerable<ContentItem> AllItems()
         {
-            return Items.Concat(CategoryChildren.SelectMany(c => c.AllItems()));
+            // snapshots: the program may prune the tree while a worker thread walks it
+            return Items.ToArray().Concat(CategoryChildren.ToArray().SelectMany(c => c.AllItems()));
         }
 
         internal void BuildIndex()

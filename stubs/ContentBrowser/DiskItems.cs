@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Xml;
 using ContentBroswer.Core;
@@ -166,7 +165,7 @@ namespace Telranix.ContentBrowser.Extension
     public class DiskContentItem : ContentItem
     {
         bool _favorite;
-        ImageSource _thumbnail;
+        object _thumbnail;   // an ImageSource; typed object so that the item model loads without WPF
         internal string ThumbnailFile;
 
         public string ContentPath { get; internal set; }
@@ -174,7 +173,7 @@ namespace Telranix.ContentBrowser.Extension
         public bool IsFavorite { get { return _favorite; } set { _favorite = value; Notify(nameof(IsFavorite)); } }
 
         /// <summary>The thumbnail image, loaded on first use; null (blank) while its file is missing.</summary>
-        public ImageSource Thumbnail { get { if (_thumbnail == null) LoadThumbnail(); return _thumbnail; } }
+        public object Thumbnail { get { if (_thumbnail == null) LoadThumbnail(); return _thumbnail; } }
         public bool IsThumbnailReady { get { return _thumbnail != null; } }
 
         public void LoadThumbnail()
