@@ -12,6 +12,7 @@ namespace ContentBroswer.Core
         public event PropertyChangedEventHandler PropertyChanged;
         protected void Notify(string name) { PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name)); }
         public string Name { get; internal set; }
+        public override string ToString() { return Name; }
     }
 
     public class ContentItem : ItemBase

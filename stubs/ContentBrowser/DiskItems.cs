@@ -34,11 +34,11 @@ namespace Telranix.ContentBrowser.Extension
         /// into a top-level category of the same name).</summary>
         public void LoadContentTree(string treeFile, List<string> packTreeFiles = null)
         {
-            XmlElement root = Load(treeFile);
-            if (root == null) return;
             string folder = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(treeFile));
-            Name = root.GetAttribute("Name");
             Path = folder;
+            XmlElement root = Load(treeFile);
+            Name = root == null ? "" : root.GetAttribute("Name");
+            if (root == null) return;
             Fill(this, root, folder);
             foreach (string pack in packTreeFiles ?? new List<string>())
             {
