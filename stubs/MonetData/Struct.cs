@@ -94,8 +94,8 @@ namespace MonetData.Struct
 	public class FaceDimensions
 	{
 		public CanvasDimensions canvasProps { get; set; } = new CanvasDimensions();
-		public double ItemsAcross { get; set; }
-		public double ItemsDown { get; set; }
+		public int ItemsAcross { get; set; }
+		public int ItemsDown { get; set; }
 		public double ItemWidth { get; set; }
 		public double ItemHeight { get; set; }
 		public double HorizontalSpacing { get; set; }
