@@ -1,0 +1,99 @@
+// Stand-in for the document engine's preview views (MonetEngine.MonetPreviewView, MonetPrintPreview); plain stand-ins, not the engine.
+// Real WPF elements that draw nothing.
+using System.Windows;
+using System.Windows.Media;
+using MonetData.Enum;
+
+namespace MonetEngine
+{
+	// The preview works on its own view over the document, which is not registered with the application.
+	public class MonetPreviewView : FrameworkElement
+	{
+		private readonly MonetView _view;
+		private readonly PreviewType _type;
+		private Color _workspaceStart, _workspaceEnd;
+
+		private MonetPreviewView(MonetDocument document, PreviewType type)
+		{
+			_view = new MonetView(document);
+			_type = type;
+		}
+
+		public static MonetPreviewView CreatePreview(MonetDocument document, PreviewType type)
+		{
+			return new MonetPreviewView(document, type);
+		}
+
+
+		// Kept only: the stand-in draws no workspace.
+		public void SetWorkspaceRadialGradient(Color start, Color end)
+		{
+			_workspaceStart = start;
+			_workspaceEnd = end;
+		}
+
+		// The calendar changes stay in the preview's controller: the stand-in has no document model to write them into.
+		public void CommitCalendarChanges()
+		{
+		}
+	}
+
+	// Pages through the document's pages; printing and drawing them is not done.
+	public class MonetPrintPreview : FrameworkElement
+	{
+		private MonetView _view;
+		private int _page;
+		private Color _workspaceStart, _workspaceEnd;
+
+		public MonetPrintPreview(MonetView view)
+		{
+			_view = view;
+		}
+
+		public int GetPageCount()
+		{
+			return _view == null ? 0 : _view.Document.CanvasCount;
+		}
+
+		public bool CanNextPage()
+		{
+			return _page + 1 < GetPageCount();
+		}
+
+		public bool CanPrevPage()
+		{
+			return _page > 0 && GetPageCount() > 0;
+		}
+
+		public void GoNextPage()
+		{
+			if (CanNextPage())
+				_page++;
+		}
+
+		public void GoPrevPage()
+		{
+			if (CanPrevPage())
+				_page--;
+		}
+
+		// Would redraw the preview; the stand-in draws nothing.
+		public void Invalidate()
+		{
+			InvalidateVisual();
+		}
+
+		public void ClosePreviewView()
+		{
+			_view = null;
+			_page = 0;
+		}
+
+		// Kept only: the stand-in draws no workspace.
+		public void SetWorkspaceRadialGradient(Color start, Color end)
+		{
+			_workspaceStart = start;
+			_workspaceEnd = end;
+		}
+	}
+}
