@@ -1,0 +1,143 @@
+// Stand-in for the engine's printing controllers: it keeps each document's print settings and each printer's
+// settings and wizard answers, and answers from them; nothing is ever printed.
+using System;
+using System.Collections.Generic;
+using System.Drawing.Printing;
+using System.Runtime.CompilerServices;
+using MonetData.Enum;
+using MonetData.Enum.PrintingConfig;
+using MonetData.Struct;
+
+namespace MonetEngine.Controller
+{
+	public static class PrinterController
+	{
+		// One document's print layout. The printed size follows the zoom, from a letter-size design.
+		class Layout
+		{
+			public double Zoom = 100; public bool FitPage = true, Overlap, Orientation = true, Rotate, ColoringBook, Mirror, Tile, CropMarks; public int StartRow = 1, StartCol = 1;
+			public Layout Copy() => (Layout)MemberwiseClone();
+			public bool Same(Layout o) => Zoom == o.Zoom && FitPage == o.FitPage && Overlap == o.Overlap && Orientation == o.Orientation && Rotate == o.Rotate && ColoringBook == o.ColoringBook
+				&& Mirror == o.Mirror && Tile == o.Tile && CropMarks == o.CropMarks && StartRow == o.StartRow && StartCol == o.StartCol;
+		}
+		class Saved { public Layout Current = new Layout(), Stored = new Layout(); }
+		const double DesignWidth = 8.5, DesignHeight = 11;
+		static readonly ConditionalWeakTable<MonetDocument, Saved> _layouts = new ConditionalWeakTable<MonetDocument, Saved>();
+		static readonly Dictionary<string, PrinterSetting> _printers = new Dictionary<string, PrinterSetting>();
+		static string _lastPrinter;
+		static readonly PrintDialogSetting _dialog = new PrintDialogSetting { FromPage = 1, ToPage = 1 };
+
+		static Layout Of(MonetDocument doc) => _layouts.GetValue(doc, d => new Saved()).Current;
+
+		public static void GetPrintSettingWidth(MonetDocument doc, ref double width) { width = DesignWidth * Of(doc).Zoom / 100; }
+		public static void GetPrintSettingHeight(MonetDocument doc, ref double height) { height = DesignHeight * Of(doc).Zoom / 100; }
+		public static void GetPrintSettingZoom(MonetDocument doc, ref double zoom) { zoom = Of(doc).Zoom; }
+		public static void SetPrintSettingWidth(MonetDocument doc, double width) { Of(doc).Zoom = width * 100 / DesignWidth; }
+		public static void SetPrintSettingHeight(MonetDocument doc, double height) { Of(doc).Zoom = height * 100 / DesignHeight; }
+		public static void SetPrintSettingZoom(MonetDocument doc, double zoom) { Of(doc).Zoom = zoom; }
+		public static void GetPrintSettingFitPage(MonetDocument doc, ref bool value) { value = Of(doc).FitPage; }
+		public static void SetPrintSettingFitPage(MonetDocument doc, bool value) { Of(doc).FitPage = value; }
+		public static void GetPrintSettingOverlap(MonetDocument doc, ref bool value) { value = Of(doc).Overlap; }
+		public static void SetPrintSettingOverlap(MonetDocument doc, bool value) { Of(doc).Overlap = value; }
+		public static void GetPrintSettingOrientation(MonetDocument doc, ref bool value) { value = Of(doc).Orientation; }
+		public static void SetPrintSettingOrientation(MonetDocument doc, bool value) { Of(doc).Orientation = value; }
+		public static void GetPrintSettingRotate(MonetDocument doc, ref bool value) { value = Of(doc).Rotate; }
+		public static void SetPrintSettingRotate(MonetDocument doc, bool value) { Of(doc).Rotate = value; }
+		public static void GetPrintSettingColoringBook(MonetDocument doc, ref bool value) { value = Of(doc).ColoringBook; }
+		public static void SetPrintSettingColoringBook(MonetDocument doc, bool value) { Of(doc).ColoringBook = value; }
+		public static void GetPrintSettingMirror(MonetDocument doc, ref bool value) { value = Of(doc).Mirror; }
+		public static void SetPrintSettingMirror(MonetDocument doc, bool value) { Of(doc).Mirror = value; }
+		public static void GetPrintSettingTile(MonetDocument doc, ref bool value) { value = Of(doc).Tile; }
+		public static void SetPrintSettingTile(MonetDocument doc, bool value) { Of(doc).Tile = value; }
+		public static void GetPrintSettingCropMarks(MonetDocument doc, ref bool value) { value = Of(doc).CropMarks; }
+		public static void SetPrintSettingCropMarks(MonetDocument doc, bool value) { Of(doc).CropMarks = value; }
+		public static void GetPrintSettingStartRow(MonetDocument doc, ref int value) { value = Of(doc).StartRow; }
+		public static void SetPrintSettingStartRow(MonetDocument doc, int value) { Of(doc).StartRow = value; }
+		public static void GetPrintSettingStartCol(MonetDocument doc, ref int value) { value = Of(doc).StartCol; }
+		public static void SetPrintSettingStartCol(MonetDocument doc, int value) { Of(doc).StartCol = value; }
+		// A sheet holds one item: the stand-in lays out no label sheets.
+		public static void GetRowMax(MonetDocument doc, ref int rows) { rows = 1; }
+		public static void GetColMax(MonetDocument doc, ref int cols) { cols = 1; }
+		public static void GetPrintSettingItemCount(MonetDocument doc, ref int count) { Layout l = Of(doc); count = Math.Max(0, 2 - l.StartRow - l.StartCol + 1); }
+		public static void GetIsLabelDoc(MonetDocument doc, ref bool isLabel) { isLabel = doc != null && doc.DocType == PADocumentType.ToLabel; }
+		public static void GetIsPrintSettingDirty(MonetDocument doc, ref bool dirty) { Saved s = _layouts.GetValue(doc, d => new Saved()); dirty = !s.Current.Same(s.Stored); }
+		public static void DoSavePrintSettings(MonetDocument doc) { Saved s = _layouts.GetValue(doc, d => new Saved()); s.Stored = s.Current.Copy(); }
+		public static void DoLoadPrintSettings(MonetDocument doc) { Saved s = _layouts.GetValue(doc, d => new Saved()); s.Current = s.Stored.Copy(); }
+		public static void GetPrintDialogSetting(MonetDocument doc, ref PrintDialogSetting setting) { setting = _dialog; }
+
+		public static void GetInstalledPrinterList(ref List<string> printers)
+		{
+			printers = new List<string>();
+			foreach (string name in PrinterSettings.InstalledPrinters) printers.Add(name);
+		}
+		// No name means the printer last set, else the system's default printer.
+		public static void GetPrinterSetting(string name, ref PrinterSetting setting)
+		{
+			name = name ?? _lastPrinter ?? new PrinterSettings().PrinterName;
+			if (!_printers.TryGetValue(name ?? "", out PrinterSetting kept)) _printers[name ?? ""] = kept = new PrinterSetting { PrinterName = name, Copies = 1 };
+			setting = kept;
+		}
+		public static void SetPrinterSetting(PrinterSetting setting) { if (setting == null) return; _printers[setting.PrinterName ?? ""] = setting; _lastPrinter = setting.PrinterName; }
+		public static void GetPrinterInfo(string name, ref PrinterInfo info)
+		{
+			PrinterSettings s = new PrinterSettings { PrinterName = name };
+			info = new PrinterInfo { Copies = s.IsValid ? s.MaximumCopies : 1, PortName = "", Comment = "", Status = "", Type = "", Where = "" };
+		}
+		public static void GetMivolixPrinterQuality(ref PrinterSetting setting, ref short quality) { quality = setting.PrintQuality; }
+		public static void SetMivolixPrinterQuality(ref PrinterSetting setting, short quality) { setting.PrintQuality = quality; }
+		public static void GetPrinterSettingMediaType(ref PrinterSetting setting, ref int mediaType) { mediaType = setting.MediaType; }
+		public static void SetPrinterSettingMediaType(ref PrinterSetting setting, int mediaType) { setting.MediaType = mediaType; }
+		// Media types come from a printer's driver, which the stand-in does not ask.
+		public static void GetPrinterMediaTypeNameList(string printer, string port, ref List<string> names) { names = new List<string>(); }
+		public static void GetPrinterMediaTypeList(string printer, string port, ref List<int> types) { types = new List<int>(); }
+		// The driver's own properties dialog is not shown; nothing changes.
+		public static bool PopupPrinterPropertiesUI(IntPtr owner, ref PrinterSetting setting) => false;
+		public static bool GetPaperSizeMismatchMessage(MonetDocument doc, PrinterSetting setting, ref string message) => false;
+		public static int GetPrintPageCount(MonetView view, PrinterSetting setting) { int pages = 1; view?.FaceNavigationController.GetPageCount(ref pages); return pages; }
+		public static bool NeedToConfigEnvelopPrint(MonetView view, ref string message) => false;
+		public static bool NeedToConfigDuplexPrint(MonetView view, PrinterSetting setting, ref string message)
+			=> GetPrintPageCount(view, setting) > 1 && !DuplexPrintingController.GetDuplexPrinterConfigured(setting?.PrinterName);
+		// Printing renders the pages for the printer: the stand-in prints nothing.
+		public static void DoPrint(MonetView view, PrinterSetting setting, PrintDialogSetting dialogSetting) { }
+	}
+
+	public static class DuplexPrintingController
+	{
+		class Answers { public PrinterType Type; public PaperFedFrom FedFrom; public LineUpPaper LineUp; public XPageWas XPage; public ArrowsPrinted Arrows; public bool Configured; }
+		static readonly Dictionary<string, Answers> _printers = new Dictionary<string, Answers>();
+		static Answers Of(string printer) { if (!_printers.TryGetValue(printer ?? "", out Answers a)) _printers[printer ?? ""] = a = new Answers(); return a; }
+
+		public static void GetDuplexPrintPrinterType(string printer, ref PrinterType value) { value = Of(printer).Type; }
+		public static void SetDuplexPrintPrinterType(string printer, PrinterType value) { Of(printer).Type = value; }
+		public static void GetDuplexPrintPaperFedFrom(string printer, ref PaperFedFrom value) { value = Of(printer).FedFrom; }
+		public static void SetDuplexPrintPaperFedFrom(string printer, PaperFedFrom value) { Of(printer).FedFrom = value; }
+		public static void GetDuplexPrintLineUpPaper(string printer, ref LineUpPaper value) { value = Of(printer).LineUp; }
+		public static void SetDuplexPrintLineUpPaper(string printer, LineUpPaper value) { Of(printer).LineUp = value; }
+		public static void GetDuplexPrintxPageWas(string printer, ref XPageWas value) { value = Of(printer).XPage; }
+		public static void SetDuplexPrintxPageWas(string printer, XPageWas value) { Of(printer).XPage = value; }
+		public static void GetDuplexPrintArrowsPrinted(string printer, ref ArrowsPrinted value) { value = Of(printer).Arrows; }
+		public static void SetDuplexPrintArrowsPrinted(string printer, ArrowsPrinted value) { Of(printer).Arrows = value; }
+		public static bool GetDuplexPrinterConfigured(string printer) => Of(printer).Configured;
+		public static void SetDuplexPrinterConfigured(string printer, bool value) { Of(printer).Configured = value; }
+		// The test page would be printed: the stand-in prints nothing.
+		public static void PrintXPageAndArrowPage(string printer) { }
+	}
+
+	public static class EnvelopePrintingController
+	{
+		class Answers { public EnvelopeInsert Envelope; public LineUpPaper LineUp; public AddressInsert Address; public PaperFedFrom FedFrom; public bool Configured; }
+		static readonly Dictionary<string, Answers> _printers = new Dictionary<string, Answers>();
+		static Answers Of(string printer) { if (!_printers.TryGetValue(printer ?? "", out Answers a)) _printers[printer ?? ""] = a = new Answers(); return a; }
+
+		public static EnvelopeInsert GetEnvelopePrintEnvelopeInsert(string printer) => Of(printer).Envelope;
+		public static void SetEnvelopePrintEnvelopeInsert(string printer, EnvelopeInsert value) { Of(printer).Envelope = value; }
+		public static LineUpPaper GetEnvelopePrintLineUpPaper(string printer) => Of(printer).LineUp;
+		public static void SetEnvelopePrintLineUpPaper(string printer, LineUpPaper value) { Of(printer).LineUp = value; }
+		public static AddressInsert GetEnvelopePrintAddressInsert(string printer) => Of(printer).Address;
+		public static void SetEnvelopePrintAddressInsert(string printer, AddressInsert value) { Of(printer).Address = value; }
+		public static PaperFedFrom GetEnvelopePrintPaperFedFrom(string printer) => Of(printer).FedFrom;
+		public static void SetEnvelopePrintPaperFedFrom(string printer, PaperFedFrom value) { Of(printer).FedFrom = value; }
+		public static bool GetEnvelopeConfigured(string printer) => Of(printer).Configured;
+		public static void SetEnvelopeConfigured(string printer, bool value) { Of(printer).Configured = value; }
+	}
+}
