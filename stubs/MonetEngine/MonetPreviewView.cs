@@ -3,6 +3,7 @@
 using System.Windows;
 using System.Windows.Media;
 using MonetData.Enum;
+using MonetEngine.Controller;
 
 namespace MonetEngine
 {
@@ -24,6 +25,11 @@ namespace MonetEngine
 			return new MonetPreviewView(document, type);
 		}
 
+		public CalendarController CalendarController => _view.CalendarController;
+		public CustomizeColorController CustomizeColorController => _view.CustomizeColorController;
+		public CustomizeSpecialEffectController CustomizeSpecialEffectController => _view.CustomizeSpecialEffectController;
+		public ColorEffectController ColorEffectController => _view.ColorEffectController;
+		public DimensionsController DimensionsController => _view.DimensionsController;
 
 		// Kept only: the stand-in draws no workspace.
 		public void SetWorkspaceRadialGradient(Color start, Color end)

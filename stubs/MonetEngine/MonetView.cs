@@ -8,6 +8,7 @@ using System.Windows.Media;
 using MonetData.Enum;
 using MonetData.ObjectProperty.Base;
 using MonetData.Struct;
+using MonetEngine.Controller;
 using MonetFramework;
 
 namespace MonetEngine
@@ -155,5 +156,54 @@ namespace MonetEngine
 			Point p = e.GetPosition(this);
 			PositionReport?.Invoke(new Point(p.X / 96, p.Y / 96));
 		}
+
+		private ObjectController _objectController;
+		public ObjectController ObjectController => _objectController ?? (_objectController = new ObjectController(this));
+		private ObjectAlignController _objectAlignController;
+		public ObjectAlignController ObjectAlignController => _objectAlignController ?? (_objectAlignController = new ObjectAlignController(this));
+		private ObjectZOrderController _objectZOrderController;
+		public ObjectZOrderController ObjectZOrderController => _objectZOrderController ?? (_objectZOrderController = new ObjectZOrderController(this));
+		private ObjectGroupController _objectGroupController;
+		public ObjectGroupController ObjectGroupController => _objectGroupController ?? (_objectGroupController = new ObjectGroupController(this));
+		private PhotoFrameController _photoFrameController;
+		public PhotoFrameController PhotoFrameController => _photoFrameController ?? (_photoFrameController = new PhotoFrameController(this));
+		private PhotoGraphicController _photoGraphicController;
+		public PhotoGraphicController PhotoGraphicController => _photoGraphicController ?? (_photoGraphicController = new PhotoGraphicController(this));
+		private ZoomController _zoomController;
+		public ZoomController ZoomController => _zoomController ?? (_zoomController = new ZoomController(this));
+		private DimensionsController _dimensionsController;
+		public DimensionsController DimensionsController => _dimensionsController ?? (_dimensionsController = new DimensionsController(this));
+		private RedoUndoController _redoUndoController;
+		public RedoUndoController RedoUndoController => _redoUndoController ?? (_redoUndoController = new RedoUndoController(this));
+		private UserPreferenceController _userPreferenceController;
+		public UserPreferenceController UserPreferenceController => _userPreferenceController ?? (_userPreferenceController = new UserPreferenceController(this));
+		private InsertController _insertController;
+		public InsertController InsertController => _insertController ?? (_insertController = new InsertController(this));
+		private TextController _textController;
+		public TextController TextController => _textController ?? (_textController = new TextController(this));
+		private CustomizeSpecialEffectController _customizeSpecialEffectController;
+		public CustomizeSpecialEffectController CustomizeSpecialEffectController => _customizeSpecialEffectController ?? (_customizeSpecialEffectController = new CustomizeSpecialEffectController(this));
+		private CustomizeColorController _customizeColorController;
+		public CustomizeColorController CustomizeColorController => _customizeColorController ?? (_customizeColorController = new CustomizeColorController(this));
+		private ColorEffectController _colorEffectController;
+		public ColorEffectController ColorEffectController => _colorEffectController ?? (_colorEffectController = new ColorEffectController(this));
+		private MailMergeController _mailMergeController;
+		public MailMergeController MailMergeController => _mailMergeController ?? (_mailMergeController = new MailMergeController(this));
+		private CalendarController _calendarController;
+		public CalendarController CalendarController => _calendarController ?? (_calendarController = new CalendarController(this));
+		private SpellCheckController _spellCheckController;
+		public SpellCheckController SpellCheckController => _spellCheckController ?? (_spellCheckController = new SpellCheckController(this));
+		private ShapeEffectController _shapeEffectController;
+		public ShapeEffectController ShapeEffectController => _shapeEffectController ?? (_shapeEffectController = new ShapeEffectController(this));
+		private LayerController _layerController;
+		public LayerController LayerController => _layerController ?? (_layerController = new LayerController(this));
+		private ClipboardController _clipboardController;
+		public ClipboardController ClipboardController => _clipboardController ?? (_clipboardController = new ClipboardController(this));
+		private FaceNavigationController _faceNavigationController;
+		public FaceNavigationController FaceNavigationController => _faceNavigationController ?? (_faceNavigationController = new FaceNavigationController(this));
+		private TabStopsController _tabStopsController;
+		public TabStopsController TabStopsController => _tabStopsController ?? (_tabStopsController = new TabStopsController(this));
+		private EcardController _ecardController;
+		public EcardController EcardController => _ecardController ?? (_ecardController = new EcardController(this));
 	}
 }
