@@ -33,6 +33,7 @@ namespace MonetEngine
 			_name = Path.GetFileName(path);
 		}
 
+		// The stand-in shows no UI while opening and does not convert the layout to A4.
 		public static MonetDocument OpenDocument(string path, bool silent, bool convertToA4 = false)
 		{
 			return new MonetDocument(path);

@@ -143,10 +143,12 @@ namespace MonetEngine
 			DisplayBufferUpdated?.Invoke();
 		}
 
+		// A click finds no object under the mouse, so it clears the selection.
 		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
 		{
 			base.OnMouseLeftButtonDown(e);
 			LButtonDown?.Invoke();
+			ObjectSelectionCleared?.Invoke();
 		}
 
 		// Reports the mouse position in inches.
