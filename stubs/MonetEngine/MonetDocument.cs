@@ -95,14 +95,13 @@ namespace MonetEngine
 
 		public bool SaveAs(string path)
 		{
-			string oldPath = PathName;
+			string oldPath = PathName, oldName = _name;
 			PathName = Path.GetFullPath(path);
+			_name = Path.GetFileName(path);
 			if (Save())
-			{
-				_name = Path.GetFileName(path);
 				return true;
-			}
 			PathName = oldPath;
+			_name = oldName;
 			return false;
 		}
 
@@ -115,7 +114,14 @@ namespace MonetEngine
 		{
 			if (!CanRevert())
 				return false;
-			_content = File.ReadAllBytes(PathName);
+			try
+			{
+				_content = File.ReadAllBytes(PathName);
+			}
+			catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+			{
+				return false;
+			}
 			IsDirty = false;
 			DocumentDirty?.Invoke(this);
 			return true;
