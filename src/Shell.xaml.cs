@@ -131,5 +131,35 @@ namespace PAShell
         private static extern short GetAsyncKeyState(int vKey);
 
         #endregion native calls
+
+        public Shell(string[] args)
+        {
+            _commandLines = args;
+            InitializeComponent();
+            BindCommands();
+            InitializeMainWindowSize();
+            GlobalContext.RecentFileManager.Load();
+            GlobalContext.RecentFileManager.RecentFileListChanged += RecentFileManager_RecentFileListChanged;
+            UpdateRecentHistory();
+
+            if (Configuration != "Zuma" || PASystem.ConfigReader.IsPAGoldESD || PASystem.ConfigReader.IsPAPlatinumESD)
+            {
+                bdrTopBannerAd.Visibility = bdrBottomBarBanner.Visibility = Visibility.Collapsed;
+            }
+            System.Windows.Media.Animation.Storyboard.SetTarget(((System.Windows.Media.Animation.Storyboard)FindResource("BrightenTopBanner")).Children[0], bdrTopBannerAd);
+            System.Windows.Media.Animation.Storyboard.SetTarget(((System.Windows.Media.Animation.Storyboard)FindResource("BrightenBottomBanner")).Children[0], bdrBottomBarBanner);
+            wbTopBannerAd.DocumentCompleted += (s, a) => { object url = a.Url; wbTopBannerAdDocComplete(s, ref url); };
+            BottomBarBanner.DocumentCompleted += (s, a) => { object url = a.Url; BottomBarBannerDocComplete(s, ref url); };
+            BottomBarBanner.NewWindow += (s, a) =>
+            {
+                object disp = null;
+                bool cancel = a.Cancel;
+                BottomBarBanner_NewWindow3(ref disp, ref cancel, 0, null, BottomBarBanner.Document.ActiveElement.GetAttribute("href"));
+                a.Cancel = cancel;
+            };
+
+            MonetEngine.MonetView.ViewDestoryed += OnViewDestoryed;
+            MonetFramework.MonetApplication.Me.FeedCalendarDate += OnFeedCalendarDate;
+        }
     }
 }

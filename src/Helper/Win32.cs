@@ -1,0 +1,7 @@
+namespace PAShell.NativeCall.Method
+{
+    public static class Win32
+    {
+        public const int TRUE = 1;
+    }
+}
