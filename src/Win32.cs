@@ -1,4 +1,4 @@
-namespace PAShell.NativeCall.Method
+namespace PAShell
 {
     public static class Win32
     {

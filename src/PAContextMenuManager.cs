@@ -3,7 +3,7 @@ using System.Windows.Input;
 using MonetEngine;
 using PAShell.Commands;
 
-namespace PAShell.Feature.Menu
+namespace PAShell
 {
     // The object right-click menu: every view the engine creates gets it as its ContextMenu.
     public class PAContextMenuManager
