@@ -153,8 +153,10 @@ namespace PAShell
             BottomBarBanner.NewWindow += (s, a) =>
             {
                 object disp = null;
-                bool cancel = a.Cancel;
-                BottomBarBanner_NewWindow3(ref disp, ref cancel, 0, null, BottomBarBanner.Document.ActiveElement.GetAttribute("href"));
+                bool cancel = true;
+                string url = BottomBarBanner.Document?.ActiveElement?.GetAttribute("href");
+                if (!string.IsNullOrEmpty(url))
+                    BottomBarBanner_NewWindow3(ref disp, ref cancel, 0, null, url);
                 a.Cancel = cancel;
             };
 
