@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using System.Windows.Media;
 
 namespace PAShell.Helper
 {
@@ -14,13 +13,22 @@ namespace PAShell.Helper
             return new Rect(double.IsNaN(w.Left) ? 0 : w.Left, double.IsNaN(w.Top) ? 0 : w.Top, width, height);
         }
 
-        private static Rect WorkArea(Window w, Rect b)
+        // Device pixels per unit; before the window has a handle, the desktop's DPI.
+        private static Vector Scale(Window w)
         {
             PresentationSource source = PresentationSource.FromVisual(w);
-            Matrix m = source != null ? source.CompositionTarget.TransformToDevice : Matrix.Identity;
+            if (source != null)
+                return new Vector(source.CompositionTarget.TransformToDevice.M11, source.CompositionTarget.TransformToDevice.M22);
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+                return new Vector(g.DpiX / 96, g.DpiY / 96);
+        }
+
+        private static Rect WorkArea(Window w, Rect b)
+        {
+            Vector m = Scale(w);
             System.Drawing.Rectangle area = System.Windows.Forms.Screen.FromRectangle(new System.Drawing.Rectangle(
-                (int)(b.X * m.M11), (int)(b.Y * m.M22), (int)(b.Width * m.M11), (int)(b.Height * m.M22))).WorkingArea;
-            return new Rect(area.X / m.M11, area.Y / m.M22, area.Width / m.M11, area.Height / m.M22);
+                (int)(b.X * m.X), (int)(b.Y * m.Y), (int)(b.Width * m.X), (int)(b.Height * m.Y))).WorkingArea;
+            return new Rect(area.X / m.X, area.Y / m.Y, area.Width / m.X, area.Height / m.Y);
         }
 
         public static void CalculateCenterScreenPosition(Window w, out double left, out double top)
