@@ -1,9 +1,9 @@
 namespace PAShell
 {
-    // Topic numbers of the reference help file for the insert browsers.
+    // Help topics of the background and border lists (the replace browsers in Shell.2.cs use the same numbers).
     public enum HelpIDs
     {
-        InsertBackgroundList = 110,
-        InsertBorderList = 120
+        InsertBackgroundList = 103,
+        InsertBorderList = 105
     }
 }
