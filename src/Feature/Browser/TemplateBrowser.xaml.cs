@@ -532,6 +532,51 @@ namespace PAShell.Feature.Browser
             }
         }
         #region 1.constructor
+        public TemplateBrowser(Shell shell, string startPath, bool browsingTemplates, string title)
+            : this()
+        {
+            _Shell = shell;
+            _startPath = startPath;
+            _browsingTemplates = browsingTemplates;
+            this.Title = title;
+
+            _animationLayer = new Canvas();
+            LayoutRoot.Children.Add(_animationLayer);
+            _animationLayer.SetValue(Panel.ZIndexProperty, 1);
+
+            if (Shell.ESDVersion)
+            {
+                ESDDownloader = new ESDDownloadProcessor();
+                CategoryTree.AddHandler(TreeViewItem.SelectedEvent, new RoutedEventHandler(CheckESDConnected_OnTreeViewItemSelected), true);
+                ESDDownloadProcessor.endThread = false;
+                ESDDownloader.StartWatchdisConnThread(new ESDDownloadProcessor.DisConnectCallback(InternetDisconnect));
+            }
+
+            _browserHelper = new CategoryBrowserHelper(this,
+                browsingTemplates ? GlobalContext.TemplateRoot : GlobalContext.BlankTemplateRoot,
+                _listMain,
+                CategoryTree,
+                _searchResult,
+                breadcrumb,
+                GetThumbnailIndexFromSize,
+                DoCheckAd,
+                null,
+                search,
+                comboSearch,
+                false);
+            _browserHelper.CategoryChanging += new CategoryBrowserHelper.CategoryChangedDelegate(_browserHelper_CategoryChanged);
+            _browserHelper.DisplaySearchAllPane = new CategoryBrowserHelper.DisplaySearchAllPaneCallback(_browserHelper_DisplaySearchAllPane);
+            _mainLimitSelection = new LimitListBoxSelection(_listMain, 5);
+            _favLimitSelection = new LimitListBoxSelection(_listFavorite, 5);
+
+            _skater = new Skater();
+            _skater.PositionChanged += new Skater.PositionChangedEventHandler(_skater_PositionChanged);
+            _csd = new CursorSpeedDetector();
+            _csd.DetectedElement = _listMain;
+            _csd.OffsetChanged += new EventHandler(_csd_OffsetChanged);
+
+            this.Loaded += new RoutedEventHandler(TemplateBrowser_Loaded);
+        }
         #endregion
 
         #region ***2 methods***
