@@ -19,6 +19,10 @@ namespace MonetFramework
 
 		public event OnActiveViewChangedDelegate ActiveViewChanged;
 
+		// The engine asks the shell for a new calendar's dates through this; the stand-in reads no calendar, so it never asks.
+		public delegate void FeedCalendarDateDelegate(MonetData.Enum.CalendarSubType calType, out System.DateTime startDate, out System.DateTime endDate, out System.DayOfWeek startingDayOfWeek);
+		public event FeedCalendarDateDelegate FeedCalendarDate;
+
 		public Window MainWindow { get; set; }
 
 		internal readonly List<MonetView> Views = new List<MonetView>();
