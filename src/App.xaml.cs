@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Runtime.Remoting ;
 using System.Runtime.Remoting.Messaging;
 
-using MonetDrawingData;
 using MonetDrawingUtils;
 
 using Telranix.ContentBrowser.Extension ;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.IO;
 using PAShell.Control;
 using System.Windows.Controls.Primitives;
-using PAShell.PhotoEditor.Common;
 namespace PAShell
 {
     public class DependencySettings : DependencyObject

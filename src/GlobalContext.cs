@@ -12,9 +12,6 @@ using Telranix.ContentBrowser.Extension;
 using Telranix.ContentBrowser.Extension.TemplateItems;
 using Telranix.ContentBrowser.Extension.LibraryItems;
 using PAShell.PASystem;
-using Telranix.ContentBrowser.Extension.StockPhotoItems;
-using MonetData.Project.CardPayFlow;
-using Telranix.ContentBrowser.Extension.SampleItems;
 
 namespace PAShell
 {

@@ -18,7 +18,6 @@ using MonetData;
 using MonetEngine;
 using MonetFramework;
 using Telranix.ContentBrowser.Extension.LibraryItems;
-using ShareModule;
 using System.Collections.Specialized;
 
 

@@ -33,11 +33,7 @@ namespace PAShell {
     using PAShell.Feature.SpellCheck;
     using PAShell.Feature.Text;
     using PAShell.Feature.UserExp;
-    using PAShell.Feature.Wpp;
-    using PAShell.Feature.WriteMessage;
     using PAShell.PASystem;
-    using Telranix.PrintArtist.Extention;
-    using Telranix.PrintArtist.Windows.ChangeStock;
     using System.IO.MemoryMappedFiles;
     using KnobControl;
 

@@ -25,34 +25,24 @@ using Telranix.ContentBrowser.Extension.TemplateItems;
 using MonetFramework;
 using MonetEngine;
 using MonetData;
-using MonetData.Data;
 using MonetData.Enum;
 
-using Microsoft.Shell;
 using Microsoft.Win32;
 
-using AdvancedStartupWindow;
 using ESDImageProcessor;
 using PAShell.CommonWindow;
 using PAShell.Commands;
-using PAShell.Controllers;
-using System.ServiceModel;
 using PAShell.Feature.Export;
-using Fizzler;
 using System.Diagnostics.Contracts;
 using PAShell.PASystem;
 using PAShell.Feature.Browser;
 using PAShell.Feature.WelcomeScreen;
 using PAShell.Feature.Register;
 using PAShell.Upgrade;
-using PAShell.Feature.DigitalWatermark;
 
-using AutoUpdater;
 using System.Timers;
 using Telranix.ContentBrowser.Extension;
-using ShareModule;
 using ShareModule.Facebook;
-using Microsoft.Windows.DataVisualization.Charting.Primitives;
 using PAShell.Feature.UserExp;
 
 namespace PAShell

@@ -18,17 +18,11 @@ using Telranix.ContentBrowser.Extension;
 using MonetDatabase = MonetData.Database;
 using Monet_engine = MonetEngine.MonetEngine;
 using MonetEngine;
-using MonetData.ObjectProperty;
 using MonetData.ObjectProperty.ElementProperty;
 using MonetData.Enum;
 using MonetData.Struct;
 using MonetFramework;
-using PAShell.Feature.Thumb;
-using PAShell.Feature.Text2Speech;
-using PAShell.Feature.Help;
 using PAShell.Feature.Layer;
-using PAShell.Feature.Layout;
-using PAShell.Feature.Project;
 using PAShell.Feature.Print;
 using PAShell.Feature.Preference;
 using PAShell.Feature.SpecialEffect;
@@ -36,14 +30,12 @@ using PAShell.Feature.MailMerge;
 
 using PAShell.Toolbar;
 using PAShell.Properties;
-using PAShell.UserControls;
 using PAShell.WinForms;
 
 using FileDialogExtenders;
 using Win32Types;
 using PAShell.Feature.UserExp;
 
-using ShareModule;
 using System.Reflection;
 using PAShell.Feature.Text;
 

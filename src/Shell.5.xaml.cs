@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using MonetFramework;
 using PAShell.CommonWindow;
-using MonetFramework.Message;
 using MonetData.Struct;
 using System.Windows.Interop;
 using Microsoft.Win32;
@@ -19,24 +18,14 @@ using PAShell.Feature.MailMerge;
 using MonetData.Enum;
 using System.Windows.Media.Animation;
 using PAShell.Feature.Layer;
-using PAShell.Feature.UpdateService;
 using PAShell.Toolbar;
-using PAShell.Feature.PropertyPanel;
 using PAShell.Feature.Calendar;
 using System.Resources;
 using PAShell.Feature.Browser;
-using PAShell.CommonUtility;
 using System.Windows.Threading;
-using PAShell.Feature.DocumentManager;
 using MonetEngine;
 using MonetEngine.Controller;
-using PAShell.Feature.PhotoStudio;
-using MonetEngine.View;
-using AddressBookCore;
-using AddressBook;
 using PAShell.Feature.UserExp;
-using PAShell.Feature.WizardBrowser;
-using MonetEngine.Helper;
 
 namespace PAShell
 {

@@ -15,12 +15,9 @@ using System.Windows.Forms;
 using MonetEngine;
 using MonetData.Enum;
 using MonetData.Struct;
-using MonetData.Util;
 using MonetEngine.Controller;
-using MonetEngine.Enum;
 using MonetFramework;
 
-using FileDlgExtenders;
 
 using WpfPhotoEditor;
 

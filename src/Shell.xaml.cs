@@ -9,77 +9,24 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 
 
-using Telranix.ContentBrowser.Extension.CommunityItems;
 using Telranix.ContentBrowser.Extension.TemplateItems;
-using Telranix.MediaExpert;
 
-using TalroLio.Designer;
 
-using Intelligent;
-using Intelligent.ContentLibrary;
-using Intelligent.NetSystem.API;
-using Intelligent.NetSystem.BGProcess.Base;
-using Intelligent.NetSystem.BGProcess.Work;
-using Intelligent.NetSystem.DataStructure;
-using Intelligent.NetSystem.Entitlement.Base;
-using Intelligent.NetSystem.Entitlement.FaceBook;
-using Intelligent.NetSystem.User;
-using Intelligent.NetSystem.Web;
-using Intelligent.NetSystem.Web.Event;
-using Intelligent.NetSystem.Web.Service;
-using Intelligent.NetSystem.Web.ESDContent;
-using Intelligent.ShareService;
-using UserExperienceRecorder;
 using NovaUpdateService;
 
 using Microsoft.Win32;
 
-using Monet;
-using Monet.Base;
-using Monet.Graphics;
-using Monet.IO;
-using Monet.Model;
-using Monet.Numerics;
-using Monet.UI.Base;
-using Monet.UI.EditClickToolMode;
-using Monet.UI.Navigation;
-using Monet.UI.ViewMode;
-using Monet.View;
-using Monet.View.Base;
 
 using MonetEngine;
 
 using MonetFramework;
-using MonetFramework.TemplateItems;
-using MonetFramework.Web.Util;
 
-using PAShell.AddContent;
 using PAShell.Control;
 using PAShell.Control.ColorUI;
-using PAShell.Feature.About;
-using PAShell.Feature.Base;
 using PAShell.Feature.Browser;
-using PAShell.Feature.Debug;
-using PAShell.Feature.Document;
-using PAShell.Feature.Edit;
-using PAShell.Feature.Insert;
-using PAShell.Feature.Insert.Calendar;
-using PAShell.Feature.Insert.Photo;
-using PAShell.Feature.Menu;
 using PAShell.Feature.Navigation;
-using PAShell.Feature.Object;
-using PAShell.Feature.Object.PhotoFrame;
-using PAShell.Feature.Object.Shape;
-using PAShell.Feature.Object.TextFrame;
-using PAShell.Feature.Setting;
-using PAShell.Feature.Tools;
 using PAShell.Feature.View;
-using PAShell.Feature.Workflow;
-using PAShell.NativeCall.Method;
 using PAShell.Toolbar;
-using PAShell.Util;
-using PAShell.Util.Setting;
-using PAShell.Util.WPF;
 
 namespace PAShell
 {

@@ -6,7 +6,6 @@ using Microsoft.Win32;
 using MonetFramework;
 using System.Reflection;
 using PAShell.CommonWindow;
-using PAShell.PASystem.Resources;
 
 
 

@@ -6,7 +6,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using PAShell.WindowManager;
 
 #endregion
 

@@ -16,7 +16,6 @@ namespace PAShell.Toolbar
     using MonetData.ObjectProperty.Base;
     using MonetData.ObjectProperty.PropertyStruct;
     using MonetData.ObjectProperty.ElementProperty;
-    using PAShell.WPF;
     using PAShell.Commands;
 
     /// <summary>

@@ -7,7 +7,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using PAShell.WindowManager;
 
 #endregion
 

@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using PAShell.Common;
 using MonetEngine;
 using MonetEngine.Controller;
 using MonetFramework;
-using UserExperienceRecorder;
 
 namespace PAShell.Toolbar
 {

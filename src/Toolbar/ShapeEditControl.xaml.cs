@@ -11,7 +11,6 @@ using System.Windows.Media.Imaging;
 
 using PAShell.Commands;
 using EditCommands = PAShell.Commands.EditCommands;
-using MonetData.ObjectProperty;
 using MonetData.Struct;
 using MonetFramework;
 using MonetData;

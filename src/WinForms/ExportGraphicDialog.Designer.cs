@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using FileDialogExtenders;
 using MonetData.Enum;
-using MonetData.Enum.Warped;
 using MonetEngine.Controller;
 using MonetData.Struct;
 

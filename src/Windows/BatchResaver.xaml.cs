@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using MonetEngine;
-using MonetUtility.Io;
 using MonetData.Enum;
 
 using MessageBox = PAShell.CommonWindow.StyleMessageBox;

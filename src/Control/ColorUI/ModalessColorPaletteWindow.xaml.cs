@@ -9,9 +9,7 @@ using MonetData.Enum;
 using MonetData;
 using PAShell.Commands;
 using System.ComponentModel;
-using MonetData.Common;
 using System.Windows.Controls.Primitives;
-using WPFToolkit.Utilities;
 
 namespace PAShell.Control.ColorUI
 {

@@ -15,7 +15,6 @@ using System.Windows.Media;
 using Telranix.ContentBrowser.Extension.Misc;
 using ESDImageProcessor;
 using MonetData.Struct;
-using ESDImageProcessor.ESDImgData;
 using System.Windows.Threading;
 
 namespace PAShell.Feature.Browser

@@ -4,15 +4,12 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using BrowserCore.Shared;
 using ContentBroswer.Core;
 using Telranix.ContentBrowser.Extension;
 using Telranix.ContentBrowser.Extension.LibraryItems;
 using System.Windows.Input;
 using System.ComponentModel;
-using Telranix.ContentBrowser.Extension.Core;
 using MonetData;
-using MonetData.Interface;
 using MonetData.Struct;
 using MonetEngine;
 using MonetEngine.Controller;
@@ -20,11 +17,9 @@ using PAShell.Feature.UserExp;
 using System.Windows.Media;
 using ESDImageProcessor;
 using Telranix.ContentBrowser.Extension.Misc;
-using ContentBrowser.Extension.Controls.Library;
 using Telranix.MediaExpert.Interop;
 using ESDBridge = ESDImageProcessor.ESDBridge;
 
-using Telranix.ContentBrowser.Extension.Command;
 
 
 namespace PAShell.Feature.Browser

@@ -20,7 +20,6 @@ namespace PAShell.Feature.Calendar
 	using PAShell.Control.ColorUI;
 	using WpfPhotoEditor;
 
-    using PAShell.Shared.ProductUI;
 
     /// <summary>
     /// CalendarCellPropertyWindow.xaml 的互動邏輯

@@ -7,11 +7,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using NovaCore;
 using MonetEngine;
-using MonetApp;
-using NovaGraphics;
-using NovaLib;
 
 namespace PAShell.Feature.Export
 {

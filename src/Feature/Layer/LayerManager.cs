@@ -1,10 +1,5 @@
 using System;
 using MonetFramework;
-using MonetFramework.Layers;
-using MonetFramework.Selection;
-using MonetFramework.Views;
-using MonetEngine.History;
-using MonetFramework.PageEditors;
 
 namespace PAShell.Feature.Layer
 {

@@ -7,7 +7,6 @@
  * through PageNumber and AddBlankPage.
  */
 using MonetData.Struct;
-using MonetEngine.Modifiers;
 using MonetFramework;
 using System;
 using System.ComponentModel;

@@ -13,7 +13,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
-using MonetData.Common;
 using MonetEngine;
 using System.Windows.Input;
 using PAShell.Commands;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PAShell.Common.SysResRef.UI;
 
 namespace PAShell.Feature.PageSetting
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using MonetEngine.Controller;
 using MonetData.Enum.PrintingConfig;
-using MonetUtility;
 
 namespace PAShell.Feature.Print
 {

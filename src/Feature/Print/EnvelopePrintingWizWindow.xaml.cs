@@ -7,7 +7,6 @@ using MonetData.Enum.PrintingConfig;
 using PAShell.Feature.Print.EnvelopeWizPages;
 using MonetData.Struct;
 using System.Windows.Input;
-using PAShell.Common.SysResRef.UI;
 
 namespace PAShell.Feature.Print
 {

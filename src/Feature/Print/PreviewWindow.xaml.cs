@@ -1,11 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Monet.Interop;
 using System.Windows.Input;
 using PAShell.Commands;
-using MonetEngine.WinUI.MailMerge;
-using WPFToolkit.Extended;
 
 namespace PAShell.Feature.Print
 {

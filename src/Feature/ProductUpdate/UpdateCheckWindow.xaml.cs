@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using PAShell.Common;
-using Telranix.CommonUtilLibrary;
 
 namespace PAShell.Feature.ProductUpdate
 {

@@ -17,9 +17,7 @@ using MonetData;
 using MonetEngine;
 using MonetEngine.Controller;
 using MonetData.Struct;
-using MonetData.ObjectProperty;
 using MonetData.ObjectProperty.PropertyStruct;
-using MonetEngine.Message;
 using System.ComponentModel;
 
 namespace PAShell.Feature.SpecialEffect

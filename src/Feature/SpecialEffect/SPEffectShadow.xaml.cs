@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using MonetEngine;
-using MonetData.ObjectProperty;
 using MonetData.Struct;
 
 namespace PAShell.Feature.SpecialEffect

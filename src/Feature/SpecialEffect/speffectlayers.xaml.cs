@@ -6,7 +6,6 @@ using System.Windows.Documents;
 using MonetData;
 using MonetEngine;
 using MonetEngine.Controller;
-using MonetData.ObjectProperty;
 using MonetData.Struct;
 
 namespace PAShell.Feature.SpecialEffect

@@ -16,19 +16,11 @@ using PAShell.Commands;
 using MonetData.Enum;
 using MonetData.Struct;
 using PAShell.Feature.Print;
-using PAShell.Feature.Sign;
-using PAShell.Feature.DirectSale.ShippingDisplay;
-using CropBorder;
-using MonetData.Struct.Graphic;
-using MonetData.Objects;
 using MonetData.ObjectProperty.ElementProperty;
-using PAShell.Feature.Commerce.WebServices.Webservice_DownloadService;
-using MonetData.Properties;
 using Process = System.Diagnostics.Process;
 using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
 using Color = System.Drawing.Color;
 using AnimationSceneType = MonetData.Enum.PrintingConfig.AnimationSceneType;
-using PAShell.Feature.Help;
 
 namespace PAShell.Feature.View
 {

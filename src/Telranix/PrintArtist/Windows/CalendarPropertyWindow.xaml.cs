@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 using MonetFramework;
-using MonetData.Module;
 using MonetData.Enum;
 using MonetData.ObjectProperty.ElementProperty;
 using PAShell;
