@@ -1,5 +1,5 @@
 using PAShell.CommonWindow;
-using PAShell.Commands.EditCommands;
+using static PAShell.Commands.EditCommands;
 using MonetData.ObjectProperty.ElementProperty;
 using System;
 using System.ComponentModel;

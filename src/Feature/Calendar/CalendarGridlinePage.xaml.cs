@@ -9,7 +9,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Telranix.PrintArtist.Windows.CalendarPropertyWindow;
+using static Telranix.PrintArtist.Windows.CalendarPropertyWindow;
 using MonetEngine.Controller;
 using MonetFramework;
 

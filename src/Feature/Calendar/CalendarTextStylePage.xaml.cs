@@ -8,7 +8,7 @@ using System.Windows.Media;
 using MonetData.ObjectProperty.ElementProperty;
 using PAShell.Control.ColorUI;
 using PAShell.Control;
-using Telranix.PrintArtist.Windows.CalendarPropertyWindow;
+using Telranix.PrintArtist.Windows;
 
 namespace PAShell.Feature.Calendar
 {

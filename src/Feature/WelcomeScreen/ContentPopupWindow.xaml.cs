@@ -13,7 +13,8 @@ using MonetEngine;
 using PAShell.Control;
 using Telranix.ContentBrowser.Extension.TemplateItems;
 using PAShell.Feature.Preview3D;
-using PAShell.Feature.Navigation.PageNavControl;
+using PAShell.Feature.Navigation;
+using static PAShell.Feature.Navigation.PageNavControl;
 using MonetData.Enum;
 using WPFMitsuControls;
 
