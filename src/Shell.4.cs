@@ -52,7 +52,6 @@ namespace PAShell
 		private delegate void AsyncCheckESDContentDelegate();
 		private delegate void AsyncCheckESDGraphicDelegate();
 		private delegate void AsyncCheckESDLayoutDelegate();
-		private delegate void OpenNGPEDelegate();
 
 		#endregion
 

@@ -274,20 +274,4 @@ namespace PAShell.Feature.Print
 			}
 		}
     }
-    public enum Flip
-    {
-        Invalid,
-        NoFlip,
-        Horizontal,
-        Vertical,
-        Both
-    }
-
-    public enum PrinterFeed
-    {
-        Invalid,
-        Front,
-        Top
-    }
-
 }
