@@ -162,7 +162,7 @@ namespace PAShell {
             bool? result = window.ShowDialog();
 
             if (result.HasValue && result.Value) {
-                MonetEngine.Controller.PrinterController.DoPrint(MonetApplication.Me.ActiveView, window.PrinterSetting, window.PrintDialogSetting);
+                global::MonetEngine.Controller.PrinterController.DoPrint(MonetApplication.Me.ActiveView, window.PrinterSetting, window.PrintDialogSetting);
                 this._printerSetting = window._printerSetting;
             }
 

@@ -738,7 +738,7 @@ namespace PAShell
             bool bSaveAsOriginalDoc = true;
             int nResolution = 72;
 
-            this.OnExportAsPdf(bShowUI, bSaveAsOriginalDoc, nResolution);
+            OnExportAsPdf(bShowUI, bSaveAsOriginalDoc, nResolution);
         }
 
         public void ShowInsertItemPane(bool bShow)

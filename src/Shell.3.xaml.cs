@@ -447,7 +447,7 @@ namespace PAShell
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
 			saveFileDialog.InitialDirectory = String.IsNullOrEmpty(GlobalContext.DependencySettings.CurrentDirectory) ? Environment.GetFolderPath(Environment.SpecialFolder.Personal) : GlobalContext.DependencySettings.CurrentDirectory;
 
-			if (Controller.UserPreferenceController.ApplicationDesignerMode)
+			if (MonetEngine.Controller.UserPreferenceController.ApplicationDesignerMode)
 			{
 				saveFileDialog.DefaultExt = (String)App.StrDict["strDesignerModeDefSaveExt"];
 				saveFileDialog.Filter = (String)App.StrDict["strDesignerModeSaveFilter"];
@@ -480,7 +480,7 @@ namespace PAShell
                     GlobalContext.DependencySettings.CurrentDirectory = System.IO.Path.GetDirectoryName(saveFileDialog.FileName);
                     if (UserExp.IsEnabled)
                     {
-                        UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT);
+                        UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT, null);
                     }
                 }
                 else
@@ -488,7 +488,7 @@ namespace PAShell
                     StyleMessageBox.Show((String)App.StrDict["strUnableToSaveDocument"]);
                     if (UserExp.IsEnabled)
                     {
-                        UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT_FAILED);
+                        UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT_FAILED, null);
                     }
                     return false;
                 }
@@ -521,7 +521,7 @@ namespace PAShell
 				GlobalContext.DependencySettings.CurrentDirectory = System.IO.Path.GetDirectoryName(sDocumentPathName);
 				if (UserExp.IsEnabled)
 				{
-					UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT);
+					UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT, null);
 				}
 			}
 			else
@@ -529,7 +529,7 @@ namespace PAShell
 				StyleMessageBox.Show((String)App.StrDict["strUnableToSaveDocument"]);
 				if (UserExp.IsEnabled)
 				{
-					UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT_FAILED);
+					UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT_FAILED, null);
 				}
 
 			}
@@ -753,7 +753,7 @@ namespace PAShell
 			dlg.ShowDialog();
 			if (UserExp.IsEnabled)
 			{
-				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_PDF);
+				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_PDF, null);
 			}
 			e.Handled = true;
 		}
@@ -782,7 +782,7 @@ namespace PAShell
 			}
 			if (UserExp.IsEnabled)
 			{
-				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_HTML);
+				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_HTML, null);
 			}
 			e.Handled = true;
 		}
@@ -811,7 +811,7 @@ namespace PAShell
 			}
 			if (UserExp.IsEnabled)
 			{
-				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_IMAGE);
+				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_IMAGE, null);
 			}
 			e.Handled = true;
 		}

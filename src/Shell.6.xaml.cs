@@ -234,7 +234,7 @@ namespace PAShell
 
         private void SetAsDefaultStartProject_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            PAShell.Event.EndPhotoFrameEditing.DoIt();
+            EndPhotoFrameEditing.DoIt();
 
             var filePath = ActiveView.Document.PathName;
             if (!string.IsNullOrEmpty(filePath))

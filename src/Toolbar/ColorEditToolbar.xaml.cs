@@ -140,7 +140,7 @@ namespace PAShell.Toolbar
         bool IsMouseOnTransparent(ListBox list)
         {
             var listItem = list.ItemContainerGenerator.ContainerFromItem(list.Items[0]) as ListBoxItem;
-            WF.Point pointScreen = WF.Control.MousePosition;
+            System.Drawing.Point pointScreen = WF.Control.MousePosition;
             return IsUIElementMouseOver(listItem, new Point(pointScreen.X, pointScreen.Y));
             
         }

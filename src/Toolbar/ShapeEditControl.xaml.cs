@@ -14,6 +14,7 @@ using EditCommands = PAShell.Commands.EditCommands;
 using MonetData.Struct;
 using MonetFramework;
 using MonetData;
+using PropertyStruct = MonetData.ObjectProperty.PropertyStruct;
 using System.ComponentModel;
 using PAShell.Feature.SpecialEffect;
 using PAShell.Feature.UserExp;

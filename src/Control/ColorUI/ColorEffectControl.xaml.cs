@@ -6,6 +6,7 @@ using System.Windows.Media.Animation;
 using MonetFramework;
 
 using PAShell.Control.ColorUI;
+using PAShell.Toolbar;
 
 
 namespace PAShell.Control.ColorUI
@@ -19,7 +20,7 @@ namespace PAShell.Control.ColorUI
         {
             InitializeComponent();
 
-            colorList.ItemsSource = ColorProperty.ColorProfileInfos;
+            colorList.ItemsSource = ColorEffectToolbar.ColorProfileInfos;
 
         }
 

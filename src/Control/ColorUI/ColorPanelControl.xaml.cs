@@ -19,7 +19,7 @@ namespace PAShell.Control.ColorUI
 
         private bool _updatingColorPicker = false;
 
-        private ColorPanelControlType _colorPanelType = ColorPanelControlType.FaceColorPanel;
+        private ColorPanelControlType _colorPanelType = ColorPanelControlType.faceColor;
         public ColorPanelControlType ColorPanelType
         {
             get { return _colorPanelType; }
@@ -70,7 +70,7 @@ namespace PAShell.Control.ColorUI
         {
             Color color = Colors.White;           
 
-            if (_colorPanelType == ColorPanelControlType.FaceColorPanel)
+            if (_colorPanelType == ColorPanelControlType.faceColor)
             {
                 MonetApplication.Me.ActiveView.CustomizeColorController.GetCustomColorFace(ref color);
 
@@ -83,7 +83,7 @@ namespace PAShell.Control.ColorUI
 
         private void ApplyNewCustomColor(Color color, bool needUndo)
         {
-            if (_colorPanelType == ColorPanelControlType.FaceColorPanel)
+            if (_colorPanelType == ColorPanelControlType.faceColor)
             {
                 MonetApplication.Me.ActiveView.CustomizeColorController.ApplyCustomColorFace(color, needUndo);
 

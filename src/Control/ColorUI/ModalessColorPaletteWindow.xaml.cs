@@ -178,7 +178,7 @@ namespace PAShell.Control.ColorUI
         private Color GetOriginalCustomColor()
         {
             Color color = Colors.White;
-            if (_colorPanelType == ColorPanelType.Face)
+            if (_colorPanelType == ColorPanelType.faceColor)
             {
                 MonetApplication.Me.ActiveView.CustomizeColorController.GetCustomColorFace(ref color);
             }
@@ -194,7 +194,7 @@ namespace PAShell.Control.ColorUI
         //
         private void ApplyNewCustomColor(Color color, bool needUndo)
         {
-            if (_colorPanelType == ColorPanelType.Face)
+            if (_colorPanelType == ColorPanelType.faceColor)
             {
                 MonetApplication.Me.ActiveView.CustomizeColorController.ApplyCustomColorFace(color, needUndo);
             }

@@ -372,7 +372,7 @@ namespace PAShell.Feature.Calendar
             if (s == null || !File.Exists(s))
                 return;
 
-            MonetData.Enum.UserInterface.Language lang = MonetEngine.Controller.UserPreferenceController.Language;
+            MonetData.Enum.UserInterface.Language lang = global::MonetEngine.Controller.UserPreferenceController.Language;
             PhotoEditWindow win = new PhotoEditWindow(PhotoEditorMode.Quick, "PA", lang);
             win.UELogNotify += new RoutedEventHandler(PhotoEditor_UELogNotify);
             win.ImageFilename = s;

@@ -63,13 +63,13 @@ namespace PAShell.Feature.Share
             // Application's main window.
             if (owner == null)
             {
-                if (App.Me.MainWindow == null)
+                if (App.Shell == null)
                 {
                     owner = System.Windows.Application.Current.MainWindow;
                 }
                 else
                 {
-                    owner = App.Me.MainWindow;
+                    owner = App.Shell;
                 }
             }
             mb.Owner = owner;

@@ -229,7 +229,7 @@ namespace PAShell.Feature.WelcomeScreen
         private bool GetThumbnails()
         {
             int pageCount = 0;
-            if (_view != null && _view.FaceNavigationController.GetPageCount(out pageCount))
+            if (_view != null && _view.FaceNavigationController.GetPageCount(ref pageCount))
             {
                 string faceName = "";
                 _thumbnails = new ObservableCollection<NavigationItemObject>();
@@ -238,7 +238,7 @@ namespace PAShell.Feature.WelcomeScreen
 
                 for (int i = 0; i < pageCount; i++)
                 {
-                    if (GetFaceThumbnail(i, out faceName, THUMBNAIL_WIDTH, THUMBNAIL_HEIGHT, out thumbnail))
+                    if (GetFaceThumbnail(i, ref faceName, THUMBNAIL_WIDTH, THUMBNAIL_HEIGHT, ref thumbnail))
                     {
                         NavigationItemObject item = new NavigationItemObject();
                         item.Description = faceName;
@@ -253,9 +253,9 @@ namespace PAShell.Feature.WelcomeScreen
             return false;
         }
 
-        private bool GetFaceThumbnail(int index, out string faceName, int width, int height, out ImageSource thumbnail)
+        private bool GetFaceThumbnail(int index, ref string faceName, int width, int height, ref ImageSource thumbnail)
         {
-            if (_view.FaceNavigationController.GetPageThumbnail(index, out faceName, out thumbnail, width, height))
+            if (_view.FaceNavigationController.GetPageThumbnail(index, ref faceName, ref thumbnail, width, height))
             {
                 return true;
             }
