@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using MonetData.Enum;
-using Microsoft.Windows.Controls;
 using MonetEngine;
 using PAShell.CommonWindow;
 
@@ -43,8 +42,8 @@ namespace PAShell.Feature.Calendar
             _comboBoxStartingDay.SelectedIndex = 0;
 
             _calendarControl.SelectedDatesChanged += new EventHandler<SelectionChangedEventArgs>(CalendarControl_SelectedDatesChanged);
-            _calendarControl.DisplayDateChanged += new EventHandler<Microsoft.Windows.Controls.CalendarDateChangedEventArgs>(_calendarControl_DisplayDateChanged);
-            _calendarControl.DisplayModeChanged += new EventHandler<Microsoft.Windows.Controls.CalendarModeChangedEventArgs>(_calendarControl_DisplayModeChanged);
+            _calendarControl.DisplayDateChanged += new EventHandler<CalendarDateChangedEventArgs>(_calendarControl_DisplayDateChanged);
+            _calendarControl.DisplayModeChanged += new EventHandler<CalendarModeChangedEventArgs>(_calendarControl_DisplayModeChanged);
 
             switch (_type)
             {
@@ -62,9 +61,9 @@ namespace PAShell.Feature.Calendar
             }
         }
 
-        void _calendarControl_DisplayModeChanged(object sender, Microsoft.Windows.Controls.CalendarModeChangedEventArgs e)
+        void _calendarControl_DisplayModeChanged(object sender, CalendarModeChangedEventArgs e)
         {
-            if (_calendarControl.DisplayMode == Microsoft.Windows.Controls.CalendarMode.Month)
+            if (_calendarControl.DisplayMode == CalendarMode.Month)
             {
                 _calendarControl.SelectedDate = _calendarControl.DisplayDate;
                 Btn_OK.IsEnabled = true;
@@ -75,9 +74,9 @@ namespace PAShell.Feature.Calendar
             }
         }
 
-        void _calendarControl_DisplayDateChanged(object sender, Microsoft.Windows.Controls.CalendarDateChangedEventArgs e)
+        void _calendarControl_DisplayDateChanged(object sender, CalendarDateChangedEventArgs e)
         {
-            if (_calendarControl.DisplayMode == Microsoft.Windows.Controls.CalendarMode.Month)
+            if (_calendarControl.DisplayMode == CalendarMode.Month)
             {
                 _calendarControl.SelectedDate = _calendarControl.DisplayDate;
             }
@@ -144,7 +143,7 @@ namespace PAShell.Feature.Calendar
                     _end = _begin.AddMonths(1);
                     _end = _end.AddDays(-1);
 
-                    _calendarControl.SelectionMode = Microsoft.Windows.Controls.CalendarSelectionMode.SingleRange;
+                    _calendarControl.SelectionMode = CalendarSelectionMode.SingleRange;
                     _calendarControl.SelectedDates.AddRange(_begin, _end);
                     break;
                 case CalendarSubType.Week:
@@ -168,7 +167,7 @@ namespace PAShell.Feature.Calendar
                         _end = _begin.AddDays(6);
                     }
 
-                    _calendarControl.SelectionMode = Microsoft.Windows.Controls.CalendarSelectionMode.SingleRange;
+                    _calendarControl.SelectionMode = CalendarSelectionMode.SingleRange;
                     _calendarControl.SelectedDates.AddRange(_begin, _end);
                     break;
                 case CalendarSubType.Year:
