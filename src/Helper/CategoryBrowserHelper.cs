@@ -153,6 +153,8 @@ namespace PAShell.Helper
             _searchTextBox.TextChanged += new System.Windows.Controls.TextChangedEventHandler(_searchTextBox_TextChanged);
             _searchTextBox.GotKeyboardFocus += new KeyboardFocusChangedEventHandler(_searchTextBox_GotKeyboardFocus);
             _searchTextBox.LostKeyboardFocus += new KeyboardFocusChangedEventHandler(_searchTextBox_LostKeyboardFocus);
+            _searchTextBox.MouseEnter += new MouseEventHandler(_searchTextBox_MouseEnter);
+            _searchTextBox.MouseLeave += new MouseEventHandler(_searchTextBox_MouseLeave);
 
             _searchComboBox = searchComboBox;
             // Index 0 means the whole library and index 1 means the current category;

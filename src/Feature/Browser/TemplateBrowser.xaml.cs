@@ -112,6 +112,10 @@ namespace PAShell.Feature.Browser
             // Builds the element tree from the XAML and attaches the handlers named there;
             // choosing and showing the first category happens later, in TemplateBrowser_Loaded.
             InitializeComponent();
+            _skater = new Skater() { StopWithin = TimeSpan.FromSeconds(1) };
+            _skater.PositionChanged += new Skater.PositionChangedEventHandler(_skater_PositionChanged);
+            _csd = new CursorSpeedDetector() { DetectedElement = _listMain };
+            _csd.OffsetChanged += new EventHandler(_csd_OffsetChanged);
         }
 
         #region execution methods of the child thread

@@ -141,6 +141,7 @@ namespace PAShell.Feature.WelcomeScreen
             this.textEdition.Text = displayStr;
 
             this.Loaded += new RoutedEventHandler(HomeScreen_Loaded);
+            this.Activated += new EventHandler(HomeScreen_Activated);
         }
 
         private void HomeScreen_Loaded(object sender, RoutedEventArgs e)
