@@ -6,7 +6,7 @@ using System.Windows.Media.Animation;
 using MonetFramework;
 
 using PAShell.Control.ColorUI;
-using PAShell.Toolbar;
+using ColorListDataObject = PAShell.Toolbar.ColorListDataObject;
 
 
 namespace PAShell.Control.ColorUI
@@ -20,7 +20,7 @@ namespace PAShell.Control.ColorUI
         {
             InitializeComponent();
 
-            colorList.ItemsSource = ColorEffectToolbar.ColorProfileInfos;
+            colorList.ItemsSource = Toolbar.ColorEffectToolbar.ColorProfileInfos;
 
         }
 
