@@ -33,11 +33,7 @@ namespace PAShell {
     using PAShell.Feature.SpellCheck;
     using PAShell.Feature.Text;
     using PAShell.Feature.UserExp;
-    using PAShell.Feature.Wpp;
-    using PAShell.Feature.WriteMessage;
     using PAShell.PASystem;
-    using Telranix.PrintArtist.Extention;
-    using Telranix.PrintArtist.Windows.ChangeStock;
     using System.IO.MemoryMappedFiles;
     using KnobControl;
 
@@ -166,7 +162,7 @@ namespace PAShell {
             bool? result = window.ShowDialog();
 
             if (result.HasValue && result.Value) {
-                MonetEngine.Controller.PrinterController.DoPrint(MonetApplication.Me.ActiveView, window.PrinterSetting, window.PrintDialogSetting);
+                global::MonetEngine.Controller.PrinterController.DoPrint(MonetApplication.Me.ActiveView, window.PrinterSetting, window.PrintDialogSetting);
                 this._printerSetting = window._printerSetting;
             }
 

@@ -12,45 +12,25 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Xml;
 using Telranix.ContentBrowser.Extension;
-using Telranix.ContentBrowser.Extension.Install;
 using Telranix.ContentBrowser.Extension.TemplateItems;
-using Telranix.MediaBrowser;
-using Telranix.MediaExpert;
 using Telranix.MediaExpert.Interop;
-using Telranix.MediaExpert.VirtualObject;
 using PAShell.CommonWindow;
-using PAShell.CustomPageService;
-using PAShell.Debug;
-using PAShell.DependencyHelper;
-using PAShell.ErrorReport;
 using PAShell.Feature.Browser;
-using PAShell.Feature.DynamicToolbar;
-using PAShell.Feature.Help;
 using PAShell.Feature.Layer;
-using PAShell.Feature.Level;
-using PAShell.Feature.OnlineContent;
-using PAShell.Feature.OnlineTemplates;
 using PAShell.Feature.Paper;
-using PAShell.Feature.ShapeEdit;
 using PAShell.Feature.UserExp;
 using PAShell.Feature.View;
 using PAShell.PASystem;
-using PAShell.UIElement;
 using PAShell.WinForms;
 using HPILib;
 using ESDImageProcessor;
 using MonetData;
-using MonetData.DataStorage;
 using MonetData.Enum;
 using MonetData.ObjectProperty.Base;
 using MonetData.Struct;
 using MonetEngine;
 using MonetEngine.Controller;
-using MonetEngine.ObjectElement.ObjectFigure;
-using MonetEngine.ObjectElement.ObjectTable;
-using MonetEngine.ObjectElement.ObjectText;
 using MonetFramework;
-using PhotoEditor;
 namespace PAShell
 {
     /// <summary>
@@ -758,7 +738,7 @@ namespace PAShell
             bool bSaveAsOriginalDoc = true;
             int nResolution = 72;
 
-            this.OnExportAsPdf(bShowUI, bSaveAsOriginalDoc, nResolution);
+            OnExportAsPdf(bShowUI, bSaveAsOriginalDoc, nResolution);
         }
 
         public void ShowInsertItemPane(bool bShow)

@@ -25,34 +25,24 @@ using Telranix.ContentBrowser.Extension.TemplateItems;
 using MonetFramework;
 using MonetEngine;
 using MonetData;
-using MonetData.Data;
 using MonetData.Enum;
 
-using Microsoft.Shell;
 using Microsoft.Win32;
 
-using AdvancedStartupWindow;
 using ESDImageProcessor;
 using PAShell.CommonWindow;
 using PAShell.Commands;
-using PAShell.Controllers;
-using System.ServiceModel;
 using PAShell.Feature.Export;
-using Fizzler;
 using System.Diagnostics.Contracts;
 using PAShell.PASystem;
 using PAShell.Feature.Browser;
 using PAShell.Feature.WelcomeScreen;
 using PAShell.Feature.Register;
 using PAShell.Upgrade;
-using PAShell.Feature.DigitalWatermark;
 
-using AutoUpdater;
 using System.Timers;
 using Telranix.ContentBrowser.Extension;
-using ShareModule;
 using ShareModule.Facebook;
-using Microsoft.Windows.DataVisualization.Charting.Primitives;
 using PAShell.Feature.UserExp;
 
 namespace PAShell
@@ -457,7 +447,7 @@ namespace PAShell
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
 			saveFileDialog.InitialDirectory = String.IsNullOrEmpty(GlobalContext.DependencySettings.CurrentDirectory) ? Environment.GetFolderPath(Environment.SpecialFolder.Personal) : GlobalContext.DependencySettings.CurrentDirectory;
 
-			if (Controller.UserPreferenceController.ApplicationDesignerMode)
+			if (MonetEngine.Controller.UserPreferenceController.ApplicationDesignerMode)
 			{
 				saveFileDialog.DefaultExt = (String)App.StrDict["strDesignerModeDefSaveExt"];
 				saveFileDialog.Filter = (String)App.StrDict["strDesignerModeSaveFilter"];
@@ -490,7 +480,7 @@ namespace PAShell
                     GlobalContext.DependencySettings.CurrentDirectory = System.IO.Path.GetDirectoryName(saveFileDialog.FileName);
                     if (UserExp.IsEnabled)
                     {
-                        UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT);
+                        UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT, null);
                     }
                 }
                 else
@@ -498,7 +488,7 @@ namespace PAShell
                     StyleMessageBox.Show((String)App.StrDict["strUnableToSaveDocument"]);
                     if (UserExp.IsEnabled)
                     {
-                        UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT_FAILED);
+                        UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT_FAILED, null);
                     }
                     return false;
                 }
@@ -531,7 +521,7 @@ namespace PAShell
 				GlobalContext.DependencySettings.CurrentDirectory = System.IO.Path.GetDirectoryName(sDocumentPathName);
 				if (UserExp.IsEnabled)
 				{
-					UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT);
+					UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT, null);
 				}
 			}
 			else
@@ -539,7 +529,7 @@ namespace PAShell
 				StyleMessageBox.Show((String)App.StrDict["strUnableToSaveDocument"]);
 				if (UserExp.IsEnabled)
 				{
-					UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT_FAILED);
+					UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT_FAILED, null);
 				}
 
 			}
@@ -763,7 +753,7 @@ namespace PAShell
 			dlg.ShowDialog();
 			if (UserExp.IsEnabled)
 			{
-				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_PDF);
+				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_PDF, null);
 			}
 			e.Handled = true;
 		}
@@ -792,7 +782,7 @@ namespace PAShell
 			}
 			if (UserExp.IsEnabled)
 			{
-				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_HTML);
+				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_HTML, null);
 			}
 			e.Handled = true;
 		}
@@ -821,7 +811,7 @@ namespace PAShell
 			}
 			if (UserExp.IsEnabled)
 			{
-				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_IMAGE);
+				UserExp.Log(UEEventType.Command, UEEvent.EXPORT_IMAGE, null);
 			}
 			e.Handled = true;
 		}

@@ -12,42 +12,20 @@ using System.Windows.Media;
 using MonetEngine;
 using MonetData;
 using MonetData.Enum;
-using MonetData.ObjectProperty;
 using MonetFramework;
 using MonetData.Struct;
 using MonetData.ObjectProperty.Base;
-using MonetFramework.Event;
-using MonetData.ObjectProperty.DesignStudio;
-using MonetData.ObjectProperty.PhotoFrame;
 using PAShell.Control.ColorUI;
 using PAShell.Helper;
 using PAShell.Toolbar;
-using PAShell.ESD;
 using PAShell.Control;
-using MonetFramework.Window;
-using PAShell.Feature.InsertItem;
 using System.Windows.Markup;
-using Telranix.MediaExpert;
-using PAShell.Language;
 using PAShell.PASystem;
-using ESDClasses;
 using ESD;
-using Telranix.PARegister.Dialog;
-using MonetFramework.ESD;
-using AddressLibrary;
-using ESDBridge;
 using NovaUpdateService;
-using PAShell.EditSync.TalkToEngine;
 using System.Windows.Interop;
-using PAShell.EditSync.TalkToShell;
 using PAShell.Commands;
-using PAShell.Dialog;
-using MonetData.ObjectProperty.Shape;
-using PAShell.Control.Dialog;
-using PAShell.Feature.ImportExport.Export;
-using Telranix.UE;
 using PAShell.Windows;
-using PAShell.Feature.ImportExport.Export.PDF;
 using WPFMitsuControls;
 
 
@@ -74,7 +52,6 @@ namespace PAShell
 		private delegate void AsyncCheckESDContentDelegate();
 		private delegate void AsyncCheckESDGraphicDelegate();
 		private delegate void AsyncCheckESDLayoutDelegate();
-		private delegate void OpenNGPEDelegate();
 
 		#endregion
 

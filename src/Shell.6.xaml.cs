@@ -14,48 +14,27 @@ using System.Windows.Markup;
 using System.Windows.Input;
 using System.Windows.Interop;
 
-using Telranix.ContentBrowser.Contract;
-using Telranix.ContentBrowser;
 using Telranix.ContentBrowser.Extension;
 using ContentBroswer.Core;
-using PresentationProfiler;
 using MonetFramework;
 using MonetData;
-using MonetData.Base;
-using MonetData.Const;
-using MonetData.Element;
-using MonetData.BasicGeometry;
 using MonetData.Enum;
 using MonetEngine;
 using MonetEngine.Controller;
-using MonetEngine.Control;
 using PAShell.CommonWindow;
-using PAShell.Feature.ColorPicker;
 using PAShell.Control.ColorUI;
-using PAShell.Common;
 using PAShell.Toolbar;
 using PAShell.Commands;
-using PAShell.Event;
 using PAShell.PASystem;
 using PAShell.Feature.View;
-using MonetEngine.Base;
 using MonetData.ObjectProperty.Base;
 using MonetData.ObjectProperty.ElementProperty;
 using PAShell.Feature.Navigation;
 using PAShell.Feature.Batch;
-using AexReader.Dlms;
-using PAShell.Layout;
 using PAShell.Helper;
-using ShowPanel;
-using PAShell.Feature.Crops;
 using PAShell.Feature.MailMerge;
-using CCE.ESD.ContentManagementSystem;
-using PAShell.ContentServices;
 using System.Windows.Shell;
 using PAShell.Feature.Layer;
-using PAShell.Feature.Menu;
-using PAShell.Feature.Shutterfly;
-using PAShell.Feature.RapidItem;
 using PAShell.Feature.UserExp;
 using MonetData.Struct;
 using WpfPhotoEditor;
@@ -255,7 +234,7 @@ namespace PAShell
 
         private void SetAsDefaultStartProject_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            PAShell.Event.EndPhotoFrameEditing.DoIt();
+            EndPhotoFrameEditing.DoIt();
 
             var filePath = ActiveView.Document.PathName;
             if (!string.IsNullOrEmpty(filePath))

@@ -11,10 +11,10 @@ using System.Windows.Media.Imaging;
 
 using PAShell.Commands;
 using EditCommands = PAShell.Commands.EditCommands;
-using MonetData.ObjectProperty;
 using MonetData.Struct;
 using MonetFramework;
 using MonetData;
+using PropertyStruct = MonetData.ObjectProperty.PropertyStruct;
 using System.ComponentModel;
 using PAShell.Feature.SpecialEffect;
 using PAShell.Feature.UserExp;

@@ -2,11 +2,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 
-using PAShell.Feature.PropertyPanel;
 
 using MonetFramework;
 
 using PAShell.Control.ColorUI;
+using ColorListDataObject = PAShell.Toolbar.ColorListDataObject;
 
 
 namespace PAShell.Control.ColorUI
@@ -20,7 +20,7 @@ namespace PAShell.Control.ColorUI
         {
             InitializeComponent();
 
-            colorList.ItemsSource = ColorProperty.ColorProfileInfos;
+            colorList.ItemsSource = Toolbar.ColorEffectToolbar.ColorProfileInfos;
 
         }
 

@@ -20,7 +20,6 @@ namespace PAShell.Feature.Calendar
 	using PAShell.Control.ColorUI;
 	using WpfPhotoEditor;
 
-    using PAShell.Shared.ProductUI;
 
     /// <summary>
     /// CalendarCellPropertyWindow.xaml 的互動邏輯
@@ -373,7 +372,7 @@ namespace PAShell.Feature.Calendar
             if (s == null || !File.Exists(s))
                 return;
 
-            MonetData.Enum.UserInterface.Language lang = MonetEngine.Controller.UserPreferenceController.Language;
+            MonetData.Enum.UserInterface.Language lang = global::MonetEngine.Controller.UserPreferenceController.Language;
             PhotoEditWindow win = new PhotoEditWindow(PhotoEditorMode.Quick, "PA", lang);
             win.UELogNotify += new RoutedEventHandler(PhotoEditor_UELogNotify);
             win.ImageFilename = s;
