@@ -572,14 +572,6 @@ namespace PAShell.Feature.Browser
             _browserHelper.DisplaySearchAllPane = new CategoryBrowserHelper.DisplaySearchAllPaneCallback(_browserHelper_DisplaySearchAllPane);
             _mainLimitSelection = new LimitListBoxSelection(_listMain, 5);
             _favLimitSelection = new LimitListBoxSelection(_listFavorite, 5);
-
-            _skater = new Skater();
-            _skater.PositionChanged += new Skater.PositionChangedEventHandler(_skater_PositionChanged);
-            _csd = new CursorSpeedDetector();
-            _csd.DetectedElement = _listMain;
-            _csd.OffsetChanged += new EventHandler(_csd_OffsetChanged);
-
-            this.Loaded += new RoutedEventHandler(TemplateBrowser_Loaded);
         }
         #endregion
 
