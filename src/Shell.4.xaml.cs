@@ -15,7 +15,6 @@ using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using Telranix.ContentBrowser.Extension;
-using MonetDatabase = MonetData.Database;
 using Monet_engine = MonetEngine.MonetEngine;
 using MonetEngine;
 using MonetData.ObjectProperty.ElementProperty;

@@ -26,8 +26,6 @@ using PAShell.Toolbar;
 using PAShell.PASystem;
 using ESDImageProcessor;
 using System.Timers;
-using PAShellFrameworkController = MonetFramework.FrameworkController;
-using PAShellFrameworkControllerInterface = MonetFramework.IFrameworkController;
 using MonetFramework;
 using NovaRegister;
 using NovaUpdateService;

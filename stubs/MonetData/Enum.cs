@@ -28,8 +28,8 @@ namespace MonetData.Enum.PrintingConfig
 	public enum EnvelopeInsert { None, Tray1, Tray2, SlotFeed, Top_Left, Top_Right, Center, EnvelopeFlap, EnvelopeBrink, EnvelopeSelfSide }
 	public enum LineUpPaper { None, Left, Center, Right, Line, ColumnAlignment, OddPageOrEvenPage, Y, X, Origin }
 	public enum PaperFedFrom { None, FrontSlot, kTray, kMultiFeeder, kStandbyMultiFeeder, Front, Blow, MainTray, Tray2 }
-	public enum PrinterType { None }
-	public enum XPageWas { None }
+	public enum PrinterType { None, Inkjet, Laser }
+	public enum XPageWas { None, FaceUp, FaceDown }
 }
 
 namespace MonetData.Enum.UserInterface

@@ -5,6 +5,7 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
+using System.Windows.Media.Animation;
 
 namespace PAShell.Feature.Print
 {
@@ -13,6 +14,10 @@ namespace PAShell.Feature.Print
         public PaperFlipWindow(PrinterFeed feed, Flip flip, ImageSource frontImage)
         {
             InitializeComponent();
+            foreach (string key in new[] { "aniFront", "aniFrontNoFlip", "aniTop", "aniTopNoFlip" })
+            {
+                Storyboard.SetTarget(((Storyboard)_preview.FindResource(key)).Children[0], _preview.rt);
+            }
             _preview.Feed = feed;
             _preview.Flip = flip;
             if (frontImage != null)

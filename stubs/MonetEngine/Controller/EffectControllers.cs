@@ -142,6 +142,7 @@ namespace MonetEngine.Controller
 			=> ApplyCustomSpecialEffectData(new CustomSpecialEffect { SpecialFxID = kind, VariantZero = a?.IdentifyID ?? 0, VariantOne = b?.IdentifyID ?? 0, VariantTwo = c?.IdentifyID ?? 0, VariantThree = d?.IdentifyID ?? 0 });
 
 		public bool CanApplyCustomSpecialEffect() => ViewState.Target(_view) is TitleText || ViewState.Target(_view) is ShapeEffect;
+		public void LoadCustomSpecialEffectData(ref CustomSpecialEffect effect) { if (_effect != null) effect = _effect; }
 		public void ApplyCustomSpecialEffectData(CustomSpecialEffect effect)
 		{
 			_effect = effect;
