@@ -58,7 +58,7 @@ namespace MonetEngine.Controller
 		// A sheet holds one item: the stand-in lays out no label sheets.
 		public static void GetRowMax(MonetDocument doc, ref int rows) { rows = 1; }
 		public static void GetColMax(MonetDocument doc, ref int cols) { cols = 1; }
-		public static void GetPrintSettingItemCount(MonetDocument doc, ref int count) { Layout l = Of(doc); count = Math.Max(0, 2 - l.StartRow - l.StartCol + 1); }
+		public static void GetPrintSettingItemCount(MonetDocument doc, ref int count) { Layout l = Of(doc); count = l.StartRow == 1 && l.StartCol == 1 ? 1 : 0; }
 		public static void GetIsLabelDoc(MonetDocument doc, ref bool isLabel) { isLabel = doc != null && doc.DocType == PADocumentType.ToLabel; }
 		public static void GetIsPrintSettingDirty(MonetDocument doc, ref bool dirty) { Saved s = _layouts.GetValue(doc, d => new Saved()); dirty = !s.Current.Same(s.Stored); }
 		public static void DoSavePrintSettings(MonetDocument doc) { Saved s = _layouts.GetValue(doc, d => new Saved()); s.Stored = s.Current.Copy(); }
