@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Windows;
 using System.Windows.Media;
 using MonetData.Enum;
 using MonetData.ObjectProperty.ElementProperty;

@@ -2,7 +2,6 @@
 // the shell applies (on the selected object where its properties hold them) and answers from them; nothing is drawn.
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using System.Windows.Media;
 using MonetData.ObjectProperty.Base;
 using MonetData.ObjectProperty.ElementProperty;

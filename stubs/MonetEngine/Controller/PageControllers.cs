@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using MonetData.Enum;
@@ -91,13 +90,13 @@ namespace MonetEngine.Controller
 			nav.MaxPageNumberToAdd = MaxPages - Pages;
 			return true;
 		}
-		// The engine renders the page here; the stand-in hands back a blank image of the asked size.
+		// The engine renders the page here; the stand-in hands back a blank white image of the asked size.
 		public bool GetPageThumbnail(int index, ref string faceName, ref ImageSource thumbnail, int width, int height)
 		{
 			if (index < 0 || index >= Pages) return false;
 			faceName = (index + 1).ToString();
 			int w = Math.Max(1, width), h = Math.Max(1, height);
-			thumbnail = BitmapSource.Create(w, h, 96, 96, PixelFormats.Bgra32, null, new byte[w * h * 4], w * 4);
+			thumbnail = BitmapSource.Create(w, h, 96, 96, PixelFormats.Bgra32, null, Enumerable.Repeat((byte)255, w * h * 4).ToArray(), w * 4);
 			return true;
 		}
 	}
