@@ -51,6 +51,7 @@ namespace MonetEngine.Controller
 		readonly MonetView _view;
 		public ColorEffectController(MonetView view) { _view = view; }
 
+		// The selected object's colour effect, made when it has none yet.
 		ColorEffect Effect
 		{
 			get
@@ -67,18 +68,18 @@ namespace MonetEngine.Controller
 		}
 		bool Edit() { ViewState.Edited(_view); return true; }
 
-		public bool CanDoColorEffect() => Effect != null;
+		public bool CanDoColorEffect() { object p = ViewState.Target(_view); return p is TitleText || p is ShapeEffect || p is BodyText || p is VectorGraphic; }
 		public void DoSetColorEffect(string id) { ColorEffect e = Effect; if (e != null) { e.ColorEffectID = id; Edit(); } }
 		public bool DoSetFillBackground(bool fill) { ColorEffect e = Effect; if (e == null) return false; e.IsFillBackground = fill; return Edit(); }
-		public bool DoSetReverseColors(bool reverse) => Effect != null && Edit();
-		public bool DoSetColorLightness(int lightness) => Effect != null && Edit();
+		public bool DoSetReverseColors(bool reverse) => CanDoColorEffect() && Edit();
+		public bool DoSetColorLightness(int lightness) => CanDoColorEffect() && Edit();
 	}
 
 	public class CustomizeColorController
 	{
 		readonly MonetView _view;
 		Color _face = Colors.Black, _outline = Colors.Black;
-		List<CustomColorSurfaceDesc> _surfaces;
+		readonly List<CustomColorSurfaceDesc> _surfaces = new List<CustomColorSurfaceDesc>(); // when nothing is selected
 		public CustomizeColorController(MonetView view) { _view = view; }
 
 		ObjectPropertyBase Target => ViewState.Target(_view);
@@ -86,9 +87,8 @@ namespace MonetEngine.Controller
 		{
 			get
 			{
-				if (_surfaces != null) return _surfaces;
 				object p = Target;
-				return (p as TitleText)?.CustomColorSurfaceList ?? (p as ShapeEffect)?.CustomColorSurfaceList ?? (p as BodyText)?.CustomColorSurfaceList ?? (p as VectorGraphic)?.CustomColorSurfaceList ?? (_surfaces = new List<CustomColorSurfaceDesc>());
+				return (p as TitleText)?.CustomColorSurfaceList ?? (p as ShapeEffect)?.CustomColorSurfaceList ?? (p as BodyText)?.CustomColorSurfaceList ?? (p as VectorGraphic)?.CustomColorSurfaceList ?? _surfaces;
 			}
 		}
 		void Edit() => ViewState.Edited(_view);
@@ -128,7 +128,6 @@ namespace MonetEngine.Controller
 	public class CustomizeSpecialEffectController
 	{
 		readonly MonetView _view;
-		CustomSpecialEffect _effect;
 		public CustomizeSpecialEffectController(MonetView view) { _view = view; }
 
 		static List<CustomSpecialEffectVarDesc> Steps(int count) => Enumerable.Range(0, count).Select(i => new CustomSpecialEffectVarDesc { IdentifyID = i }).ToList();
@@ -143,7 +142,6 @@ namespace MonetEngine.Controller
 		public bool CanApplyCustomSpecialEffect() => ViewState.Target(_view) is TitleText || ViewState.Target(_view) is ShapeEffect;
 		public void ApplyCustomSpecialEffectData(CustomSpecialEffect effect)
 		{
-			_effect = effect;
 			object p = ViewState.Target(_view);
 			if (p is TitleText t) t.CustomSpecialEffect = effect; else if (p is ShapeEffect s) s.CustomSpecialEffect = effect; else return;
 			ViewState.Edited(_view);
