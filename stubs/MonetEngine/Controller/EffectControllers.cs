@@ -2,7 +2,6 @@
 // the shell applies (on the selected object where its properties hold them) and answers from them; nothing is drawn.
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using System.Windows.Media;
 using MonetData.ObjectProperty.Base;
 using MonetData.ObjectProperty.ElementProperty;
@@ -52,6 +51,7 @@ namespace MonetEngine.Controller
 		readonly MonetView _view;
 		public ColorEffectController(MonetView view) { _view = view; }
 
+		// The selected object's colour effect, made when it has none yet.
 		ColorEffect Effect
 		{
 			get
@@ -68,18 +68,18 @@ namespace MonetEngine.Controller
 		}
 		bool Edit() { ViewState.Edited(_view); return true; }
 
-		public bool CanDoColorEffect() => Effect != null;
+		public bool CanDoColorEffect() { object p = ViewState.Target(_view); return p is TitleText || p is ShapeEffect || p is BodyText || p is VectorGraphic; }
 		public void DoSetColorEffect(string id) { ColorEffect e = Effect; if (e != null) { e.ColorEffectID = id; Edit(); } }
 		public bool DoSetFillBackground(bool fill) { ColorEffect e = Effect; if (e == null) return false; e.IsFillBackground = fill; return Edit(); }
-		public bool DoSetReverseColors(bool reverse) => Effect != null && Edit();
-		public bool DoSetColorLightness(int lightness) => Effect != null && Edit();
+		public bool DoSetReverseColors(bool reverse) => CanDoColorEffect() && Edit();
+		public bool DoSetColorLightness(int lightness) => CanDoColorEffect() && Edit();
 	}
 
 	public class CustomizeColorController
 	{
 		readonly MonetView _view;
 		Color _face = Colors.Black, _outline = Colors.Black;
-		List<CustomColorSurfaceDesc> _surfaces;
+		readonly List<CustomColorSurfaceDesc> _surfaces = new List<CustomColorSurfaceDesc>(); // when nothing is selected
 		public CustomizeColorController(MonetView view) { _view = view; }
 
 		ObjectPropertyBase Target => ViewState.Target(_view);
@@ -87,9 +87,8 @@ namespace MonetEngine.Controller
 		{
 			get
 			{
-				if (_surfaces != null) return _surfaces;
 				object p = Target;
-				return (p as TitleText)?.CustomColorSurfaceList ?? (p as ShapeEffect)?.CustomColorSurfaceList ?? (p as BodyText)?.CustomColorSurfaceList ?? (p as VectorGraphic)?.CustomColorSurfaceList ?? (_surfaces = new List<CustomColorSurfaceDesc>());
+				return (p as TitleText)?.CustomColorSurfaceList ?? (p as ShapeEffect)?.CustomColorSurfaceList ?? (p as BodyText)?.CustomColorSurfaceList ?? (p as VectorGraphic)?.CustomColorSurfaceList ?? _surfaces;
 			}
 		}
 		void Edit() => ViewState.Edited(_view);
@@ -129,7 +128,6 @@ namespace MonetEngine.Controller
 	public class CustomizeSpecialEffectController
 	{
 		readonly MonetView _view;
-		CustomSpecialEffect _effect;
 		public CustomizeSpecialEffectController(MonetView view) { _view = view; }
 
 		static List<CustomSpecialEffectVarDesc> Steps(int count) => Enumerable.Range(0, count).Select(i => new CustomSpecialEffectVarDesc { IdentifyID = i }).ToList();
@@ -145,7 +143,6 @@ namespace MonetEngine.Controller
 		public void LoadCustomSpecialEffectData(ref CustomSpecialEffect effect) { if (_effect != null) effect = _effect; }
 		public void ApplyCustomSpecialEffectData(CustomSpecialEffect effect)
 		{
-			_effect = effect;
 			object p = ViewState.Target(_view);
 			if (p is TitleText t) t.CustomSpecialEffect = effect; else if (p is ShapeEffect s) s.CustomSpecialEffect = effect; else return;
 			ViewState.Edited(_view);
@@ -156,7 +153,7 @@ namespace MonetEngine.Controller
 		public static void GetCustomSpecialEffectZoomSegments(ref List<CustomSpecialEffectVarDesc> list) { list = Steps(4); }
 		public static void GetCustomSpecialEffectZoomDirections(ref List<CustomSpecialEffectVarDesc> list) { list = Steps(8); }
 		public static void GetCustomSpecialEffectZoomDepths(ref List<CustomSpecialEffectVarDesc> list) { list = Steps(4); }
-		public static void GetCustomSpecialEffectLayerTypes(ref List<CustomSpecialEffectVarDesc> list) { list = Steps(4); }
+		public static void GetCustomSpecialEffectLayerTypes(ref List<CustomSpecialEffectVarDesc> list) { list = Steps(5); }
 		public static void GetCustomSpecialEffectLayers(ref List<CustomSpecialEffectVarDesc> list) { list = Steps(4); }
 		public static void GetCustomSpecialEffectLayerDirections(ref List<CustomSpecialEffectVarDesc> list) { list = Steps(8); }
 		public static void GetCustomSpecialEffectLayerDepths(ref List<CustomSpecialEffectVarDesc> list) { list = Steps(4); }

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using MonetData.Enum;
@@ -56,8 +55,8 @@ namespace MonetEngine.Controller
 		public bool DoToggleLayerLocked(int index) { LayerDesc l = At(index); if (l == null) return false; l.Locked = !l.Locked; return Changed(); }
 		public bool DoToggleLayerPrintable(int index) { LayerDesc l = At(index); if (l == null) return false; l.Printable = !l.Printable; return Changed(); }
 		public bool DoToggleLayerVisible(int index) { LayerDesc l = At(index); if (l == null) return false; l.Visible = !l.Visible; return Changed(); }
+		public bool DoMoveToLayer(int index) => At(index) != null && Changed();
 		// Moving the selection needs a selection and a layer to move it to.
-		public bool DoMoveToLayer(int index) => At(index) != null && ViewState.Any(_view) && Changed();
 		public bool DoMoveSelectionUpOneLayer() => ViewState.Any(_view) && _layers.FindIndex(l => l.IsCurrentLayer) < _layers.Count - 1 && Changed();
 		public bool DoMoveSelectionDownOneLayer() => ViewState.Any(_view) && _layers.FindIndex(l => l.IsCurrentLayer) > 0 && Changed();
 		public bool IsLayersAllHiddenAfterFirstFace() => _hiddenAfterFirstFace;
@@ -91,13 +90,13 @@ namespace MonetEngine.Controller
 			nav.MaxPageNumberToAdd = MaxPages - Pages;
 			return true;
 		}
-		// The engine renders the page here; the stand-in hands back a blank image of the asked size.
+		// The engine renders the page here; the stand-in hands back a blank white image of the asked size.
 		public bool GetPageThumbnail(int index, ref string faceName, ref ImageSource thumbnail, int width, int height)
 		{
 			if (index < 0 || index >= Pages) return false;
 			faceName = (index + 1).ToString();
 			int w = Math.Max(1, width), h = Math.Max(1, height);
-			thumbnail = BitmapSource.Create(w, h, 96, 96, PixelFormats.Bgra32, null, new byte[w * h * 4], w * 4);
+			thumbnail = BitmapSource.Create(w, h, 96, 96, PixelFormats.Bgra32, null, Enumerable.Repeat((byte)255, w * h * 4).ToArray(), w * 4);
 			return true;
 		}
 	}
