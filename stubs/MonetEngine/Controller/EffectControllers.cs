@@ -140,7 +140,12 @@ namespace MonetEngine.Controller
 			=> ApplyCustomSpecialEffectData(new CustomSpecialEffect { SpecialFxID = kind, VariantZero = a?.IdentifyID ?? 0, VariantOne = b?.IdentifyID ?? 0, VariantTwo = c?.IdentifyID ?? 0, VariantThree = d?.IdentifyID ?? 0 });
 
 		public bool CanApplyCustomSpecialEffect() => ViewState.Target(_view) is TitleText || ViewState.Target(_view) is ShapeEffect;
-		public void LoadCustomSpecialEffectData(ref CustomSpecialEffect effect) { if (_effect != null) effect = _effect; }
+		public void LoadCustomSpecialEffectData(ref CustomSpecialEffect effect)
+		{
+			object p = ViewState.Target(_view);
+			CustomSpecialEffect kept = (p as TitleText)?.CustomSpecialEffect ?? (p as ShapeEffect)?.CustomSpecialEffect;
+			if (kept != null) effect = kept;
+		}
 		public void ApplyCustomSpecialEffectData(CustomSpecialEffect effect)
 		{
 			object p = ViewState.Target(_view);
