@@ -12,7 +12,6 @@ namespace PAShell {
     using Telranix.PrintArtist.Windows;
     using Application = System.Windows.Application;
     using Cursors = System.Windows.Input.Cursors;
-    using ESDEnv = ESD.Environment;
     using KeyEventArgs = System.Windows.Input.KeyEventArgs;
     using KeyEventHandler = System.Windows.Input.KeyEventHandler;
     using UserControl = System.Windows.Controls.UserControl;

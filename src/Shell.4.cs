@@ -21,7 +21,6 @@ using PAShell.Toolbar;
 using PAShell.Control;
 using System.Windows.Markup;
 using PAShell.PASystem;
-using ESD;
 using NovaUpdateService;
 using System.Windows.Interop;
 using PAShell.Commands;

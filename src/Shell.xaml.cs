@@ -55,7 +55,7 @@ namespace PAShell
 
         public string tempDestin;
         public string templateImagePath;
-        AutoResetEvent autoEvent = new AutoResetEvent(false);
+        AutoResetEvent autoEvent = new AutoResetEvent(true);
 
         private bool _isDebugMode = false; // If app is started in the debug mode
         private int  nWelcomeScreenActive = Win32.TRUE;
@@ -82,6 +82,7 @@ namespace PAShell
         public Shell(string[] args)
         {
             _commandLines = args;
+            MonetEngine.Controller.PrinterController.GetPrinterSetting(null, ref _printerSetting);
             InitializeComponent();
             BindCommands();
             InitializeMainWindowSize();

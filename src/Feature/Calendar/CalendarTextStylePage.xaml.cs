@@ -47,7 +47,7 @@ namespace PAShell.Feature.Calendar
 
         private void CalendarPropertyWindow_eventDateChanged(CalendarPropertyWindow.CalendarPaneType type, DateTime startDate, DateTime endDate)
         {
-            PopulateFormatList(type);
+            PopulateFormatList(_paneType);
         }
 
         #region class TitleFormat

@@ -25,7 +25,7 @@ namespace PAShell.Feature.Paper
 
 		const int _gridColumn = 4;
 
-		private List<PaperStockInfoItem> _listWholeStockInfoItem;
+		private List<PaperStockInfoItem> _listWholeStockInfoItem = new List<PaperStockInfoItem>();
 
 		private MonetDocument _document;
 
