@@ -10,13 +10,16 @@ namespace MonetData.Enum
 	public enum MailMergeSource { ContactsFromMonet, ClipboardTable, TextFile }
 	public enum MeasurementUnitType { INCHES, milimeters }
 	public enum PADocumentResourceBasedType { LandscapeFullFold, PortraitFullFold, LandscapeHalfFold, PortraitHalfFold }
-	public enum PADocumentSubType { DateCube, FullSheetLabel }
-	public enum PADocumentType { Face, ToCard, BookMark, ToCalendar, ToLabel, NonConvertedMergeDocument, GreetingCard, Card, Flyer, Poster, Banner, Booklet }
+	// None: an ordinary project, not one of the kinds the shell's checks exclude.
+	public enum PADocumentSubType { None, DateCube, FullSheetLabel }
+	// Project: an ordinary project, not one of the kinds the shell's checks exclude.
+	public enum PADocumentType { Project, Face, ToCard, BookMark, ToCalendar, ToLabel, NonConvertedMergeDocument, GreetingCard, Card, Flyer, Poster, Banner, Booklet, Envelope }
 	public enum PaperSizeType { CM, Metric, kLegal, kLetter }
 	public enum PreviewType { ArtworkGridView, SimulatedPrintware, PreviewPageBackground, CalendarDayCell, CalendarProperty }
 	public enum SelectAllType { NONE, SelectAll, SelectItem }
 	public enum SelectionType { None, NO, BodyText, BODY_TEXT, TEXTBODYEDIT, Text, aTitleText, SelectionText, SelectionPhotoFrame, SelectionCalendar, SelectionGraphic, SelectionBackground, SelectionShape, SelectionBorder, SelectionSimpleGraph, SelectionLayeredGroup, aPhotoHolder, aShape, Calendar, CalendarCell, aPhoto, Photo, PhotoFrame, aSimpleGraphicHolder, ThemeGraphic, SimpleGraphic, MultiObjectsSelection, EditableObjectSelection, ObjectSelection, MultipleSelected, OneShape, TwoShape, ThreeShape, SimpleShape, ComplexShapeOpen, ComplexShapeClosed }
-	public enum StartupDialogType { Blank, ContinueWorkingOnLastProject, kTypeSmart, kTypeNoDialog, kTypeDialogBox }
+	// Two choices: open a project at start-up (three names), or show the welcome dialog (two names).
+	public enum StartupDialogType { Blank, ContinueWorkingOnLastProject = Blank, kTypeSmart = Blank, kTypeDialogBox, kTypeNoDialog = kTypeDialogBox }
 	public enum VertAlignment { VertAlignTop, VertAlignMiddle, VertAlignBottom, Top = VertAlignTop, Center = VertAlignMiddle, Bottom = VertAlignBottom }
 }
 

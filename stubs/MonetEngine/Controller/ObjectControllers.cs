@@ -8,7 +8,7 @@ using MonetData.Struct;
 
 namespace MonetEngine.Controller
 {
-	// Edit state one view shares between its controllers: undo/redo depth and hidden objects.
+	// Edit state one view shares between its controllers: undo/redo depth and hidden objects. Every edit makes the view's document dirty.
 	internal class ViewState
 	{
 		static readonly ConditionalWeakTable<object, ViewState> _states = new ConditionalWeakTable<object, ViewState>();
@@ -26,7 +26,7 @@ namespace MonetEngine.Controller
 		public static bool Any(MonetView view) => Selection(view).Count > 0;
 		public static bool Many(MonetView view) => Selection(view).Count > 1;
 		// Records one undoable change; a new change drops what could be redone.
-		public static void Edited(object view) { ViewState s = Of(view); s.Undo++; s.Redo = 0; }
+		public static void Edited(object view) { ViewState s = Of(view); s.Undo++; s.Redo = 0; (view as MonetView)?.Document.MakeDirty(); }
 	}
 
 	public class ObjectController

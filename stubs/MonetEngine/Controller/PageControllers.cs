@@ -68,21 +68,21 @@ namespace MonetEngine.Controller
 	{
 		const int MaxPages = 100;
 		readonly MonetView _view;
-		int _pages = -1, _cursor;
+		int _cursor;
 		public FaceNavigationController(MonetView view) { _view = view; }
 
-		// The page count starts as the document's and then follows the inserts and deletes made here.
-		int Pages => _pages >= 0 ? _pages : (_pages = Math.Max(1, _view?.Document?.CanvasCount ?? 1));
+		// The document's page count, which the inserts and deletes made here change.
+		int Pages { get => _view.Document.CanvasCount; set => _view.Document.CanvasCount = value; }
 
 		public bool GetPageCount(ref int count) { count = Pages; return true; }
-		public bool GetCursorPosition(ref int position) { position = _cursor; return true; }
+		public bool GetCursorPosition(ref int position) { position = _cursor = Math.Min(_cursor, Pages - 1); return true; } // a revert can drop pages
 		public void SetCursorPosition(int position) { if (position >= 0 && position < Pages) _cursor = position; }
 		public void DoNavGotoPage(int page) => SetCursorPosition(page);
 		public bool CanAddCanvas() => Pages < MaxPages;
 		public bool CanDeleteCanvas() => Pages > 1;
-		public void DoInsertBlankPage() { if (CanAddCanvas()) { _pages = Pages + 1; _cursor++; ViewState.Edited(_view); } }
+		public void DoInsertBlankPage() { if (CanAddCanvas()) { Pages++; _cursor++; ViewState.Edited(_view); } }
 		public void DoDuplicateCurrentPage() => DoInsertBlankPage();
-		public void DoDeleteCurrentPage() { if (CanDeleteCanvas()) { _pages = Pages - 1; _cursor = Math.Min(_cursor, _pages - 1); ViewState.Edited(_view); } }
+		public void DoDeleteCurrentPage() { if (CanDeleteCanvas()) { Pages--; _cursor = Math.Min(_cursor, Pages - 1); ViewState.Edited(_view); } }
 		public bool GetNavigationData(FaceNavigation nav)
 		{
 			nav.PageInfoList = Enumerable.Range(0, Pages).Select(i => new NavigationPageInfo { Position = i }).ToList();
