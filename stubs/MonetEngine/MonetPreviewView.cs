@@ -11,13 +11,11 @@ namespace MonetEngine
 	public class MonetPreviewView : FrameworkElement
 	{
 		private readonly MonetView _view;
-		private readonly PreviewType _type;
-		private Color _workspaceStart, _workspaceEnd;
 
+		// The preview type says what the engine would draw; the stand-in draws nothing.
 		private MonetPreviewView(MonetDocument document, PreviewType type)
 		{
 			_view = new MonetView(document);
-			_type = type;
 		}
 
 		public static MonetPreviewView CreatePreview(MonetDocument document, PreviewType type)
@@ -31,11 +29,9 @@ namespace MonetEngine
 		public ColorEffectController ColorEffectController => _view.ColorEffectController;
 		public DimensionsController DimensionsController => _view.DimensionsController;
 
-		// Kept only: the stand-in draws no workspace.
+		// The stand-in draws no workspace.
 		public void SetWorkspaceRadialGradient(Color start, Color end)
 		{
-			_workspaceStart = start;
-			_workspaceEnd = end;
 		}
 
 		// The calendar changes stay in the preview's controller: the stand-in has no document model to write them into.
@@ -44,21 +40,21 @@ namespace MonetEngine
 		}
 	}
 
-	// Pages through the document's pages; printing and drawing them is not done.
+	// Pages through the printed sheets; printing and drawing them is not done.
 	public class MonetPrintPreview : FrameworkElement
 	{
 		private MonetView _view;
 		private int _page;
-		private Color _workspaceStart, _workspaceEnd;
 
 		public MonetPrintPreview(MonetView view)
 		{
 			_view = view;
 		}
 
+		// The sheets the print would take (PrinterController.SheetCount).
 		public int GetPageCount()
 		{
-			return _view == null ? 0 : _view.Document.CanvasCount;
+			return _view == null ? 0 : PrinterController.SheetCount(_view.Document);
 		}
 
 		public bool CanNextPage()
@@ -95,11 +91,9 @@ namespace MonetEngine
 			_page = 0;
 		}
 
-		// Kept only: the stand-in draws no workspace.
+		// The stand-in draws no workspace.
 		public void SetWorkspaceRadialGradient(Color start, Color end)
 		{
-			_workspaceStart = start;
-			_workspaceEnd = end;
 		}
 	}
 }

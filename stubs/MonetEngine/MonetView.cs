@@ -67,6 +67,10 @@ namespace MonetEngine
 			ContextMenuService.SetIsEnabled(this, false);
 		}
 
+		internal void RaiseDuplexPrintingAnimation(DuplexAnimationInfo info) => DuplexPrintingAnimation?.Invoke(info);
+
+		internal void RaiseEnvelopePrintingAnimation(EnvelopeAnimationInfo info) => EnvelopePrintingAnimation?.Invoke(info);
+
 		public static MonetView CreateView(MonetDocument document, bool raiseViewCreatedEvent)
 		{
 			MonetView view = new MonetView(document);

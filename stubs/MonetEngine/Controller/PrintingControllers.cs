@@ -1,5 +1,6 @@
 // Stand-in for the engine's printing controllers: it keeps each document's print settings and each printer's
-// settings and wizard answers, and answers from them; nothing is ever printed.
+// settings and wizard answers, and answers from them; nothing is ever printed, but printing raises the view's
+// envelope and two-sided animations as the engine does.
 using System;
 using System.Collections.Generic;
 using System.Drawing.Printing;
@@ -28,6 +29,15 @@ namespace MonetEngine.Controller
 		static readonly PrintDialogSetting _dialog = new PrintDialogSetting { FromPage = 1, ToPage = 1 };
 
 		static Layout Of(MonetDocument doc) => _layouts.GetValue(doc, d => new Saved()).Current;
+		// The printer last set, else the system's default printer.
+		static string CurrentPrinter => _lastPrinter ?? new PrinterSettings().PrinterName;
+		// Sheets printed: one a page when fitted, else as many letter sheets (in the chosen orientation) as the printed size covers.
+		internal static int SheetCount(MonetDocument doc)
+		{
+			Layout l = Of(doc);
+			double width = DesignWidth * l.Zoom / 100, height = DesignHeight * l.Zoom / 100, sheetWidth = l.Orientation ? DesignWidth : DesignHeight, sheetHeight = l.Orientation ? DesignHeight : DesignWidth;
+			return doc.CanvasCount * (l.FitPage ? 1 : Math.Max(1, (int)Math.Ceiling(width / sheetWidth - 1e-9) * (int)Math.Ceiling(height / sheetHeight - 1e-9)));
+		}
 
 		public static void GetPrintSettingWidth(MonetDocument doc, ref double width) { width = DesignWidth * Of(doc).Zoom / 100; }
 		public static void GetPrintSettingHeight(MonetDocument doc, ref double height) { height = DesignHeight * Of(doc).Zoom / 100; }
@@ -70,10 +80,10 @@ namespace MonetEngine.Controller
 			printers = new List<string>();
 			foreach (string name in PrinterSettings.InstalledPrinters) printers.Add(name);
 		}
-		// No name means the printer last set, else the system's default printer.
+		// No name means the current printer.
 		public static void GetPrinterSetting(string name, ref PrinterSetting setting)
 		{
-			name = name ?? _lastPrinter ?? new PrinterSettings().PrinterName;
+			name = name ?? CurrentPrinter;
 			if (!_printers.TryGetValue(name ?? "", out PrinterSetting kept)) _printers[name ?? ""] = kept = new PrinterSetting { PrinterName = name, Copies = 1 };
 			setting = kept;
 		}
@@ -93,12 +103,28 @@ namespace MonetEngine.Controller
 		// The driver's own properties dialog is not shown; nothing changes.
 		public static bool PopupPrinterPropertiesUI(IntPtr owner, ref PrinterSetting setting) => false;
 		public static bool GetPaperSizeMismatchMessage(MonetDocument doc, PrinterSetting setting, ref string message) => false;
-		public static int GetPrintPageCount(MonetView view, PrinterSetting setting) { int pages = 1; view?.FaceNavigationController.GetPageCount(ref pages); return pages; }
-		public static bool NeedToConfigEnvelopPrint(MonetView view, ref string message) => false;
+		public static int GetPrintPageCount(MonetView view, PrinterSetting setting) => view == null ? 1 : SheetCount(view.Document);
+		// An envelope document needs the envelope wizard until its answers are kept for the current printer.
+		public static bool NeedToConfigEnvelopPrint(MonetView view, ref string message)
+			=> view != null && view.Document.DocType == PADocumentType.Envelope && !EnvelopePrintingController.GetEnvelopeConfigured(CurrentPrinter);
 		public static bool NeedToConfigDuplexPrint(MonetView view, PrinterSetting setting, ref string message)
 			=> GetPrintPageCount(view, setting) > 1 && !DuplexPrintingController.GetDuplexPrinterConfigured(setting?.PrinterName);
-		// Printing renders the pages for the printer: the stand-in prints nothing.
-		public static void DoPrint(MonetView view, PrinterSetting setting, PrintDialogSetting dialogSetting) { }
+		// Printing renders the pages for the printer: the stand-in prints nothing. As the engine does, it first shows how to
+		// feed an envelope, then, on a printer the duplex wizard configured, how to turn the sheets before the second side
+		// when more than one sheet is printed; it stops when the handler says not to continue.
+		public static void DoPrint(MonetView view, PrinterSetting setting, PrintDialogSetting dialogSetting)
+		{
+			if (view == null) return;
+			if (view.Document.DocType == PADocumentType.Envelope)
+			{
+				EnvelopeAnimationInfo envelope = new EnvelopeAnimationInfo { PrinterName = setting?.PrinterName };
+				view.RaiseEnvelopePrintingAnimation(envelope);
+				if (!envelope.bReturnContinue) return;
+			}
+			int sheets = dialogSetting != null && dialogSetting.FromPage >= 1 && dialogSetting.ToPage >= dialogSetting.FromPage ? dialogSetting.ToPage - dialogSetting.FromPage + 1 : SheetCount(view.Document);
+			if (sheets > 1 && DuplexPrintingController.GetDuplexPrinterConfigured(setting?.PrinterName))
+				view.RaiseDuplexPrintingAnimation(new DuplexAnimationInfo { SceneType = DuplexPrintingController.Scene(setting?.PrinterName) });
+		}
 	}
 
 	public static class DuplexPrintingController
@@ -119,6 +145,16 @@ namespace MonetEngine.Controller
 		public static void SetDuplexPrintArrowsPrinted(string printer, ArrowsPrinted value) { Of(printer).Arrows = value; }
 		public static bool GetDuplexPrinterConfigured(string printer) => Of(printer).Configured;
 		public static void SetDuplexPrinterConfigured(string printer, bool value) { Of(printer).Configured = value; }
+		// The animation the answers give: the tray gives the feed (tray 2 from the front, the main tray from the top),
+		// the arrows on the test page the flip (top to top none, bottom to top horizontal, top to bottom vertical, bottom to bottom both).
+		internal static AnimationSceneType Scene(string printer)
+		{
+			Answers a = Of(printer);
+			AnimationSceneType[] scenes = a.FedFrom == PaperFedFrom.Tray2
+				? new[] { AnimationSceneType.FeedSideFlipNone, AnimationSceneType.FlipHorizontal, AnimationSceneType.FlipVertical, AnimationSceneType.FeedSideFlipBothSides }
+				: new[] { AnimationSceneType.TopFeedFlipNone, AnimationSceneType.TopFeedFlipHorizontal, AnimationSceneType.TopFeedFlipVertical, AnimationSceneType.TopFeedFlipBothSides };
+			return scenes[Math.Max(0, (int)a.Arrows - 1)];
+		}
 		// The test page would be printed: the stand-in prints nothing.
 		public static void PrintXPageAndArrowPage(string printer) { }
 	}
