@@ -1,6 +1,5 @@
 // Stand-in for the document engine's template analyser (MonetEngine); a plain stand-in, not the engine: it reads no template format.
 using System.Collections.Generic;
-using System.IO;
 using System.Windows;
 
 namespace MonetEngine
@@ -16,20 +15,17 @@ namespace MonetEngine
 		bool GetIsPortraitLayout(ref bool isPortrait);
 	}
 
-	// Opens a file that exists and keeps its path; the native format is the engine's, so every query answers false.
+	// The native format is the engine's: Open reports that it cannot read the file, so the caller reports it as
+	// not analysed, and every query answers false.
 	public class NativeTemplateAnalyser : ITemplateAnalyser
 	{
-		private string _path;
-
 		public bool Open(string path)
 		{
-			_path = File.Exists(path) ? path : null;
-			return _path != null;
+			return false;
 		}
 
 		public bool Close()
 		{
-			_path = null;
 			return true;
 		}
 

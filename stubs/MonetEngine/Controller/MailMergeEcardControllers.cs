@@ -1,7 +1,10 @@
 // Stand-in for the engine's mail-merge and e-card controllers: it keeps the merge fields, data source and
 // e-card choices the shell sets and answers from them; no merged document or movie is rendered.
+// The address-book source is the address book's own contacts (Telranix.AddressBook.AddressBookCore.GetAllData:
+// the XML file that HKCU\Software\AddressBook\DataFile names); its fields are that table's columns.
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using MonetData.Enum;
@@ -14,8 +17,10 @@ namespace MonetEngine.Controller
 	{
 		static string _sourceFile = "";
 		static MailMergeSource _mode;
-		// The fields the address book offers for merging.
-		static readonly List<string> _addressBookFields = new List<string> { "First Name", "Last Name", "Company", "Address", "City", "State", "Zip", "Country", "Phone", "Email" };
+		// The fields the address book offers for merging: its contacts' columns, or these when it has no contacts file.
+		static readonly List<string> _addressBookFields = new List<string> { "FirstName", "LastName", "EmailAddress" };
+		static DataTable Contacts() => Telranix.AddressBook.AddressBookCore.GetAllData();
+		static List<string> AddressBookFields(DataTable contacts) => contacts?.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList() ?? new List<string>(_addressBookFields);
 		readonly MonetView _view;
 		readonly List<MailMergeTag> _tags = new List<MailMergeTag>();
 		public MailMergeController(MonetView view) { _view = view; }
@@ -24,8 +29,8 @@ namespace MonetEngine.Controller
 		public static void SetSourceTextFileName(string path) { _sourceFile = path ?? ""; }
 		public static MailMergeSource GetDataSourceMode() => _mode;
 		public static void SetDataSourceMode(MailMergeSource mode) { _mode = mode; }
-		public static List<string> GetAddressBookFieldNames() => new List<string>(_addressBookFields);
-		public static void MapAddressBookFieldID(ref List<MailMergeTag> tags) { foreach (MailMergeTag t in tags) t.FieldID = _addressBookFields.IndexOf(t.TagName); }
+		public static List<string> GetAddressBookFieldNames() => AddressBookFields(Contacts());
+		public static void MapAddressBookFieldID(ref List<MailMergeTag> tags) { List<string> fields = GetAddressBookFieldNames(); foreach (MailMergeTag t in tags) t.FieldID = fields.IndexOf(t.TagName); }
 
 		// Text files and clipboard tables hold one record a line, fields split by tabs (or commas), the field names first.
 		static List<List<string>> Rows(IEnumerable<string> lines) => lines.Where(l => l.Trim().Length > 0).Select(l => l.Split(l.Contains('\t') ? '\t' : ',').Select(f => f.Trim()).ToList()).ToList();
@@ -33,16 +38,22 @@ namespace MonetEngine.Controller
 		static List<List<string>> ClipboardRows() => Rows((System.Windows.Clipboard.ContainsText() ? System.Windows.Clipboard.GetText() : "").Split('\n'));
 		public static List<string> GetFieldNamesFromFile() => FileRows().FirstOrDefault() ?? new List<string>();
 		public static List<string> GetFieldNamesFromClipBoard() => ClipboardRows().FirstOrDefault() ?? new List<string>();
-		// Text-file records come with their header line; clipboard records without it. The address book gives none here.
+		// Text-file records come with their header line; clipboard and address-book records without it.
 		public static List<List<string>> GetRecordsFromDataSource2(MailMergeSource source, List<MailMergeTag> tags)
-			=> source == MailMergeSource.TextFile ? FileRows() : source == MailMergeSource.ClipboardTable ? ClipboardRows().Skip(1).ToList() : new List<List<string>>();
+			=> source == MailMergeSource.TextFile ? FileRows() : source == MailMergeSource.ClipboardTable ? ClipboardRows().Skip(1).ToList() : ContactRows();
+		static List<List<string>> ContactRows()
+		{
+			DataTable contacts = Contacts();
+			return contacts == null ? new List<List<string>>() : contacts.Rows.Cast<DataRow>().Select(r => r.ItemArray.Select(v => v?.ToString() ?? "").ToList()).ToList();
+		}
 		public static string ReplaceTag(string tagName, string fieldName, string siteText) => string.IsNullOrEmpty(siteText) ? fieldName : siteText.Replace(tagName, fieldName);
 
 		public bool CanInsertMailMergeField() { object p = ViewState.Target(_view); return p is TitleText || p is BodyText; }
 		public void InsertMailMergeFields(List<string> names)
 		{
 			if (!CanInsertMailMergeField() || names == null || names.Count == 0) return;
-			foreach (string n in names) _tags.Add(new MailMergeTag(-1, n) { SiteText = n });
+			// A tag's field id is the place of its name among the view's tag names, so it maps to that column of the source.
+			foreach (string n in names) _tags.Add(new MailMergeTag(_tags.Select(t => t.TagName).Distinct().TakeWhile(t => t != n).Count(), n) { SiteText = n });
 			ViewState.Edited(_view);
 		}
 		public bool CanDoMailMerge() => _tags.Count > 0;
@@ -71,15 +82,14 @@ namespace MonetEngine.Controller
 		public void SetMovieTiming(EcardData.MovieTimingEnum timing) { _data.MovieTiming = timing; IsMediaObsolete = true; }
 		public void SetFaceSoundFile(int face, string path) { if (face >= 0 && face < _data.EcardFaceDataList.Count) { _data.EcardFaceDataList[face].SoundName = path; IsMediaObsolete = true; } }
 		public void SetBackgoundSoundFile(string path) { _data.EcardBackgoundMusicName = path; IsMediaObsolete = true; }
-		// Making the movie renders the pages: the stand-in renders nothing and leaves an empty placeholder file.
+		// Making the movie renders the pages: the stand-in renders nothing, so the movie name stays empty.
 		public void UpdateMovie()
 		{
-			if (_data.AVIFileName == null || !File.Exists(_data.AVIFileName)) { _data.AVIFileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".avi"); File.WriteAllBytes(_data.AVIFileName, new byte[0]); }
+			_data.AVIFileName = string.Empty;
 			IsMediaObsolete = false;
 		}
 		public void Uninitialize()
 		{
-			if (_data.AVIFileName != null && File.Exists(_data.AVIFileName)) File.Delete(_data.AVIFileName);
 			_data = new EcardData();
 			IsMediaObsolete = true;
 		}
