@@ -189,6 +189,10 @@ namespace PAShell.Feature.Email
         // re-set this._mediaElement's source file from a temporary copy of the movie
         private void ResetMediaElement(string aviPath)
         {
+            if (!File.Exists(aviPath))
+            {
+                return;
+            }
             string tempWmvFile = System.IO.Path.GetTempFileName();
             tempWmvFile += ".avi";
             File.Copy(aviPath, tempWmvFile, true);
