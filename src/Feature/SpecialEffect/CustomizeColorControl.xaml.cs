@@ -290,7 +290,7 @@ namespace PAShell.Feature.SpecialEffect
         {
             if (IsLoaded)
             {
-                bool newReverse = false;
+                bool newReverse = !Reverse;
                 if (_thePreview.ColorEffectController.DoSetReverseColors(newReverse))
                 {
                     Reverse = newReverse;
