@@ -105,16 +105,21 @@ namespace Telranix.ContentBrowser.Extension
             }
         }
 
-        /// <summary>The category of this tree whose Path is the given one (ignoring case), or null.</summary>
+        /// <summary>The category of this tree whose Path is the given one (ignoring case); else the one whose path
+        /// relative to this root ends the given path (the longest such), as when the tree was read from a copy in
+        /// another folder; else null.</summary>
         public CategoryItem GetCategoryItem(string path)
         {
-            if (string.Equals(Path, path, StringComparison.OrdinalIgnoreCase)) return this;
-            foreach (DiskCategoryItem child in CategoryChildren)
-            {
-                CategoryItem found = child.GetCategoryItem(path);
-                if (found != null) return found;
-            }
-            return null;
+            List<DiskCategoryItem> all = Descendants().ToList();
+            return all.FirstOrDefault(c => string.Equals(c.Path, path, StringComparison.OrdinalIgnoreCase))
+                ?? all.Where(c => c.Path.StartsWith(Path + "\\", StringComparison.OrdinalIgnoreCase)
+                                  && path?.EndsWith(c.Path.Substring(Path.Length), StringComparison.OrdinalIgnoreCase) == true)
+                      .OrderByDescending(c => c.Path.Length).FirstOrDefault();
+        }
+
+        IEnumerable<DiskCategoryItem> Descendants()
+        {
+            return new[] { this }.Concat(CategoryChildren.OfType<DiskCategoryItem>().SelectMany(c => c.Descendants()));
         }
 
         /// <summary>Builds the word index of item names and keywords on a worker thread.</summary>

@@ -260,7 +260,8 @@ namespace ESDImageProcessor
             finally { File.Delete(temp); }
         }
 
-        /// <summary>Copies thumbnails missing from the user-folder trees from the application folder.</summary>
+        /// <summary>Copies thumbnails missing from the user-folder trees from the application folder, replacing any
+        /// that the thumbnail worker fetched meanwhile.</summary>
         public static void CopyThumbnailCache()
         {
             if (string.IsNullOrEmpty(ESDImgProcessor.appFolder)) return;
@@ -269,7 +270,7 @@ namespace ESDImageProcessor
                 string source = Path.Combine(ESDImgProcessor.appFolder, ESDImgProcessor.Relative(thumb));
                 if (!File.Exists(source)) continue;
                 Directory.CreateDirectory(Path.GetDirectoryName(thumb));
-                File.Copy(source, thumb);
+                File.Copy(source, thumb, true);
             }
         }
 
