@@ -112,7 +112,7 @@ namespace Telranix.ContentBrowser.Extension
         {
             List<DiskCategoryItem> all = Descendants().ToList();
             return all.FirstOrDefault(c => string.Equals(c.Path, path, StringComparison.OrdinalIgnoreCase))
-                ?? all.Where(c => c.Path.StartsWith(Path + "\\", StringComparison.OrdinalIgnoreCase)
+                ?? all.Where(c => c.Path.StartsWith(Path + System.IO.Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase)
                                   && path?.EndsWith(c.Path.Substring(Path.Length), StringComparison.OrdinalIgnoreCase) == true)
                       .OrderByDescending(c => c.Path.Length).FirstOrDefault();
         }
