@@ -200,7 +200,6 @@ namespace PAShell.Feature.Browser
         {
             if (!CanDragDrop(e))
             {
-                e.Handled = true;
                 return;
             }
             if (IsFavoriteView)
