@@ -5,7 +5,11 @@ namespace MonetData.Enum
 	public enum BodyTextLinkEventType { ShowTextLinkDialog, UnLink, GoPrevLink, GoNextLink }
 	// 1-3 are the cell patterns that the calendar dialog picks by list index.
 	public enum CalendarBackgroundPattern { Solid = 0, SolidHeaderText = 4, TwoColorHeaderText }
-	public enum CalendarSubType { Daily, Weekly, Monthly, DailyPlanner, MonthlyCalendar, WeekelyPlanner, YearlyCalendar, Day, Month, Week, Year, GridYearly, GridWeekly, GridMonthly, WeekCalendarWeekDay, CalendarDay, WeekCalendarSaturday, WeekCalendarSunday, DayCalendar, MonthCalendar, WeeklyCalendar }
+	// One value per calendar kind: the shell inserts Daily/Weekly/Monthly, the date dialog reads Day/Week/Month, the properties
+	// dialog DayCalendar/WeeklyCalendar/MonthCalendar and the date presets the planner names. The rest name cell kinds.
+	public enum CalendarSubType { Daily, Weekly, Monthly, YearlyCalendar, GridYearly, WeekCalendarWeekDay, CalendarDay, WeekCalendarSaturday, WeekCalendarSunday,
+		Day = Daily, DayCalendar = Daily, DailyPlanner = Daily, Week = Weekly, WeeklyCalendar = Weekly, WeekelyPlanner = Weekly, GridWeekly = Weekly,
+		Month = Monthly, MonthCalendar = Monthly, MonthlyCalendar = Monthly, GridMonthly = Monthly, Year = YearlyCalendar }
 	public enum HorzAlignment { HorzAlignFlush, HorzAlignCenter, HorzAlignRight, HorzAlignLetterJustified, HorzAlignWordJustified }
 	public enum MailMergeSource { ContactsFromMonet, ClipboardTable, TextFile }
 	public enum MeasurementUnitType { INCHES, milimeters }
@@ -14,8 +18,17 @@ namespace MonetData.Enum
 	public enum PADocumentType { Face, ToCard, BookMark, ToCalendar, ToLabel, NonConvertedMergeDocument, GreetingCard, Card, Flyer, Poster, Banner, Booklet }
 	public enum PaperSizeType { CM, Metric, kLegal, kLetter }
 	public enum PreviewType { ArtworkGridView, SimulatedPrintware, PreviewPageBackground, CalendarDayCell, CalendarProperty }
-	public enum SelectAllType { NONE, SelectAll, SelectItem }
-	public enum SelectionType { None, NO, BodyText, BODY_TEXT, TEXTBODYEDIT, Text, aTitleText, SelectionText, SelectionPhotoFrame, SelectionCalendar, SelectionGraphic, SelectionBackground, SelectionShape, SelectionBorder, SelectionSimpleGraph, SelectionLayeredGroup, aPhotoHolder, aShape, Calendar, CalendarCell, aPhoto, Photo, PhotoFrame, aSimpleGraphicHolder, ThemeGraphic, SimpleGraphic, MultiObjectsSelection, EditableObjectSelection, ObjectSelection, MultipleSelected, OneShape, TwoShape, ThreeShape, SimpleShape, ComplexShapeOpen, ComplexShapeClosed }
+	// Select All is asked for with and without a parameter: NONE and SelectAll name the same choice.
+	public enum SelectAllType { SelectAll, SelectItem, NONE = SelectAll }
+	// One value per kind of selection, whatever name a caller tests it by (the toolbar switch, the commands, the double-click switch):
+	// nothing; body text; body text being edited; title text; line, rectangle or circle; library shape; graphic; background; border;
+	// photo frame; calendar; group; several objects. The others name selections the stand-in never makes.
+	public enum SelectionType { None, BodyText, TEXTBODYEDIT, aTitleText, aShape, aSimpleGraphicHolder, aPhoto, ThemeGraphic, SimpleGraphic, aPhotoHolder,
+		Calendar, SelectionLayeredGroup, MultipleSelected, CalendarCell, EditableObjectSelection, ObjectSelection, OneShape, TwoShape, ThreeShape,
+		NO = None, BODY_TEXT = BodyText, Text = BodyText, SelectionText = aTitleText, ComplexShapeClosed = aTitleText,
+		SelectionShape = aShape, SimpleShape = aShape, SelectionSimpleGraph = aSimpleGraphicHolder, ComplexShapeOpen = aSimpleGraphicHolder,
+		SelectionGraphic = aPhoto, Photo = aPhoto, SelectionBackground = ThemeGraphic, SelectionBorder = SimpleGraphic,
+		SelectionPhotoFrame = aPhotoHolder, PhotoFrame = aPhotoHolder, SelectionCalendar = Calendar, MultiObjectsSelection = MultipleSelected }
 	public enum StartupDialogType { Blank, ContinueWorkingOnLastProject, kTypeSmart, kTypeNoDialog, kTypeDialogBox }
 	public enum VertAlignment { VertAlignTop, VertAlignMiddle, VertAlignBottom, Top = VertAlignTop, Center = VertAlignMiddle, Bottom = VertAlignBottom }
 }

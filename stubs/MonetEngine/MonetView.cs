@@ -1,12 +1,19 @@
 // Stand-in for the document engine's editing view (MonetEngine.MonetView); a plain stand-in, not the engine.
-// A real WPF element that draws nothing; it owns its controllers and raises the view events.
+// A real WPF element that draws nothing; it owns its controllers, keeps the objects inserted into it (with what the
+// insert call was given) and a selection, and raises the view events the engine raises.
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using MonetData.Enum;
 using MonetData.ObjectProperty.Base;
+using MonetData.ObjectProperty.ElementProperty;
 using MonetData.Struct;
 using MonetEngine.Controller;
 using MonetFramework;
@@ -56,15 +63,33 @@ namespace MonetEngine
 		public event MonetViewLButtonDownEventHandler LButtonDown;
 		public event DisplayBufferUpdatedHandler DisplayBufferUpdated;
 
-		private Color _workspaceStart, _workspaceEnd;
+		// One object on the page: its ID and kind, its properties, the picture file it shows (a photo, a frame's photo),
+		// a calendar's current cell and a group's objects.
+		internal class Item
+		{
+			public SelectedObject Object;
+			public ObjectPropertyBase Prop;
+			public string File;
+			public MonetCalendarCell Cell;
+			public List<Item> Members;
+		}
+
+		// Bottom first: the last shown object is the top one.
+		private readonly List<Item> _items = new List<Item>();
+		private List<Item> _selection = new List<Item>();
+		private int _count;
+		private bool _cellSelected;
+
+		// Library items can be dropped on the view.
+		static MonetView()
+		{
+			AllowDropProperty.OverrideMetadata(typeof(MonetView), new FrameworkPropertyMetadata(true));
+		}
 
 		internal MonetView(MonetDocument document)
 		{
 			Document = document;
 			IsRawViewCreated = true;
-			// The right-click menu belongs to the registered context-menu manager; the stand-in keeps an empty, disabled one.
-			ContextMenu = new ContextMenu();
-			ContextMenuService.SetIsEnabled(this, false);
 		}
 
 		public static MonetView CreateView(MonetDocument document, bool raiseViewCreatedEvent)
@@ -82,20 +107,125 @@ namespace MonetEngine
 
 		public ScrollViewer ScrollOwner { get; set; }
 
-		// The stand-in view holds no objects, so nothing is ever selected.
+		// Several objects, a body text being edited, or the one selected object's kind.
 		public SelectionType SelectionType
 		{
-			get { return SelectionType.None; }
+			get { return _selection.Count > 1 ? SelectionType.MultipleSelected : _selection.Count == 0 ? SelectionType.None : BodyTextEditing ? SelectionType.TEXTBODYEDIT : _selection[0].Object.Type; }
 		}
 
 		public List<SelectedObject> GetSelection()
 		{
-			return new List<SelectedObject>();
+			return _selection.Select(i => i.Object).ToList();
 		}
 
 		public ObjectPropertyBase GetObjectProp(string id)
 		{
-			return null;
+			return _items.FirstOrDefault(i => i.Object.ID == id)?.Prop;
+		}
+
+		internal List<Item> Items => _items;
+		internal List<Item> Selected => new List<Item>(_selection);
+		internal IEnumerable<Item> Shown => _items.Where(i => !ViewState.Of(this).Hidden.Contains(i.Object.ID));
+		internal bool BodyTextEditing { get; set; }
+
+		// The selected calendar's current cell, once a click on the selected calendar has picked it.
+		internal MonetCalendarCell SelectedCell
+		{
+			get { return _cellSelected && _selection.Count == 1 ? _selection[0].Cell : null; }
+			set { _cellSelected = value != null; }
+		}
+
+		// The new object becomes the selection, as the engine does.
+		internal Item Add(SelectionType type, ObjectPropertyBase prop, string file = null, int at = -1)
+		{
+			Item item = new Item { Object = new SelectedObject { ID = prop.GetType().Name + " " + ++_count, Type = type }, Prop = prop, File = file };
+			_items.Insert(at < 0 ? _items.Count : at, item);
+			Select(new[] { item });
+			ViewState.Edited(this);
+			return item;
+		}
+
+		// Copies (pasted or duplicated objects) are added as new objects and selected together.
+		internal void AddCopies(IEnumerable<Item> items)
+		{
+			List<Item> copies = items.Select(i => Copy(i)).ToList();
+			foreach (Item i in copies)
+				i.Object.ID = i.Prop.GetType().Name + " " + ++_count;
+			_items.AddRange(copies);
+			Select(copies);
+			ViewState.Edited(this);
+		}
+
+		internal static Item Copy(Item i)
+		{
+			return new Item { Object = new SelectedObject { ID = i.Object.ID, Type = i.Object.Type }, Prop = (ObjectPropertyBase)Copy((object)i.Prop), File = i.File,
+				Cell = (MonetCalendarCell)Copy((object)i.Cell), Members = i.Members?.Select(m => Copy(m)).ToList() };
+		}
+
+		// A copy of the kept properties, nested ones included.
+		private static object Copy(object o)
+		{
+			if (o == null || o is string || o.GetType().IsValueType)
+				return o;
+			object copy = Activator.CreateInstance(o.GetType());
+			if (o is IList list)
+				foreach (object e in list)
+					((IList)copy).Add(Copy(e));
+			else
+				foreach (PropertyInfo p in o.GetType().GetProperties().Where(p => p.CanWrite && p.GetIndexParameters().Length == 0))
+					p.SetValue(copy, Copy(p.GetValue(o)));
+			return copy;
+		}
+
+		internal void Remove(IEnumerable<Item> items)
+		{
+			List<Item> gone = items.ToList();
+			if (gone.Count == 0)
+				return;
+			_items.RemoveAll(gone.Contains);
+			Select(_selection.Except(gone));
+			ViewState.Edited(this);
+		}
+
+		// Sets the selection and raises what the engine raises for it.
+		internal void Select(IEnumerable<Item> items)
+		{
+			_selection = items.ToList();
+			_cellSelected = false;
+			BodyTextEditing = false;
+			if (_selection.Count == 0)
+				ObjectSelectionCleared?.Invoke();
+			else if (_selection.Count == 1)
+				ObjectSelected?.Invoke(_selection[0].Prop);
+			else
+				MultiObjectSelected?.Invoke();
+		}
+
+		// Empties the page (the document's Revert): no objects, nothing selected.
+		internal void ClearObjects()
+		{
+			_items.Clear();
+			ViewState.Of(this).Hidden.Clear();
+			Select(new Item[0]);
+		}
+
+		internal void RaiseZoomed(int zoom)
+		{
+			Zoomed?.Invoke(zoom);
+		}
+
+		// An archive entry's file: the archive X.aex is a folder, entry n its n-th file in ordinal name order; a location
+		// already unpacked to a file is that file.
+		internal static string EntryFile(AEXLAXLocation location)
+		{
+			if (location == null || string.IsNullOrEmpty(location.Path))
+				return null;
+			if (System.IO.File.Exists(location.Path))
+				return location.Path;
+			if (!Directory.Exists(location.Path))
+				return null;
+			string[] files = Directory.GetFiles(location.Path).OrderBy(f => Path.GetFileName(f), StringComparer.Ordinal).ToArray();
+			return location.Index >= 0 && location.Index < files.Length ? files[location.Index] : null;
 		}
 
 		public bool PanToolSelected
@@ -107,11 +237,9 @@ namespace MonetEngine
 			}
 		}
 
-		// Kept only: the stand-in draws no workspace.
+		// The stand-in draws no workspace, so it keeps no colours.
 		public void SetWorkspaceRadialGradient(Color start, Color end)
 		{
-			_workspaceStart = start;
-			_workspaceEnd = end;
 		}
 
 		public void DisableWindow()
@@ -143,12 +271,36 @@ namespace MonetEngine
 			DisplayBufferUpdated?.Invoke();
 		}
 
-		// A click finds no object under the mouse, so it clears the selection.
+		// The stand-in places nothing, so a click lands on the top shown object and selects it (nothing to select clears);
+		// a click on a selected calendar picks its current cell. A double click on the selected object raises
+		// ObjectDblClicked with its properties (the picked cell's, if any).
 		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
 		{
 			base.OnMouseLeftButtonDown(e);
 			LButtonDown?.Invoke();
-			ObjectSelectionCleared?.Invoke();
+			Item top = Shown.LastOrDefault();
+			if (e.ClickCount == 2 && _selection.Count == 1)
+				ObjectDblClicked?.Invoke(SelectedCell ?? (object)_selection[0].Prop);
+			else if (e.ClickCount == 2)
+				return;
+			else if (top != null && top.Cell != null && _selection.Count == 1 && _selection[0] == top)
+				_cellSelected = true;
+			else
+				Select(top == null ? new Item[0] : new[] { top });
+		}
+
+		// A drop of library items (ListBoxDragDropHelper's list: a marker, then path, index and name per item).
+		protected override void OnDrop(DragEventArgs e)
+		{
+			base.OnDrop(e);
+			string[] data = e.Data.GetData(DataFormats.FileDrop) as string[];
+			if (data == null || data.Length < 4 || data[0] != "@@AEXLAXLocation")
+				return;
+			List<AEXLAXLocation> locations = new List<AEXLAXLocation>();
+			for (int i = 1; i + 2 < data.Length; i += 3)
+				locations.Add(new AEXLAXLocation { Path = data[i], Index = int.TryParse(data[i + 1], out int n) ? n : 0, Name = data[i + 2] });
+			e.Handled = true;
+			LibraryItemDropped?.Invoke(locations);
 		}
 
 		// Reports the mouse position in inches.

@@ -20,16 +20,18 @@ namespace MonetEngine.Controller
 		public CalendarController(MonetView view) { _view = view; }
 
 		MonetCalendar Calendar => ViewState.Target(_view) as MonetCalendar;
+		// The view whose selection this controller works on: a preview's own view works on the active view's.
+		MonetView View => MonetFramework.MonetApplication.Me.Views.Contains(_view) ? _view : MonetFramework.MonetApplication.Me.ActiveView;
 		MonetCalendarCell Cell(DateTime date) { MonetCalendarCell c = GetCalendarCellProperties(); return c != null && c.CellDate == date ? c : null; }
 		void Change(Action<MonetCalendar> change) { MonetCalendar c = Calendar; if (c == null) return; change(c); ViewState.Edited(_view); }
-		void ChangeCell(DateTime date, Action<MonetCalendarCell> change) { MonetCalendarCell c = Cell(date); if (c != null) change(c); ViewState.Edited(_view); }
+		void ChangeCell(DateTime date, Action<MonetCalendarCell> change) { MonetCalendarCell c = Cell(date); if (c == null) return; change(c); ViewState.Edited(_view); }
 
 		public MonetCalendar GetCalendarProperties() => Calendar;
-		public MonetCalendarCell GetCalendarCellProperties() => ViewState.Target(_view) as MonetCalendarCell;
+		// The selected calendar's current cell, once a click on the calendar has picked it.
+		public MonetCalendarCell GetCalendarCellProperties() => View?.SelectedCell;
 		public bool CanEditCell() => GetCalendarCellProperties() != null;
-		// Selecting is the view's work; the stand-in view selects nothing.
-		public void SelectCalendarOnPage() { }
-		public void ClearCellSelection() { }
+		public void SelectCalendarOnPage() { MonetView.Item c = _view.Shown.FirstOrDefault(i => i.Prop is MonetCalendar); if (c != null) _view.Select(new[] { c }); }
+		public void ClearCellSelection() { if (View != null) View.SelectedCell = null; }
 
 		// Several changes made between StartMacro and ExecuteMacro undo as one.
 		public void StartMacro(string name) { _macroStart = ViewState.Of(_view).Undo; }
@@ -49,7 +51,9 @@ namespace MonetEngine.Controller
 		public void DoChangeGridlineProperties(MonetCalendar.Gridline gridline) => Change(c => c.GridlineProperties = gridline);
 		public void DoChangeHeaderGridlineProperties(MonetCalendar.Gridline gridline) => Change(c => c.HeaderGridlineProperties = gridline);
 		public void DoChangeCalendarBorderStyle(MonetCalendar.BorderStyle border) => Change(c => c.Border = border);
-		public void DoChangeItemBackgroundType(CalendarBackgroundPattern pattern) => Change(c => c.BackgroundPattern = pattern);
+		// The header patterns are the day-name row's; the others the cells'.
+		public void DoChangeItemBackgroundType(CalendarBackgroundPattern pattern)
+			=> Change(c => { if (pattern >= CalendarBackgroundPattern.SolidHeaderText) c.BackgroundNamePattern = pattern; else c.BackgroundPattern = pattern; });
 		public void DoChangeHeaderBkColor1(ref Color color, int transparency) { Color v = color; Change(c => { c.BackgroundProperties.HeaderBackgound1 = v; c.BackgroundProperties.HeaderBackgoundTransparency1 = transparency; }); }
 		public void DoChangeHeaderBkColor2(ref Color color, int transparency) { Color v = color; Change(c => { c.BackgroundProperties.HeaderBackgound2 = v; c.BackgroundProperties.HeaderBackgoundTransparency2 = transparency; }); }
 		public void DoChangeCellBkColor1(ref Color color, int transparency) { Color v = color; Change(c => { c.BackgroundProperties.CellBackgound1 = v; c.BackgroundProperties.CellBackgoundTransparency1 = transparency; }); }
@@ -81,9 +85,9 @@ namespace MonetEngine.Controller
 		{
 			switch (type)
 			{
-				case CalendarSubType.Daily: case CalendarSubType.DailyPlanner: case CalendarSubType.Day: case CalendarSubType.DayCalendar: case CalendarSubType.CalendarDay:
+				case CalendarSubType.Daily: case CalendarSubType.CalendarDay:
 					return new[] { "{0:dddd, MMMM d, yyyy}", "{0:MMMM d, yyyy}", "{0:d}" };
-				case CalendarSubType.YearlyCalendar: case CalendarSubType.Year: case CalendarSubType.GridYearly:
+				case CalendarSubType.YearlyCalendar: case CalendarSubType.GridYearly:
 					return new[] { "{0:yyyy}", "{0:MMMM yyyy} - {1:MMMM yyyy}" };
 				default:
 					return monthSpanning ? new[] { "{0:MMMM} - {1:MMMM yyyy}", "{0:MMM} - {1:MMM yyyy}", "{0:MMMM d} - {1:MMMM d, yyyy}" }

@@ -1,9 +1,13 @@
-// Stand-in for the engine's object, clipboard, undo and zoom controllers: it keeps what the shell sets
-// and answers from that and from the view's selection; it draws nothing.
+// Stand-in for the engine's object, clipboard, undo and zoom controllers: it keeps what the shell sets, changes
+// the view's kept objects and selection and answers from them; it draws nothing.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Windows;
 using MonetData.Enum;
 using MonetData.ObjectProperty.Base;
+using MonetData.ObjectProperty.ElementProperty;
 using MonetData.Struct;
 
 namespace MonetEngine.Controller
@@ -34,26 +38,49 @@ namespace MonetEngine.Controller
 		readonly MonetView _view;
 		public ObjectController(MonetView view) { _view = view; }
 
-		public bool CanSelectAll(SelectAllType type) => ViewState.Of(_view).Inserted > 0;
-		public void DoSelectAll(SelectAllType type) { } // selecting is the view's work; the stand-in view selects nothing
+		// Shows the hidden objects that match; showing is an edit.
+		void Show(Func<MonetView.Item, bool> which)
+		{
+			HashSet<string> hidden = ViewState.Of(_view).Hidden;
+			if (hidden.RemoveWhere(id => _view.Items.Any(i => i.Object.ID == id && which(i))) > 0) ViewState.Edited(_view);
+		}
+		static bool IsText(MonetView.Item i) => i.Prop is TitleText || i.Prop is BodyText;
+		static bool IsShape(MonetView.Item i) => i.Object.Type == SelectionType.aShape || i.Object.Type == SelectionType.SelectionSimpleGraph;
+
+		// Select All takes every shown object; Select Item every shown object of the selected one's kind.
+		public bool CanSelectAll(SelectAllType type) => type == SelectAllType.SelectItem ? ViewState.Selection(_view).Count == 1 : _view.Shown.Any();
+		public void DoSelectAll(SelectAllType type)
+		{
+			if (!CanSelectAll(type)) return;
+			SelectionType kind = _view.SelectionType;
+			_view.Select(_view.Shown.Where(i => type != SelectAllType.SelectItem || i.Object.Type == kind));
+		}
 		public string GetSelectedItemName() { List<SelectedObject> s = ViewState.Selection(_view); return s.Count == 1 ? s[0].ID : null; }
 		public ObjectPropertyBase GetSelectionProperty() { List<SelectedObject> s = ViewState.Selection(_view); return s.Count == 1 ? _view.GetObjectProp(s[0].ID) : null; }
 		public bool CanObjectMaximize() => ViewState.Any(_view);
 		public void DoObjectMaximize() { if (CanObjectMaximize()) ViewState.Edited(_view); }
 		public bool CanHideSelection() => ViewState.Any(_view);
-		public void DoHideSelection() { foreach (SelectedObject o in ViewState.Selection(_view)) ViewState.Of(_view).Hidden.Add(o.ID); }
+		// Hidden objects leave the selection.
+		public void DoHideSelection()
+		{
+			if (!CanHideSelection()) return;
+			foreach (SelectedObject o in ViewState.Selection(_view)) ViewState.Of(_view).Hidden.Add(o.ID);
+			_view.Select(new MonetView.Item[0]);
+			ViewState.Edited(_view);
+		}
 		public bool CanShowSelection() => ViewState.Of(_view).Hidden.Count > 0;
-		public void DoShowSelection() => ViewState.Of(_view).Hidden.Clear();
-		public void DoShowAllObjects() => ViewState.Of(_view).Hidden.Clear();
-		public void DoShowAllText() => ViewState.Of(_view).Hidden.Clear();
-		public void DoShowAllLines() => ViewState.Of(_view).Hidden.Clear();
-		public void DoShowAllPublishingText() => ViewState.Of(_view).Hidden.Clear();
-		public void DoShowAllGraphics() => ViewState.Of(_view).Hidden.Clear();
-		public void DoShowAllShapes() => ViewState.Of(_view).Hidden.Clear();
-		public void DoResetSelection() { }
-		public void DoDuplicateSelection() { if (ViewState.Any(_view)) { ViewState.Of(_view).Inserted++; ViewState.Edited(_view); } }
+		public void DoShowSelection() => Show(i => true);
+		public void DoShowAllObjects() => Show(i => true);
+		public void DoShowAllText() => Show(IsText);
+		public void DoShowAllLines() => Show(i => i.Object.Type == SelectionType.aShape);
+		public void DoShowAllPublishingText() => Show(i => i.Prop is BodyText);
+		public void DoShowAllGraphics() => Show(i => i.Prop is RasterGraphic || (i.Prop is VectorGraphic && !IsShape(i)));
+		public void DoShowAllShapes() => Show(IsShape);
+		// Selects the same objects again, so that what shows them reads them afresh.
+		public void DoResetSelection() => _view.Select(_view.Selected);
+		public void DoDuplicateSelection() { if (ViewState.Any(_view)) _view.AddCopies(_view.Selected); }
 		public bool CanDeleteSelection() => ViewState.Any(_view);
-		public void DoDeleteSelection() { if (CanDeleteSelection()) ViewState.Edited(_view); }
+		public void DoDeleteSelection() { if (CanDeleteSelection()) _view.Remove(_view.Selected); }
 		public void DoSetResizeAroundCenter(bool value) { _view.UserPreferenceController.ResizeObjectAroundCenter = value; }
 
 		// The formats the export dialog offers; the stand-in writes none of them (see DoExportAsGraphic).
@@ -81,43 +108,70 @@ namespace MonetEngine.Controller
 		public void DoAlignVertically() { if (CanAlignVertically()) ViewState.Edited(_view); }
 	}
 
+	// The stacking order is the order of the view's kept objects, bottom first.
 	public class ObjectZOrderController
 	{
 		readonly MonetView _view;
 		public ObjectZOrderController(MonetView view) { _view = view; }
+
+		// Moves each selected object to the place the function gives (from its place and the object count).
+		void Move(Func<int, int, int> to, bool topFirst)
+		{
+			List<MonetView.Item> items = _view.Items, sel = _view.Selected.OrderBy(i => items.IndexOf(i) * (topFirst ? -1 : 1)).ToList();
+			foreach (MonetView.Item i in sel) { int at = items.IndexOf(i); items.RemoveAt(at); items.Insert(Math.Max(0, Math.Min(items.Count, to(at, items.Count))), i); }
+			ViewState.Edited(_view);
+		}
 		public bool CanBringToFront() => ViewState.Any(_view);
-		public void DoBringToFront() { if (CanBringToFront()) ViewState.Edited(_view); }
+		public void DoBringToFront() { if (CanBringToFront()) Move((at, n) => n, false); }
 		public bool CanBringForward() => ViewState.Any(_view);
-		public void DoBringForward() { if (CanBringForward()) ViewState.Edited(_view); }
+		public void DoBringForward() { if (CanBringForward()) Move((at, n) => at + 1, true); }
 		public bool CanSendBackward() => ViewState.Any(_view);
-		public void DoSendBackward() { if (CanSendBackward()) ViewState.Edited(_view); }
+		public void DoSendBackward() { if (CanSendBackward()) Move((at, n) => at - 1, false); }
 		public bool CanSendToBack() => ViewState.Any(_view);
-		public void DoSendToBack() { if (CanSendToBack()) ViewState.Edited(_view); }
+		public void DoSendToBack() { if (CanSendToBack()) Move((at, n) => 0, true); }
 	}
 
+	// A group is one object that holds the grouped ones; ungrouping puts them back in its place.
 	public class ObjectGroupController
 	{
 		readonly MonetView _view;
 		public ObjectGroupController(MonetView view) { _view = view; }
 		public bool CanObjectGroup() => ViewState.Many(_view);
-		public void DoObjectGroup() { if (CanObjectGroup()) ViewState.Edited(_view); }
+		public void DoObjectGroup()
+		{
+			if (!CanObjectGroup()) return;
+			List<MonetView.Item> sel = _view.Selected.OrderBy(i => _view.Items.IndexOf(i)).ToList();
+			int at = _view.Items.IndexOf(sel[sel.Count - 1]) - sel.Count + 1;
+			_view.Items.RemoveAll(sel.Contains);
+			_view.Add(SelectionType.SelectionLayeredGroup, new ObjectPropertyBase(), null, at).Members = sel;
+		}
 		public bool CanObjectUnGroup() => _view != null && _view.SelectionType == SelectionType.SelectionLayeredGroup;
-		public void DoObjectUnGroup() { if (CanObjectUnGroup()) ViewState.Edited(_view); }
+		public void DoObjectUnGroup()
+		{
+			if (!CanObjectUnGroup()) return;
+			MonetView.Item group = _view.Selected[0];
+			int at = _view.Items.IndexOf(group);
+			_view.Items.RemoveAt(at);
+			_view.Items.InsertRange(at, group.Members);
+			_view.Select(group.Members);
+			ViewState.Edited(_view);
+		}
 	}
 
 	public class ClipboardController
 	{
-		static bool _copied; // the engine's clipboard is shared by all views
+		static List<MonetView.Item> _copied = new List<MonetView.Item>(); // the engine's clipboard is shared by all views
 		readonly MonetView _view;
 		public ClipboardController(MonetView view) { _view = view; }
 		public bool CanCopy() => ViewState.Any(_view);
-		public void DoCopy() { if (CanCopy()) _copied = true; }
+		public void DoCopy() { if (CanCopy()) _copied = _view.Selected.Select(MonetView.Copy).ToList(); }
 		public bool CanCut() => ViewState.Any(_view);
-		public void DoCut() { if (CanCut()) { _copied = true; ViewState.Edited(_view); } }
-		public bool CanPaste() => _copied;
-		public void DoPaste() { if (CanPaste()) { ViewState.Of(_view).Inserted++; ViewState.Edited(_view); } }
-		public bool CanPasteInto() => _copied && _view != null && _view.SelectionType == SelectionType.SelectionPhotoFrame;
-		public void DoPasteInto() { if (CanPasteInto()) ViewState.Edited(_view); }
+		public void DoCut() { if (CanCut()) { DoCopy(); _view.Remove(_view.Selected); } }
+		public bool CanPaste() => _copied.Count > 0;
+		public void DoPaste() { if (CanPaste()) _view.AddCopies(_copied); }
+		// Pasting into a photo frame puts the copied picture in it.
+		public bool CanPasteInto() => _copied.Any(i => i.File != null) && _view != null && _view.SelectionType == SelectionType.SelectionPhotoFrame;
+		public void DoPasteInto() { if (CanPasteInto()) { _view.Selected[0].File = _copied.First(i => i.File != null).File; ViewState.Edited(_view); } }
 	}
 
 	public class RedoUndoController
@@ -131,16 +185,27 @@ namespace MonetEngine.Controller
 		public void ClearUndoRedoList() { ViewState s = ViewState.Of(_view); s.Undo = s.Redo = 0; }
 	}
 
+	// Every zoom change is reported through the view's Zoomed.
 	public class ZoomController
 	{
+		readonly MonetView _view;
 		int _zoom = 100;
 		bool _fit = true;
-		public ZoomController(MonetView view) { }
-		public void DoFitToWindow(bool lowQuality) { _fit = true; }
+		public ZoomController(MonetView view) { _view = view; }
+		void Zoomed(int zoom, bool fit) { _zoom = zoom; _fit = fit; _view.RaiseZoomed(zoom); }
+		// Fitting shows the whole canvas in the view's area.
+		public void DoFitToWindow(bool lowQuality)
+		{
+			CanvasDimensions c = null;
+			_view.DimensionsController.GetCanvasDimensions(ref c);
+			Size s = _view.RenderSize;
+			double fit = c.Width > 0 && c.Height > 0 && s.Width > 0 && s.Height > 0 ? Math.Min(s.Width / c.Width, s.Height / c.Height) / 96 * 100 : _zoom;
+			Zoomed(Math.Max(10, Math.Min(400, (int)fit)), true);
+		}
 		public bool IsFitToWindow() => _fit;
-		public void DoActualSize() { _zoom = 100; _fit = false; }
+		public void DoActualSize() => Zoomed(100, false);
 		public void DoZoomOnSelection() { _fit = false; }
-		public void DoZoom(int percentage) { _zoom = percentage; _fit = false; }
+		public void DoZoom(int percentage) => Zoomed(percentage, false);
 		public int GetZoom() => _zoom;
 	}
 }

@@ -1,9 +1,13 @@
-// Stand-in for the engine's text, insert, tab-stop and spell-check controllers: it keeps the text, links and
-// tab stops the shell sets and answers from them and from the selection; it lays out and draws nothing.
+// Stand-in for the engine's text, insert, tab-stop and spell-check controllers: inserts add objects built from their
+// arguments to the view; it keeps the text, links and tab stops the shell sets and answers from them and from the
+// selection; it lays out and draws nothing.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Windows.Media;
 using MonetData.Enum;
+using MonetData.ObjectProperty.Base;
 using MonetData.ObjectProperty.ElementProperty;
 using MonetData.SpellCheck;
 using MonetData.Struct;
@@ -28,13 +32,19 @@ namespace MonetEngine.Controller
 		public bool CanSetHorzAlignment(HorzAlignment alignment, ref bool forced) { forced = false; return CanSetTextProperty(); }
 		public bool CanSetVertAlignment(VertAlignment alignment, ref bool forced) { forced = false; return CanSetTextProperty(); }
 		public bool IsBodyTextInEditMode(ref bool inEdit) { inEdit = _view.SelectionType == SelectionType.TEXTBODYEDIT; return true; }
-		public void EditBodyText() { }
+		// Editing lasts until the selection changes.
+		public void EditBodyText() { if (_view.SelectionType == SelectionType.BodyText) _view.BodyTextEditing = true; }
 
-		public void DoSetText(string text) { if (Title != null) { Title.Text = text; Edit(); } }
-		public void DoSetFontName(string name) { if (Title != null) Title.FontName = name; Edit(); }
-		public void DoSetPointSize(int size) { if (Title != null) Title.FontSize = size; else if (Body != null) Body.FontSize = size; Edit(); }
-		public void DoSetWordWrap(bool wrap) { if (Title != null) Title.WordWrap = wrap; Edit(); }
-		public void DoSetFitLetterToFrame(bool fit) { if (Title != null) Title.IsFitLetterToFrame = fit; Edit(); }
+		// The kept properties change only when the value does.
+		public void DoSetText(string text) { if (Title != null && Title.Text != text) { Title.Text = text; Edit(); } }
+		public void DoSetFontName(string name) { if (Title != null && Title.FontName != name) { Title.FontName = name; Edit(); } }
+		public void DoSetPointSize(int size)
+		{
+			if (Title != null && Title.FontSize != size) { Title.FontSize = size; Edit(); }
+			else if (Body != null && Body.FontSize != size) { Body.FontSize = size; Edit(); }
+		}
+		public void DoSetWordWrap(bool wrap) { if (Title != null && Title.WordWrap != wrap) { Title.WordWrap = wrap; Edit(); } }
+		public void DoSetFitLetterToFrame(bool fit) { if (Title != null && Title.IsFitLetterToFrame != fit) { Title.IsFitLetterToFrame = fit; Edit(); } }
 		public void DoSetHorizontalAlignment(HorzAlignment alignment) => Edit();
 		public void DoSetVerticalAlignment(VertAlignment alignment) => Edit();
 		public void DoSetBold(bool on) => Edit();
@@ -70,34 +80,70 @@ namespace MonetEngine.Controller
 			ViewState.Edited(_view);
 		}
 		public void DoUninkBodyText(string id) { if (id != null && _nextLink.Remove(id)) ViewState.Edited(_view); }
-		// Going along a link moves the view's selection, which the stand-in view does not have.
-		public void DoGoPrevLink(string id) { }
-		public void DoGoNextLink(string id) { }
+		// Going along a link selects the body text at its other end.
+		public void DoGoPrevLink(string id) => Go(_nextLink.FirstOrDefault(p => p.Value == id).Key);
+		public void DoGoNextLink(string id) => Go(id != null && _nextLink.TryGetValue(id, out string next) ? next : null);
+		void Go(string id) { MonetView.Item i = _view.Shown.FirstOrDefault(o => o.Object.ID == id); if (i != null) _view.Select(new[] { i }); }
 	}
 
+	// Each insert adds one object built from its arguments; the new object becomes the selection.
 	public class InsertController
 	{
+		const string DefaultFont = "Arial";
 		readonly MonetView _view;
 		public InsertController(MonetView view) { _view = view; }
 
-		void Added() { ViewState.Of(_view).Inserted++; ViewState.Edited(_view); }
+		// Where a library item lives under the graphics folder, as the replace browsers read it back:
+		// \<archive name>\<item>, a background's with its folder in front.
+		static string Link(AEXLAXLocation l, bool inFolder)
+		{
+			string archive = Path.GetFileNameWithoutExtension(l.Path), folder = Path.GetFileName(Path.GetDirectoryName(l.Path));
+			return (inFolder ? "\\" + folder : "") + "\\" + archive + "\\" + l.Name;
+		}
+		static MonetCalendar Calendar(CalendarSubType type, DateTime start, DateTime end, DayOfWeek firstDay)
+		{
+			MonetCalendar c = new MonetCalendar { CalendarType = type, StartDate = start, EndDate = end, SysStartingDayOfWeek = firstDay, BackgroundNamePattern = CalendarBackgroundPattern.SolidHeaderText };
+			c.CellTextStyle.TextStatus = new MonetCalendar.TextStyle.MultipleStatus();
+			return c;
+		}
+		void Add(SelectionType type, ObjectPropertyBase prop, string file = null) => _view.Add(type, prop, file);
+		void AddCalendar(MonetCalendar c, CalendarSubType cell) => _view.Add(SelectionType.Calendar, c).Cell = new MonetCalendarCell { CalendarType = cell, CellDate = c.StartDate, CellText = "" };
 
-		public void DoInsertTitleText(string text, string fontName, bool fitToFrame, int pointSize) => Added();
-		public void DoInsertDoubleArcText(string text, string fontName) => Added();
-		public void DoInsertBodyText() => Added();
-		public void DoInsertSpecialChar(string chars, string fontName) { if (ViewState.Target(_view) is TitleText || ViewState.Target(_view) is BodyText) ViewState.Edited(_view); }
-		public void DoInsertLine() => Added();
-		public void DoInsertRectangle() => Added();
-		public void DoInsertCircle() => Added();
-		public void DoInsertBasicshape(AEXLAXLocation location) => Added();
-		public void DoInsertBackground(AEXLAXLocation location) => Added();
-		public void DoInsertBorder(AEXLAXLocation location) => Added();
-		public void DoInsertPhotoFrame(AEXLAXLocation location) => Added();
-		public void DoInsertGraphicFromLibrary(AEXLAXLocation location) => Added();
-		public void DoInsertGraphicFromFile(string path) { if (System.IO.File.Exists(path)) Added(); }
-		public void DoInsertDailyCalendar(DateTime start, DateTime end, DayOfWeek firstDay) => Added();
-		public void DoInsertWeeklyCalendar(DateTime start, DateTime end, DayOfWeek firstDay) => Added();
-		public void DoInsertMonthlyCalendar(DateTime start, DayOfWeek firstDay) => Added();
+		public void DoInsertTitleText(string text, string fontName, bool fitToFrame, int pointSize)
+			=> Add(SelectionType.aTitleText, new TitleText { Text = text, FontName = string.IsNullOrEmpty(fontName) ? DefaultFont : fontName, IsFitLetterToFrame = fitToFrame, FontSize = pointSize });
+		// Double-arc text is title text in the second shape frame.
+		public void DoInsertDoubleArcText(string text, string fontName)
+			=> Add(SelectionType.aTitleText, new TitleText { Text = text, FontName = string.IsNullOrEmpty(fontName) ? DefaultFont : fontName, ShapeVariantion = { FrameShape = 1 } });
+		public void DoInsertBodyText() => Add(SelectionType.BodyText, new BodyText { FontSize = 12 });
+		// Into a selected text the characters go in; with nothing selected they make a new title text.
+		public void DoInsertSpecialChar(string chars, string fontName)
+		{
+			object p = ViewState.Target(_view);
+			if (p is TitleText t) { t.Text += chars; ViewState.Edited(_view); }
+			else if (p is BodyText) ViewState.Edited(_view);
+			else if (!ViewState.Any(_view)) DoInsertTitleText(chars, fontName, true, 26);
+		}
+		public void DoInsertLine() => Add(SelectionType.aShape, new ShapeEffect());
+		public void DoInsertRectangle() => Add(SelectionType.aShape, new ShapeEffect());
+		public void DoInsertCircle() => Add(SelectionType.aShape, new ShapeEffect());
+		public void DoInsertBasicshape(AEXLAXLocation location) => Add(SelectionType.SelectionSimpleGraph, new VectorGraphic { PathLink = Link(location, false) }, MonetView.EntryFile(location));
+		public void DoInsertBackground(AEXLAXLocation location) => Add(SelectionType.SelectionBackground, new RasterGraphic { PhotoFilePath = Link(location, true) }, MonetView.EntryFile(location));
+		public void DoInsertBorder(AEXLAXLocation location) => Add(SelectionType.SelectionBorder, new VectorGraphic { PathLink = Link(location, false) }, MonetView.EntryFile(location));
+		public void DoInsertPhotoFrame(AEXLAXLocation location) => Add(SelectionType.SelectionPhotoFrame, new PhotoFrame { FramePathLink = Link(location, false) });
+		public void DoInsertGraphicFromLibrary(AEXLAXLocation location) => Add(SelectionType.SelectionGraphic, new RasterGraphic { PhotoFilePath = Link(location, false) }, MonetView.EntryFile(location));
+		// A photo from a file keeps the file; it is no library item, so it has no library link.
+		public void DoInsertGraphicFromFile(string path) { if (File.Exists(path)) Add(SelectionType.SelectionGraphic, new RasterGraphic(), path); }
+		// A calendar's current cell is its first one: an hour of a day, a day of a week or of a month.
+		public void DoInsertDailyCalendar(DateTime start, DateTime end, DayOfWeek firstDay)
+			=> AddCalendar(Calendar(CalendarSubType.Daily, start, end, firstDay), CalendarSubType.WeekCalendarWeekDay);
+		public void DoInsertWeeklyCalendar(DateTime start, DateTime end, DayOfWeek firstDay)
+			=> AddCalendar(Calendar(CalendarSubType.Weekly, start, end, firstDay),
+				start.DayOfWeek == DayOfWeek.Saturday ? CalendarSubType.WeekCalendarSaturday : start.DayOfWeek == DayOfWeek.Sunday ? CalendarSubType.WeekCalendarSunday : CalendarSubType.WeekCalendarWeekDay);
+		public void DoInsertMonthlyCalendar(DateTime start, DayOfWeek firstDay)
+		{
+			DateTime first = new DateTime(start.Year, start.Month, 1);
+			AddCalendar(Calendar(CalendarSubType.Monthly, first, first.AddMonths(1).AddDays(-1), firstDay), CalendarSubType.CalendarDay);
+		}
 		// A scanner is a device the stand-in has none of.
 		public bool CanInsertGraphicFromScanner() => false;
 		public void DoInsertGraphicFromScanner() { }
