@@ -54,6 +54,12 @@ namespace MonetData.ObjectProperty.PropertyStruct
 
 namespace MonetData.ObjectProperty.ElementProperty
 {
+	// Every object starts with its face and outline surfaces.
+	static class Surfaces
+	{
+		internal static List<CustomColorSurfaceDesc> Default() => new List<CustomColorSurfaceDesc> { new CustomColorSurfaceDesc { SurfaceColor = Colors.Black }, new CustomColorSurfaceDesc { SurfaceColor = Colors.White } };
+	}
+
 	public class TitleText : ObjectPropertyBase
 	{
 		public string Text { get; set; }
@@ -64,7 +70,7 @@ namespace MonetData.ObjectProperty.ElementProperty
 		public ShapeVariantion ShapeVariantion { get; set; } = new ShapeVariantion();
 		public ColorEffect ColorEffect { get; set; }
 		public CustomSpecialEffect CustomSpecialEffect { get; set; }
-		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = new List<CustomColorSurfaceDesc>();
+		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
 
 	public class ShapeEffect : ObjectPropertyBase
@@ -72,21 +78,21 @@ namespace MonetData.ObjectProperty.ElementProperty
 		public ShapeVariantion ShapeVariantion { get; set; } = new ShapeVariantion();
 		public ColorEffect ColorEffect { get; set; }
 		public CustomSpecialEffect CustomSpecialEffect { get; set; }
-		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = new List<CustomColorSurfaceDesc>();
+		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
 
 	public class BodyText : ObjectPropertyBase
 	{
 		public int FontSize { get; set; }
 		public ColorEffect ColorEffect { get; set; }
-		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = new List<CustomColorSurfaceDesc>();
+		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
 
 	public class VectorGraphic : ObjectPropertyBase
 	{
 		public string PathLink { get; set; }
 		public ColorEffect ColorEffect { get; set; }
-		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = new List<CustomColorSurfaceDesc>();
+		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
 
 	public class RasterGraphic : ObjectPropertyBase

@@ -72,6 +72,8 @@ namespace MonetEngine
 			public string File;
 			public MonetCalendarCell Cell;
 			public List<Item> Members;
+			public bool FlipHorz, FlipVert;
+			public int Rotation, Skew;
 		}
 
 		// Bottom first: the last shown object is the top one.
@@ -177,6 +179,14 @@ namespace MonetEngine
 			return copy;
 		}
 
+		// Puts a new object in the old one's place and selects it.
+		internal void Replace(Item old, SelectionType type, ObjectPropertyBase prop, string file)
+		{
+			int at = _items.IndexOf(old);
+			_items.Remove(old);
+			Add(type, prop, file, at);
+		}
+
 		internal void Remove(IEnumerable<Item> items)
 		{
 			List<Item> gone = items.ToList();
@@ -212,6 +222,22 @@ namespace MonetEngine
 		internal void RaiseZoomed(int zoom)
 		{
 			Zoomed?.Invoke(zoom);
+		}
+
+		internal void ReportAngle(bool skew, float angle)
+		{
+			if (skew)
+				SkewAngleReport?.Invoke(angle);
+			else
+				RotationAngleReport?.Invoke(angle);
+		}
+
+		// A copy in a new temporary file, for a picture whose file the caller deletes or edits.
+		internal static string KeepCopy(string path, string extension = null)
+		{
+			string copy = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + (extension ?? Path.GetExtension(path)));
+			System.IO.File.Copy(path, copy);
+			return copy;
 		}
 
 		// An archive entry's file: the archive X.aex is a folder, entry n its n-th file in ordinal name order; a location

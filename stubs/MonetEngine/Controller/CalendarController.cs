@@ -74,10 +74,7 @@ namespace MonetEngine.Controller
 		public bool CanEditGraphic(DateTime date) => _cellPictures.TryGetValue(date.Date, out string p) && File.Exists(p);
 		public string GetGraphicAsTempFile(DateTime date)
 		{
-			if (!CanEditGraphic(date)) return null;
-			string temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + Path.GetExtension(_cellPictures[date.Date]));
-			File.Copy(_cellPictures[date.Date], temp);
-			return temp;
+			return CanEditGraphic(date) ? MonetView.KeepCopy(_cellPictures[date.Date]) : null;
 		}
 
 		// Title formats are composite format strings: {0} is the first date, {1} the last.

@@ -1,8 +1,11 @@
-// Stand-in for the engine's shape, colour, special-effect and photo controllers: it keeps the effects and colours
-// the shell applies (on the selected object where its properties hold them) and answers from them; nothing is drawn.
+// Stand-in for the engine's shape, colour, special-effect and photo controllers: it keeps the effects, colours, flips,
+// rotation and skew the shell applies on the selected object, and the pictures of graphics and photo frames, and
+// answers from them; nothing is drawn.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Media;
+using MonetData.Enum;
 using MonetData.ObjectProperty.Base;
 using MonetData.ObjectProperty.ElementProperty;
 using MonetData.ObjectProperty.PropertyStruct;
@@ -23,16 +26,18 @@ namespace MonetEngine.Controller
 		public static void Get2DEffects(ref List<ShapeEffectDesc2D> list) { list = Enumerable.Range(0, 33).Select(i => new ShapeEffectDesc2D { ID = i.ToString() }).ToList(); }
 		public static void Get3DEffects(ref List<ShapeEffectDesc3D> list) { list = Enumerable.Range(0, 33).Select(i => new ShapeEffectDesc3D(i.ToString(), i.ToString(), i, 0, 0, 0, 0)).ToList(); }
 
-		public bool CanSetFlipVert() => ViewState.Target(_view) != null;
-		public bool CanSetFlipHorz() => ViewState.Target(_view) != null;
-		public void DoToggleFlipVert() { if (CanSetFlipVert()) Edit(); }
-		public void DoToggleFlipHorz() { if (CanSetFlipHorz()) Edit(); }
-		public void DoSetFlipVert(bool flip) { if (CanSetFlipVert()) Edit(); }
-		public void DoSetFlipHorz(bool flip) { if (CanSetFlipHorz()) Edit(); }
-		public bool CanSetRotation() => ViewState.Target(_view) != null;
-		public void DoSetRotation(int angle) { if (CanSetRotation()) Edit(); }
-		public bool CanSetSkew() => ViewState.Target(_view) != null;
-		public void DoSetSkew(int angle) { if (CanSetSkew()) Edit(); }
+		// Flips, rotation and skew are kept on the selected object and change only when the value does.
+		MonetView.Item Item => _view.Selected.Count == 1 ? _view.Selected[0] : null;
+		public bool CanSetFlipVert() => Item != null;
+		public bool CanSetFlipHorz() => Item != null;
+		public void DoToggleFlipVert() { if (Item != null) DoSetFlipVert(!Item.FlipVert); }
+		public void DoToggleFlipHorz() { if (Item != null) DoSetFlipHorz(!Item.FlipHorz); }
+		public void DoSetFlipVert(bool flip) { if (Item != null && Item.FlipVert != flip) { Item.FlipVert = flip; Edit(); } }
+		public void DoSetFlipHorz(bool flip) { if (Item != null && Item.FlipHorz != flip) { Item.FlipHorz = flip; Edit(); } }
+		public bool CanSetRotation() => Item != null;
+		public void DoSetRotation(int angle) { if (Item != null && Item.Rotation != angle) { Item.Rotation = angle; Edit(); _view.ReportAngle(false, angle); } }
+		public bool CanSetSkew() => Item != null;
+		public void DoSetSkew(int angle) { if (Item != null && Item.Skew != angle) { Item.Skew = angle; Edit(); _view.ReportAngle(true, angle); } }
 		public bool CanSetCutOut() => ViewState.Target(_view) != null;
 		public void DoSetCutOut(bool cutOut) { if (CanSetCutOut()) Edit(); }
 		public bool CanSetKeepInFrame() => ViewState.Target(_view) != null;
@@ -191,6 +196,7 @@ namespace MonetEngine.Controller
 		public static void TransferToMultiColorDesc(CustomSpecialEffect e, ref CustomSpecialEffectVarDesc a) { if (e != null) a.IdentifyID = e.VariantZero; }
 	}
 
+	// A photo frame keeps the photo put into it (a file of its own, kept by the view's object).
 	public class PhotoFrameController
 	{
 		readonly MonetView _view;
@@ -198,47 +204,57 @@ namespace MonetEngine.Controller
 		public PhotoFrameController(MonetView view) { _view = view; }
 
 		PhotoFrame Frame => ViewState.Target(_view) as PhotoFrame;
+		MonetView.Item Item => Frame != null && _view.Selected.Count == 1 ? _view.Selected[0] : null;
+		string Photo => Item?.File;
 		void Edit() => ViewState.Edited(_view);
+		void Put(string file) { if (Item != null && file != null) { Item.File = file; Edit(); } }
+		bool Save(string path) { if (!File.Exists(Photo)) return false; File.Copy(Photo, path, true); return true; }
 
 		public bool CanActivatePhotoFrame() => Frame != null;
-		public void DoActivatePhotoFrame() { }
+		public void DoActivatePhotoFrame() => StartPhotoFrameEditing();
 		public void StartPhotoFrameEditing() { _editing = Frame != null; }
 		public void EndPhotoFrameEditing() { _editing = false; }
-		public void DoEditPhotoFrameRotateCW() { if (_editing) Edit(); }
-		public void DoEditPhotoFrameRotateCCW() { if (_editing) Edit(); }
-		public void DoEditPhotoFrameIncreaseSize() { if (_editing) Edit(); }
-		public void DoEditPhotoFrameDecreaseSize() { if (_editing) Edit(); }
-		public void DoAddPhotoToPhotoFrame(AEXLAXLocation location) { if (Frame != null) Edit(); }
-		public void DoAddPhotoToPhotoFrameFromFile(string path) { if (Frame != null) Edit(); }
+		public void DoEditPhotoFrameRotateCW() { if (_editing && Photo != null) Edit(); }
+		public void DoEditPhotoFrameRotateCCW() { if (_editing && Photo != null) Edit(); }
+		public void DoEditPhotoFrameIncreaseSize() { if (_editing && Photo != null) Edit(); }
+		public void DoEditPhotoFrameDecreaseSize() { if (_editing && Photo != null) Edit(); }
+		public void DoAddPhotoToPhotoFrame(AEXLAXLocation location) => Put(MonetView.EntryFile(location));
+		public void DoAddPhotoToPhotoFrameFromFile(string path) { if (File.Exists(path)) Put(path); }
 		// Clipboard images and scanners are devices the stand-in has none of: nothing is added.
 		public void DoAddPhotoFromClipboard() { }
 		public void DoAddPhotoFromTwain() { }
-		public void ReplacePhotoFrameWithPhotoFrame(AEXLAXLocation location) { if (Frame != null) Edit(); }
-		public bool CanSetComposition() => Frame != null;
-		public void DoSetComposition(string path) { if (CanSetComposition()) Edit(); }
-		// Writing the framed photo means rendering it; the stand-in renders nothing and writes no file.
-		public bool DoSaveComposition(string path) => false;
-		public bool SavePhoto(string path) => false;
+		public void ReplacePhotoFrameWithPhotoFrame(AEXLAXLocation location) { if (Frame != null) { Frame.FramePathLink = InsertController.Link(location, false); Edit(); } }
+		// The composition is the framed photo: the edited one is kept as a copy, since the caller deletes its file.
+		public bool CanSetComposition() => Photo != null;
+		public void DoSetComposition(string path) { if (CanSetComposition() && File.Exists(path)) Put(MonetView.KeepCopy(path)); }
+		public bool DoSaveComposition(string path) => Save(path);
+		public bool SavePhoto(string path) => Save(path);
 	}
 
+	// A graphic's picture is the file its object keeps; replacing puts a new object in the selected one's place.
 	public class PhotoGraphicController
 	{
 		readonly MonetView _view;
 		public PhotoGraphicController(MonetView view) { _view = view; }
 
-		public bool CanEditPhoto() => ViewState.Target(_view) is RasterGraphic;
-		public int ReplaceObjectWithGraphic(string path, bool keepSize)
+		MonetView.Item Item => _view.Selected.Count == 1 ? _view.Selected[0] : null;
+		int Replace(SelectionType type, ObjectPropertyBase prop, string file)
 		{
-			if (!(ViewState.Target(_view) is RasterGraphic g)) return -1;
-			g.PhotoFilePath = path; ViewState.Edited(_view); return 0;
+			if (Item == null) return -1;
+			_view.Replace(Item, type, prop, file);
+			return 0;
 		}
-		public int ReplaceObjectWithGraphic(AEXLAXLocation location) { if (ViewState.Target(_view) == null) return -1; ViewState.Edited(_view); return 0; }
-		public void ReplaceObjectWithGraphicFromPhotoEditor(string path, bool keepSize) => ReplaceObjectWithGraphic(path, keepSize);
-		public void ReplaceObjectWithBackground(AEXLAXLocation location) => ReplaceObjectWithGraphic(location);
-		public void ReplaceObjectWithBorder(AEXLAXLocation location) => ReplaceObjectWithGraphic(location);
-		public void ReplaceShape(AEXLAXLocation location) => ReplaceObjectWithGraphic(location);
-		// Extracting renders the graphic as a PNG; the stand-in renders nothing, writes no file and returns no path.
-		public string ExtractGraphicToPNGFile(string path) => null;
-		public string ExtractGraphicToTempPNGFile() => null;
+
+		public bool CanEditPhoto() => Item?.Prop is RasterGraphic && File.Exists(Item.File);
+		public int ReplaceObjectWithGraphic(string path, bool keepSize) => File.Exists(path) ? Replace(SelectionType.SelectionGraphic, new RasterGraphic(), path) : -1;
+		public int ReplaceObjectWithGraphic(AEXLAXLocation location) => Replace(SelectionType.SelectionGraphic, new RasterGraphic { PhotoFilePath = InsertController.Link(location, false) }, MonetView.EntryFile(location));
+		// The edited picture stays the same object's; the caller deletes its file, so a copy is kept.
+		public void ReplaceObjectWithGraphicFromPhotoEditor(string path, bool keepSize) { if (Item != null && File.Exists(path)) { Item.File = MonetView.KeepCopy(path); ViewState.Edited(_view); } }
+		public void ReplaceObjectWithBackground(AEXLAXLocation location) => Replace(SelectionType.SelectionBackground, new RasterGraphic { PhotoFilePath = InsertController.Link(location, true) }, MonetView.EntryFile(location));
+		public void ReplaceObjectWithBorder(AEXLAXLocation location) => Replace(SelectionType.SelectionBorder, new VectorGraphic { PathLink = InsertController.Link(location, false) }, MonetView.EntryFile(location));
+		public void ReplaceShape(AEXLAXLocation location) => Replace(SelectionType.SelectionSimpleGraph, new VectorGraphic { PathLink = InsertController.Link(location, false) }, MonetView.EntryFile(location));
+		// Extracting hands out the graphic's picture file as a copy; it is not converted (the stand-in renders nothing).
+		public string ExtractGraphicToPNGFile(string path) { if (!File.Exists(Item?.File)) return null; File.Copy(Item.File, path, true); return path; }
+		public string ExtractGraphicToTempPNGFile() => File.Exists(Item?.File) ? MonetView.KeepCopy(Item.File, ".png") : null;
 	}
 }

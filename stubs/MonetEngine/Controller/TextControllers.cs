@@ -95,7 +95,7 @@ namespace MonetEngine.Controller
 
 		// Where a library item lives under the graphics folder, as the replace browsers read it back:
 		// \<archive name>\<item>, a background's with its folder in front.
-		static string Link(AEXLAXLocation l, bool inFolder)
+		internal static string Link(AEXLAXLocation l, bool inFolder)
 		{
 			string archive = Path.GetFileNameWithoutExtension(l.Path), folder = Path.GetFileName(Path.GetDirectoryName(l.Path));
 			return (inFolder ? "\\" + folder : "") + "\\" + archive + "\\" + l.Name;

@@ -19,7 +19,9 @@ namespace MonetFramework
 
 		public event OnActiveViewChangedDelegate ActiveViewChanged;
 
-		// The engine asks the shell for a new calendar's dates through this; the stand-in reads no calendar, so it never asks.
+		// The engine asks the shell for a calendar's dates through this when it opens a calendar layout. The stand-in reads
+		// no calendar from a layout, and its calendar inserts bring their dates with them (the shell asks the user before
+		// inserting), so nothing here raises it.
 		public delegate void FeedCalendarDateDelegate(MonetData.Enum.CalendarSubType calType, out System.DateTime startDate, out System.DateTime endDate, out System.DayOfWeek startingDayOfWeek);
 		public event FeedCalendarDateDelegate FeedCalendarDate;
 
@@ -27,7 +29,6 @@ namespace MonetFramework
 
 		internal readonly List<MonetView> Views = new List<MonetView>();
 		private readonly List<IViewEventConsumer> _consumers = new List<IViewEventConsumer>();
-		private object _contextMenuManager;
 		private MonetView _activeView;
 
 		private MonetApplication()
@@ -68,10 +69,9 @@ namespace MonetFramework
 				consumer.DisconnectEvent(_activeView);
 		}
 
-		// Kept only: the stand-in view opens no context menu of its own, so it never asks the manager for one.
+		// Nothing to keep: the manager gives each new view its menu itself (through MonetView.ViewCreated).
 		public void RegisterContextMenuManager(object manager)
 		{
-			_contextMenuManager = manager;
 		}
 	}
 }
