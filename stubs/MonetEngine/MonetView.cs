@@ -74,6 +74,16 @@ namespace MonetEngine
 			public List<Item> Members;
 			public bool FlipHorz, FlipVert;
 			public int Rotation, Skew;
+
+			public Item Copy()
+			{
+				Item c = (Item)MemberwiseClone();
+				c.Object = new SelectedObject { ID = Object.ID, Type = Object.Type };
+				c.Prop = (ObjectPropertyBase)MonetView.Copy(Prop);
+				c.Cell = (MonetCalendarCell)MonetView.Copy(Cell);
+				c.Members = Members?.Select(m => m.Copy()).ToList();
+				return c;
+			}
 		}
 
 		// Bottom first: the last shown object is the top one.
@@ -150,18 +160,12 @@ namespace MonetEngine
 		// Copies (pasted or duplicated objects) are added as new objects and selected together.
 		internal void AddCopies(IEnumerable<Item> items)
 		{
-			List<Item> copies = items.Select(i => Copy(i)).ToList();
+			List<Item> copies = items.Select(i => i.Copy()).ToList();
 			foreach (Item i in copies)
 				i.Object.ID = i.Prop.GetType().Name + " " + ++_count;
 			_items.AddRange(copies);
 			Select(copies);
 			ViewState.Edited(this);
-		}
-
-		internal static Item Copy(Item i)
-		{
-			return new Item { Object = new SelectedObject { ID = i.Object.ID, Type = i.Object.Type }, Prop = (ObjectPropertyBase)Copy((object)i.Prop), File = i.File,
-				Cell = (MonetCalendarCell)Copy((object)i.Cell), Members = i.Members?.Select(m => Copy(m)).ToList() };
 		}
 
 		// A copy of the kept properties, nested ones included.

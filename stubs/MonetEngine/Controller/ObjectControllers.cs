@@ -164,7 +164,7 @@ namespace MonetEngine.Controller
 		readonly MonetView _view;
 		public ClipboardController(MonetView view) { _view = view; }
 		public bool CanCopy() => ViewState.Any(_view);
-		public void DoCopy() { if (CanCopy()) _copied = _view.Selected.Select(MonetView.Copy).ToList(); }
+		public void DoCopy() { if (CanCopy()) _copied = _view.Selected.Select(i => i.Copy()).ToList(); }
 		public bool CanCut() => ViewState.Any(_view);
 		public void DoCut() { if (CanCut()) { DoCopy(); _view.Remove(_view.Selected); } }
 		public bool CanPaste() => _copied.Count > 0;

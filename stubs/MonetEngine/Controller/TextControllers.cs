@@ -63,13 +63,12 @@ namespace MonetEngine.Controller
 		public void DoSetRightMargin(double margin) => Edit();
 		public void DoSetBottomMargin(double margin) => Edit();
 
-		// Links between body texts, by object ID.
+		// Links between the view's body texts, by object ID.
 		public BodyTextLinkInfo GetBodyTextLinkInfo()
 		{
-			List<SelectedObject> sel = ViewState.Selection(_view);
-			BodyTextLinkInfo info = new BodyTextLinkInfo { CurrentBodyTextID = sel.Count == 1 ? sel[0].ID : null };
-			IEnumerable<string> ids = _nextLink.Keys.Concat(_nextLink.Values).Concat(new[] { info.CurrentBodyTextID }).Where(id => id != null).Distinct();
-			info.Pages.Add(new BodyTextLinkInfoPage { BodyTextes = ids.Select(id => new BodyTextLinkDesc { ID = id, HasNextLink = _nextLink.ContainsKey(id), HasPrevLink = _nextLink.ContainsValue(id), CanBeDestin = !_nextLink.ContainsValue(id) }).ToList() });
+			BodyTextLinkInfo info = new BodyTextLinkInfo { CurrentBodyTextID = Body != null ? ViewState.Selection(_view).FirstOrDefault()?.ID : null };
+			IEnumerable<string> ids = _view.Items.Where(i => i.Prop is BodyText).Select(i => i.Object.ID);
+			info.Pages.Add(new BodyTextLinkInfoPage { BodyTextes = ids.Select(id => new BodyTextLinkDesc { ID = id, HasNextLink = _nextLink.ContainsKey(id), HasPrevLink = _nextLink.ContainsValue(id), CanBeDestin = !_nextLink.ContainsValue(id) && id != info.CurrentBodyTextID }).ToList() });
 			return info;
 		}
 		public void DoLinkBodyText(string source, string destination, bool breakSourcePrev, bool breakSourceNext, bool breakDestinationPrev)
@@ -170,7 +169,7 @@ namespace MonetEngine.Controller
 		public ICompleteCheckPromptUI CompleteCheckPromptUI { get; set; }
 		public IContinueRunCheckPromptUI ContinueRunCheckPromptUI { get; set; }
 
-		// The stand-in keeps no text to check, so a check finds nothing and reports that it is complete.
+		// The stand-in has no dictionary, so a check finds nothing and reports that it is complete.
 		public void DoSpellCheck(ISpellCheckUI selectionUI, ISpellCheckUI documentUI) => CompleteCheckPromptUI?.Prompt();
 	}
 }
