@@ -74,6 +74,7 @@ namespace MonetEngine
 			public List<Item> Members;
 			public bool FlipHorz, FlipVert;
 			public int Rotation, Skew;
+			public Color Face = Colors.Black, Outline = Colors.Black;
 
 			public Item Copy()
 			{
@@ -136,6 +137,7 @@ namespace MonetEngine
 		}
 
 		internal List<Item> Items => _items;
+		internal Item SelectedItem => _selection.Count == 1 ? _selection[0] : null;
 		internal List<Item> Selected => new List<Item>(_selection);
 		internal IEnumerable<Item> Shown => _items.Where(i => !ViewState.Of(this).Hidden.Contains(i.Object.ID));
 		internal bool BodyTextEditing { get; set; }
@@ -145,6 +147,12 @@ namespace MonetEngine
 		{
 			get { return _cellSelected && _selection.Count == 1 ? _selection[0].Cell : null; }
 			set { _cellSelected = value != null; }
+		}
+
+		// The view a controller works on: a preview's own view (not one of the application's views) works on the active view.
+		internal static MonetView Working(MonetView view)
+		{
+			return view != null && MonetApplication.Me.Views.Contains(view) ? view : MonetApplication.Me.ActiveView;
 		}
 
 		// The new object becomes the selection, as the engine does.

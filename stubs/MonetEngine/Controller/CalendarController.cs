@@ -20,8 +20,7 @@ namespace MonetEngine.Controller
 		public CalendarController(MonetView view) { _view = view; }
 
 		MonetCalendar Calendar => ViewState.Target(_view) as MonetCalendar;
-		// The view whose selection this controller works on: a preview's own view works on the active view's.
-		MonetView View => MonetFramework.MonetApplication.Me.Views.Contains(_view) ? _view : MonetFramework.MonetApplication.Me.ActiveView;
+		MonetView View => MonetView.Working(_view);
 		MonetCalendarCell Cell(DateTime date) { MonetCalendarCell c = GetCalendarCellProperties(); return c != null && c.CellDate == date ? c : null; }
 		void Change(Action<MonetCalendar> change) { MonetCalendar c = Calendar; if (c == null) return; change(c); ViewState.Edited(_view); }
 		void ChangeCell(DateTime date, Action<MonetCalendarCell> change) { MonetCalendarCell c = Cell(date); if (c == null) return; change(c); ViewState.Edited(_view); }

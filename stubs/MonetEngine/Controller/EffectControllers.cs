@@ -27,7 +27,7 @@ namespace MonetEngine.Controller
 		public static void Get3DEffects(ref List<ShapeEffectDesc3D> list) { list = Enumerable.Range(0, 33).Select(i => new ShapeEffectDesc3D(i.ToString(), i.ToString(), i, 0, 0, 0, 0)).ToList(); }
 
 		// Flips, rotation and skew are kept on the selected object and change only when the value does.
-		MonetView.Item Item => _view.Selected.Count == 1 ? _view.Selected[0] : null;
+		MonetView.Item Item => _view.SelectedItem;
 		public bool CanSetFlipVert() => Item != null;
 		public bool CanSetFlipHorz() => Item != null;
 		public void DoToggleFlipVert() { if (Item != null) DoSetFlipVert(!Item.FlipVert); }
@@ -83,7 +83,7 @@ namespace MonetEngine.Controller
 	public class CustomizeColorController
 	{
 		readonly MonetView _view;
-		Color _face = Colors.Black, _outline = Colors.Black;
+		Color _face = Colors.Black, _outline = Colors.Black; // when nothing is selected
 		readonly List<CustomColorSurfaceDesc> _surfaces = new List<CustomColorSurfaceDesc>(); // when nothing is selected
 		public CustomizeColorController(MonetView view) { _view = view; }
 
@@ -101,10 +101,12 @@ namespace MonetEngine.Controller
 		public bool CanApplyCustomColor() => Target != null;
 		public bool CanApplyCustomColorFace() => Target != null;
 		public bool CanApplyCustomColorFaceOutline() => Target != null;
-		public void ApplyCustomColorFace(Color color, bool undo) { _face = color; if (undo) Edit(); }
-		public void ApplyCustomColorFaceOutline(Color color, bool undo) { _outline = color; if (undo) Edit(); }
-		public void GetCustomColorFace(ref Color color) { color = _face; }
-		public void GetCustomColorFaceOutline(ref Color color) { color = _outline; }
+		// The face and outline colours are the selected object's; an undoable apply is an edit.
+		MonetView.Item Item => MonetView.Working(_view)?.SelectedItem;
+		public void ApplyCustomColorFace(Color color, bool undo) { if (Item != null) Item.Face = color; else _face = color; if (undo) Edit(); }
+		public void ApplyCustomColorFaceOutline(Color color, bool undo) { if (Item != null) Item.Outline = color; else _outline = color; if (undo) Edit(); }
+		public void GetCustomColorFace(ref Color color) { color = Item?.Face ?? _face; }
+		public void GetCustomColorFaceOutline(ref Color color) { color = Item?.Outline ?? _outline; }
 		public void LoadCustomColorSurfaceList(ref List<CustomColorSurfaceDesc> list) { list = Surfaces.Select(s => new CustomColorSurfaceDesc { SurfaceColor = s.SurfaceColor }).ToList(); }
 		public void ApplyCustomColorEffect(List<CustomColorSurfaceDesc> list)
 		{
@@ -204,7 +206,7 @@ namespace MonetEngine.Controller
 		public PhotoFrameController(MonetView view) { _view = view; }
 
 		PhotoFrame Frame => ViewState.Target(_view) as PhotoFrame;
-		MonetView.Item Item => Frame != null && _view.Selected.Count == 1 ? _view.Selected[0] : null;
+		MonetView.Item Item => Frame != null ? _view.SelectedItem : null;
 		string Photo => Item?.File;
 		void Edit() => ViewState.Edited(_view);
 		void Put(string file) { if (Item != null && file != null) { Item.File = file; Edit(); } }
@@ -237,7 +239,7 @@ namespace MonetEngine.Controller
 		readonly MonetView _view;
 		public PhotoGraphicController(MonetView view) { _view = view; }
 
-		MonetView.Item Item => _view.Selected.Count == 1 ? _view.Selected[0] : null;
+		MonetView.Item Item => _view.SelectedItem;
 		int Replace(SelectionType type, ObjectPropertyBase prop, string file)
 		{
 			if (Item == null) return -1;
