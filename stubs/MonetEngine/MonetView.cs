@@ -158,7 +158,8 @@ namespace MonetEngine
 		// The new object becomes the selection, as the engine does.
 		internal Item Add(SelectionType type, ObjectPropertyBase prop, string file = null, int at = -1)
 		{
-			Item item = new Item { Object = new SelectedObject { ID = prop.GetType().Name + " " + ++_count, Type = type }, Prop = prop, File = file };
+			Item item = new Item { Object = new SelectedObject { Type = type }, Prop = prop, File = file };
+			Name(item);
 			_items.Insert(at < 0 ? _items.Count : at, item);
 			Select(new[] { item });
 			ViewState.Edited(this);
@@ -169,11 +170,17 @@ namespace MonetEngine
 		internal void AddCopies(IEnumerable<Item> items)
 		{
 			List<Item> copies = items.Select(i => i.Copy()).ToList();
-			foreach (Item i in copies)
-				i.Object.ID = i.Prop.GetType().Name + " " + ++_count;
+			copies.ForEach(Name);
 			_items.AddRange(copies);
 			Select(copies);
 			ViewState.Edited(this);
+		}
+
+		// A new ID for an object and the objects it groups.
+		private void Name(Item item)
+		{
+			item.Object.ID = item.Prop.GetType().Name + " " + ++_count;
+			item.Members?.ForEach(Name);
 		}
 
 		// A copy of the kept properties, nested ones included.
