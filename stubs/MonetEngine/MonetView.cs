@@ -64,13 +64,14 @@ namespace MonetEngine
 		public event DisplayBufferUpdatedHandler DisplayBufferUpdated;
 
 		// One object on the page: its ID and kind, its properties, the picture file it shows (a photo, a frame's photo),
-		// a calendar's current cell and a group's objects.
+		// a calendar's current cell and cell pictures (file path, or null for a library picture), a group's objects.
 		internal class Item
 		{
 			public SelectedObject Object;
 			public ObjectPropertyBase Prop;
 			public string File;
 			public MonetCalendarCell Cell;
+			public Dictionary<DateTime, string> CellPictures = new Dictionary<DateTime, string>();
 			public List<Item> Members;
 			public bool FlipHorz, FlipVert;
 			public int Rotation, Skew;
@@ -82,6 +83,7 @@ namespace MonetEngine
 				c.Object = new SelectedObject { ID = Object.ID, Type = Object.Type };
 				c.Prop = (ObjectPropertyBase)MonetView.Copy(Prop);
 				c.Cell = (MonetCalendarCell)MonetView.Copy(Cell);
+				c.CellPictures = new Dictionary<DateTime, string>(CellPictures);
 				c.Members = Members?.Select(m => m.Copy()).ToList();
 				return c;
 			}

@@ -15,12 +15,13 @@ namespace MonetEngine.Controller
 	public class CalendarController
 	{
 		readonly MonetView _view;
-		readonly Dictionary<DateTime, string> _cellPictures = new Dictionary<DateTime, string>(); // file path, or null for a library picture
 		int _macroStart = -1;
 		public CalendarController(MonetView view) { _view = view; }
 
 		MonetCalendar Calendar => ViewState.Target(_view) as MonetCalendar;
 		MonetView View => MonetView.Working(_view);
+		// The selected calendar's cell pictures.
+		Dictionary<DateTime, string> Pictures => Calendar != null ? View.SelectedItem.CellPictures : new Dictionary<DateTime, string>();
 		MonetCalendarCell Cell(DateTime date) { MonetCalendarCell c = GetCalendarCellProperties(); return c != null && c.CellDate == date ? c : null; }
 		void Change(Action<MonetCalendar> change) { MonetCalendar c = Calendar; if (c == null) return; change(c); ViewState.Edited(_view); }
 		void ChangeCell(DateTime date, Action<MonetCalendarCell> change) { MonetCalendarCell c = Cell(date); if (c == null) return; change(c); ViewState.Edited(_view); }
@@ -66,14 +67,14 @@ namespace MonetEngine.Controller
 		public void DoApplyStyleCellItemText(DateTime date, MonetCalendar.TextStyle style) => ChangeCell(date, c => c.TextStyle = style);
 		public void DoApplyStyleCellItemGraphic(float size, MonetCalendar.TblHorizontalAlignment horizontal, MonetCalendar.TblVerticalAlignment vertical, DateTime date)
 			=> ChangeCell(date, c => { c.GraphicStyle.Size = size; c.GraphicStyle.HoriAlign = horizontal; c.GraphicStyle.VertAlign = vertical; });
-		public void DoInsertDayCellImportGraphic(string path, DateTime date) { if (path == null) return; _cellPictures[date.Date] = path; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
-		public void DoInsertDayCellRepGraphic(AEXLAXLocation location, DateTime date) { _cellPictures[date.Date] = null; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
-		public void DoRemoveDayCellGraphic(DateTime date) { if (_cellPictures.Remove(date.Date)) ChangeCell(date, c => c.GraphicStyle.IsGraphic = false); }
+		public void DoInsertDayCellImportGraphic(string path, DateTime date) { if (path == null) return; Pictures[date.Date] = path; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
+		public void DoInsertDayCellRepGraphic(AEXLAXLocation location, DateTime date) { Pictures[date.Date] = null; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
+		public void DoRemoveDayCellGraphic(DateTime date) { if (Pictures.Remove(date.Date)) ChangeCell(date, c => c.GraphicStyle.IsGraphic = false); }
 		// A picture taken from a file can be edited: it is handed out as a copy in a temporary file.
-		public bool CanEditGraphic(DateTime date) => _cellPictures.TryGetValue(date.Date, out string p) && File.Exists(p);
+		public bool CanEditGraphic(DateTime date) => Pictures.TryGetValue(date.Date, out string p) && File.Exists(p);
 		public string GetGraphicAsTempFile(DateTime date)
 		{
-			return CanEditGraphic(date) ? MonetView.KeepCopy(_cellPictures[date.Date]) : null;
+			return CanEditGraphic(date) ? MonetView.KeepCopy(Pictures[date.Date]) : null;
 		}
 
 		// Title formats are composite format strings: {0} is the first date, {1} the last.
