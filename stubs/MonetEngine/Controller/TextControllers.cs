@@ -114,12 +114,10 @@ namespace MonetEngine.Controller
 		public void DoInsertDoubleArcText(string text, string fontName)
 			=> Add(SelectionType.aTitleText, new TitleText { Text = text, FontName = string.IsNullOrEmpty(fontName) ? DefaultFont : fontName, ShapeVariantion = { FrameShape = 1 } });
 		public void DoInsertBodyText() => Add(SelectionType.BodyText, new BodyText { FontSize = 12 });
-		// Into a selected text the characters go in; with nothing selected they make a new title text.
+		// Into a selected body text the characters go in (the stand-in keeps no body text); with nothing selected they make a new title text.
 		public void DoInsertSpecialChar(string chars, string fontName)
 		{
-			object p = ViewState.Target(_view);
-			if (p is TitleText t) { t.Text += chars; ViewState.Edited(_view); }
-			else if (p is BodyText) ViewState.Edited(_view);
+			if (ViewState.Target(_view) is BodyText) ViewState.Edited(_view);
 			else if (!ViewState.Any(_view)) DoInsertTitleText(chars, fontName, true, 26);
 		}
 		public void DoInsertLine() => Add(SelectionType.aShape, new ShapeEffect());
