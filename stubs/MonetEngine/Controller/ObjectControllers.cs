@@ -117,9 +117,9 @@ namespace MonetEngine.Controller
 		// Moves each selected object to the place the function gives (from its place and the object count).
 		void Move(Func<int, int, int> to, bool topFirst)
 		{
-			List<MonetView.Item> items = _view.Items, sel = _view.Selected.OrderBy(i => items.IndexOf(i) * (topFirst ? -1 : 1)).ToList();
+			List<MonetView.Item> items = _view.Items, before = new List<MonetView.Item>(items), sel = _view.Selected.OrderBy(i => items.IndexOf(i) * (topFirst ? -1 : 1)).ToList();
 			foreach (MonetView.Item i in sel) { int at = items.IndexOf(i); items.RemoveAt(at); items.Insert(Math.Max(0, Math.Min(items.Count, to(at, items.Count))), i); }
-			ViewState.Edited(_view);
+			if (!items.SequenceEqual(before)) ViewState.Edited(_view);
 		}
 		public bool CanBringToFront() => ViewState.Any(_view);
 		public void DoBringToFront() { if (CanBringToFront()) Move((at, n) => n, false); }
