@@ -15,21 +15,23 @@ namespace MonetEngine.Controller
 	public class CalendarController
 	{
 		readonly MonetView _view;
-		readonly Dictionary<DateTime, string> _cellPictures = new Dictionary<DateTime, string>(); // file path, or null for a library picture
 		int _macroStart = -1;
 		public CalendarController(MonetView view) { _view = view; }
 
 		MonetCalendar Calendar => ViewState.Target(_view) as MonetCalendar;
+		MonetView View => MonetView.Working(_view);
+		// The selected calendar's cell pictures.
+		Dictionary<DateTime, string> Pictures => Calendar != null ? View.SelectedItem.CellPictures : new Dictionary<DateTime, string>();
 		MonetCalendarCell Cell(DateTime date) { MonetCalendarCell c = GetCalendarCellProperties(); return c != null && c.CellDate == date ? c : null; }
 		void Change(Action<MonetCalendar> change) { MonetCalendar c = Calendar; if (c == null) return; change(c); ViewState.Edited(_view); }
-		void ChangeCell(DateTime date, Action<MonetCalendarCell> change) { MonetCalendarCell c = Cell(date); if (c != null) change(c); ViewState.Edited(_view); }
+		void ChangeCell(DateTime date, Action<MonetCalendarCell> change) { MonetCalendarCell c = Cell(date); if (c == null) return; change(c); ViewState.Edited(_view); }
 
 		public MonetCalendar GetCalendarProperties() => Calendar;
-		public MonetCalendarCell GetCalendarCellProperties() => ViewState.Target(_view) as MonetCalendarCell;
+		// The selected calendar's current cell, once a click on the calendar has picked it.
+		public MonetCalendarCell GetCalendarCellProperties() => View?.SelectedCell;
 		public bool CanEditCell() => GetCalendarCellProperties() != null;
-		// Selecting is the view's work; the stand-in view selects nothing.
-		public void SelectCalendarOnPage() { }
-		public void ClearCellSelection() { }
+		public void SelectCalendarOnPage() { MonetView.Item c = _view.Shown.FirstOrDefault(i => i.Prop is MonetCalendar); if (c != null) _view.Select(new[] { c }); }
+		public void ClearCellSelection() { if (View != null) View.SelectedCell = null; }
 
 		// Several changes made between StartMacro and ExecuteMacro undo as one.
 		public void StartMacro(string name) { _macroStart = ViewState.Of(_view).Undo; }
@@ -49,7 +51,9 @@ namespace MonetEngine.Controller
 		public void DoChangeGridlineProperties(MonetCalendar.Gridline gridline) => Change(c => c.GridlineProperties = gridline);
 		public void DoChangeHeaderGridlineProperties(MonetCalendar.Gridline gridline) => Change(c => c.HeaderGridlineProperties = gridline);
 		public void DoChangeCalendarBorderStyle(MonetCalendar.BorderStyle border) => Change(c => c.Border = border);
-		public void DoChangeItemBackgroundType(CalendarBackgroundPattern pattern) => Change(c => c.BackgroundPattern = pattern);
+		// The header patterns are the day-name row's; the others the cells'.
+		public void DoChangeItemBackgroundType(CalendarBackgroundPattern pattern)
+			=> Change(c => { if (pattern >= CalendarBackgroundPattern.SolidHeaderText) c.BackgroundNamePattern = pattern; else c.BackgroundPattern = pattern; });
 		public void DoChangeHeaderBkColor1(ref Color color, int transparency) { Color v = color; Change(c => { c.BackgroundProperties.HeaderBackgound1 = v; c.BackgroundProperties.HeaderBackgoundTransparency1 = transparency; }); }
 		public void DoChangeHeaderBkColor2(ref Color color, int transparency) { Color v = color; Change(c => { c.BackgroundProperties.HeaderBackgound2 = v; c.BackgroundProperties.HeaderBackgoundTransparency2 = transparency; }); }
 		public void DoChangeCellBkColor1(ref Color color, int transparency) { Color v = color; Change(c => { c.BackgroundProperties.CellBackgound1 = v; c.BackgroundProperties.CellBackgoundTransparency1 = transparency; }); }
@@ -63,17 +67,14 @@ namespace MonetEngine.Controller
 		public void DoApplyStyleCellItemText(DateTime date, MonetCalendar.TextStyle style) => ChangeCell(date, c => c.TextStyle = style);
 		public void DoApplyStyleCellItemGraphic(float size, MonetCalendar.TblHorizontalAlignment horizontal, MonetCalendar.TblVerticalAlignment vertical, DateTime date)
 			=> ChangeCell(date, c => { c.GraphicStyle.Size = size; c.GraphicStyle.HoriAlign = horizontal; c.GraphicStyle.VertAlign = vertical; });
-		public void DoInsertDayCellImportGraphic(string path, DateTime date) { if (path == null) return; _cellPictures[date.Date] = path; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
-		public void DoInsertDayCellRepGraphic(AEXLAXLocation location, DateTime date) { _cellPictures[date.Date] = null; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
-		public void DoRemoveDayCellGraphic(DateTime date) { if (_cellPictures.Remove(date.Date)) ChangeCell(date, c => c.GraphicStyle.IsGraphic = false); }
+		public void DoInsertDayCellImportGraphic(string path, DateTime date) { if (path == null) return; Pictures[date.Date] = path; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
+		public void DoInsertDayCellRepGraphic(AEXLAXLocation location, DateTime date) { Pictures[date.Date] = null; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
+		public void DoRemoveDayCellGraphic(DateTime date) { if (Pictures.Remove(date.Date)) ChangeCell(date, c => c.GraphicStyle.IsGraphic = false); }
 		// A picture taken from a file can be edited: it is handed out as a copy in a temporary file.
-		public bool CanEditGraphic(DateTime date) => _cellPictures.TryGetValue(date.Date, out string p) && File.Exists(p);
+		public bool CanEditGraphic(DateTime date) => Pictures.TryGetValue(date.Date, out string p) && File.Exists(p);
 		public string GetGraphicAsTempFile(DateTime date)
 		{
-			if (!CanEditGraphic(date)) return null;
-			string temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + Path.GetExtension(_cellPictures[date.Date]));
-			File.Copy(_cellPictures[date.Date], temp);
-			return temp;
+			return CanEditGraphic(date) ? MonetView.KeepCopy(Pictures[date.Date]) : null;
 		}
 
 		// Title formats are composite format strings: {0} is the first date, {1} the last.
@@ -81,9 +82,9 @@ namespace MonetEngine.Controller
 		{
 			switch (type)
 			{
-				case CalendarSubType.Daily: case CalendarSubType.DailyPlanner: case CalendarSubType.Day: case CalendarSubType.DayCalendar: case CalendarSubType.CalendarDay:
+				case CalendarSubType.Daily: case CalendarSubType.CalendarDay:
 					return new[] { "{0:dddd, MMMM d, yyyy}", "{0:MMMM d, yyyy}", "{0:d}" };
-				case CalendarSubType.YearlyCalendar: case CalendarSubType.Year: case CalendarSubType.GridYearly:
+				case CalendarSubType.YearlyCalendar: case CalendarSubType.GridYearly:
 					return new[] { "{0:yyyy}", "{0:MMMM yyyy} - {1:MMMM yyyy}" };
 				default:
 					return monthSpanning ? new[] { "{0:MMMM} - {1:MMMM yyyy}", "{0:MMM} - {1:MMM yyyy}", "{0:MMMM d} - {1:MMMM d, yyyy}" }
