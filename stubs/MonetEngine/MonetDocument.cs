@@ -154,12 +154,17 @@ namespace MonetEngine
 			return !_closed && IsDirty && File.Exists(PathName);
 		}
 
-		// Goes back to the kept bytes (those last opened or saved).
+		// Goes back to the kept bytes (those last opened or saved) and empties the document's views.
 		public bool Revert()
 		{
 			if (!CanRevert())
 				return false;
 			Load();
+			foreach (MonetView view in MonetFramework.MonetApplication.Me.Views.Where(v => v.Document == this))
+			{
+				view.ClearObjects();
+				view.RedoUndoController.ClearUndoRedoList();
+			}
 			IsDirty = false;
 			DocumentDirty?.Invoke(this);
 			return true;

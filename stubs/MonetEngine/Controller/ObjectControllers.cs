@@ -16,7 +16,7 @@ namespace MonetEngine.Controller
 	internal class ViewState
 	{
 		static readonly ConditionalWeakTable<object, ViewState> _states = new ConditionalWeakTable<object, ViewState>();
-		public int Undo, Redo, Inserted;
+		public int Undo, Redo;
 		public readonly HashSet<string> Hidden = new HashSet<string>();
 		public static ViewState Of(object view) => view == null ? new ViewState() : _states.GetValue(view, v => new ViewState());
 		public static List<SelectedObject> Selection(MonetView view) => view?.GetSelection() ?? new List<SelectedObject>();
