@@ -70,7 +70,9 @@ namespace MonetEngine.Controller
 		public EcardController(MonetView view) { _view = view; }
 
 		public bool IsMediaObsolete { get; private set; } = true;
-		public EcardData GetEcardData() => _data;
+		// A copy each time, as the engine hands its data out: the window rebinds to it, so what was set shows.
+		public EcardData GetEcardData() => new EcardData { AVIFileName = _data.AVIFileName, EcardBackgoundMusicName = _data.EcardBackgoundMusicName, MovieTiming = _data.MovieTiming,
+			EcardFaceDataList = _data.EcardFaceDataList.Select(f => new EcardFaceData { SoundName = f.SoundName, FrameStartTime = f.FrameStartTime }).ToList() };
 		// One face a page of the project.
 		public void Initialize(object progress)
 		{
