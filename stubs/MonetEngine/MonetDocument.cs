@@ -45,7 +45,7 @@ namespace MonetEngine
 
 		private MonetDocument(string path)
 		{
-			// A missing or unreadable file throws here, as a missing file does.
+			// An unreadable file throws here (OpenDocument opens no missing file).
 			_content = File.ReadAllBytes(path);
 			PathName = Path.GetFullPath(path);
 			_name = Path.GetFileName(path);
@@ -76,10 +76,11 @@ namespace MonetEngine
 			_pageNumberPlacement = _pageNumberAlignment = 0;
 		}
 
-		// The stand-in shows no UI while opening and does not convert the layout to A4.
+		// The stand-in shows no UI while opening and does not convert the layout to A4. A missing file opens no
+		// document (null), so the caller takes its own branch, as the start-up falls back to the blank layout.
 		public static MonetDocument OpenDocument(string path, bool silent, bool convertToA4 = false)
 		{
-			return new MonetDocument(path);
+			return File.Exists(path) ? new MonetDocument(path) : null;
 		}
 
 		public static MonetDocument OpenCopyDocument(string path)
