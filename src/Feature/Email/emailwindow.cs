@@ -189,7 +189,8 @@ namespace PAShell.Feature.Email
         // re-set this._mediaElement's source file from a temporary copy of the movie
         private void ResetMediaElement(string aviPath)
         {
-            if (!File.Exists(aviPath))
+            _buttonPlay.IsEnabled = File.Exists(aviPath);
+            if (!_buttonPlay.IsEnabled)
             {
                 return;
             }
@@ -594,6 +595,13 @@ namespace PAShell.Feature.Email
             ecardfileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             ecardfileDialog.FileName = this.txtTitle.Text;
             ecardfileDialog.Filter = "AVI Files(*.avi)|*.avi";
+
+            string aviPath = this._controller.GetEcardData().AVIFileName;
+            if (string.IsNullOrEmpty(aviPath) || !File.Exists(aviPath))
+            {
+                StyleMessageBox.Show(App.StrDict["strEmailVideoFailed"], ConfigReader.ProductName, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                return;
+            }
 
             if (ecardfileDialog.ShowDialog().Value)
             {
