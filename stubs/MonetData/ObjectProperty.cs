@@ -54,7 +54,7 @@ namespace MonetData.ObjectProperty.PropertyStruct
 
 namespace MonetData.ObjectProperty.ElementProperty
 {
-	// Every object starts with its face and outline surfaces.
+	// Every object starts with its face and outline surfaces and a colour effect.
 	static class Surfaces
 	{
 		internal static List<CustomColorSurfaceDesc> Default() => new List<CustomColorSurfaceDesc> { new CustomColorSurfaceDesc { SurfaceColor = Colors.Black }, new CustomColorSurfaceDesc { SurfaceColor = Colors.White } };
@@ -68,7 +68,7 @@ namespace MonetData.ObjectProperty.ElementProperty
 		public bool WordWrap { get; set; }
 		public bool IsFitLetterToFrame { get; set; }
 		public ShapeVariantion ShapeVariantion { get; set; } = new ShapeVariantion();
-		public ColorEffect ColorEffect { get; set; }
+		public ColorEffect ColorEffect { get; set; } = new ColorEffect();
 		public CustomSpecialEffect CustomSpecialEffect { get; set; }
 		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
@@ -76,22 +76,23 @@ namespace MonetData.ObjectProperty.ElementProperty
 	public class ShapeEffect : ObjectPropertyBase
 	{
 		public ShapeVariantion ShapeVariantion { get; set; } = new ShapeVariantion();
-		public ColorEffect ColorEffect { get; set; }
+		public ColorEffect ColorEffect { get; set; } = new ColorEffect();
 		public CustomSpecialEffect CustomSpecialEffect { get; set; }
 		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
 
 	public class BodyText : ObjectPropertyBase
 	{
+		public string FontName { get; set; }
 		public int FontSize { get; set; }
-		public ColorEffect ColorEffect { get; set; }
+		public ColorEffect ColorEffect { get; set; } = new ColorEffect();
 		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
 
 	public class VectorGraphic : ObjectPropertyBase
 	{
 		public string PathLink { get; set; }
-		public ColorEffect ColorEffect { get; set; }
+		public ColorEffect ColorEffect { get; set; } = new ColorEffect();
 		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
 

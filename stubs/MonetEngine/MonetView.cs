@@ -64,7 +64,7 @@ namespace MonetEngine
 		public event DisplayBufferUpdatedHandler DisplayBufferUpdated;
 
 		// One object on the page: its ID and kind, its properties, the picture file it shows (a photo, a frame's photo),
-		// a calendar's current cell and cell pictures (file path, or null for a library picture), a group's objects.
+		// a calendar's current cell and cell pictures (file path, or null for a library picture), a group's objects, its layer.
 		internal class Item
 		{
 			public SelectedObject Object;
@@ -74,7 +74,7 @@ namespace MonetEngine
 			public Dictionary<DateTime, string> CellPictures = new Dictionary<DateTime, string>();
 			public List<Item> Members;
 			public bool FlipHorz, FlipVert;
-			public int Rotation, Skew;
+			public int Rotation, Skew, Layer;
 			public Color Face = Colors.Black, Outline = Colors.Black;
 
 			public Item Copy()
@@ -137,9 +137,10 @@ namespace MonetEngine
 			return _selection.Select(i => i.Object).ToList();
 		}
 
+		// A snapshot, as the engine hands out: what the caller sets on it reaches the object only through a controller.
 		public ObjectPropertyBase GetObjectProp(string id)
 		{
-			return _items.FirstOrDefault(i => i.Object.ID == id)?.Prop;
+			return (ObjectPropertyBase)Copy(_items.FirstOrDefault(i => i.Object.ID == id)?.Prop);
 		}
 
 		internal List<Item> Items => _items;
@@ -161,10 +162,12 @@ namespace MonetEngine
 			return view != null && MonetApplication.Me.Views.Contains(view) ? view : MonetApplication.Me.ActiveView;
 		}
 
-		// The new object becomes the selection, as the engine does.
+		// The new object goes on the current layer and becomes the selection, as the engine does.
 		internal Item Add(SelectionType type, ObjectPropertyBase prop, string file = null, int at = -1)
 		{
-			Item item = new Item { Object = new SelectedObject { Type = type }, Prop = prop, File = file };
+			List<LayerDesc> layers = null;
+			LayerController.DoGetLayers(ref layers);
+			Item item = new Item { Object = new SelectedObject { Type = type }, Prop = prop, File = file, Layer = layers.FindIndex(l => l.IsCurrentLayer) };
 			Name(item);
 			_items.Insert(at < 0 ? _items.Count : at, item);
 			Select(new[] { item });
@@ -210,6 +213,13 @@ namespace MonetEngine
 			int at = _items.IndexOf(old);
 			_items.Remove(old);
 			Add(type, prop, file, at);
+		}
+
+		// Puts the selected objects on the layer the function gives (from each one's layer); the caller records the edit.
+		internal bool MoveSelection(Func<int, int> layer)
+		{
+			_selection.ForEach(i => i.Layer = layer(i.Layer));
+			return true;
 		}
 
 		internal void Remove(IEnumerable<Item> items)
@@ -331,7 +341,10 @@ namespace MonetEngine
 			LButtonDown?.Invoke();
 			Item top = Shown.LastOrDefault();
 			if (e.ClickCount == 2 && _selection.Count == 1)
+			{
+				BodyTextEditing |= _selection[0].Prop is BodyText; // a double click on a body text starts editing it
 				ObjectDblClicked?.Invoke(SelectedCell ?? (object)_selection[0].Prop);
+			}
 			else if (e.ClickCount == 2)
 				return;
 			else if (top != null && top.Cell != null && _selection.Count == 1 && _selection[0] == top)

@@ -56,21 +56,8 @@ namespace MonetEngine.Controller
 		readonly MonetView _view;
 		public ColorEffectController(MonetView view) { _view = view; }
 
-		// The selected object's colour effect, made when it has none yet.
-		ColorEffect Effect
-		{
-			get
-			{
-				object p = ViewState.Target(_view);
-				ColorEffect e = (p as TitleText)?.ColorEffect ?? (p as ShapeEffect)?.ColorEffect ?? (p as BodyText)?.ColorEffect ?? (p as VectorGraphic)?.ColorEffect;
-				if (e == null && p != null)
-				{
-					e = new ColorEffect();
-					if (p is TitleText t) t.ColorEffect = e; else if (p is ShapeEffect s) s.ColorEffect = e; else if (p is BodyText b) b.ColorEffect = e; else if (p is VectorGraphic v) v.ColorEffect = e; else e = null;
-				}
-				return e;
-			}
-		}
+		// The selected object's colour effect.
+		ColorEffect Effect { get { object p = ViewState.Target(_view); return (p as TitleText)?.ColorEffect ?? (p as ShapeEffect)?.ColorEffect ?? (p as BodyText)?.ColorEffect ?? (p as VectorGraphic)?.ColorEffect; } }
 		bool Edit() { ViewState.Edited(_view); return true; }
 
 		public bool CanDoColorEffect() { object p = ViewState.Target(_view); return p is TitleText || p is ShapeEffect || p is BodyText || p is VectorGraphic; }

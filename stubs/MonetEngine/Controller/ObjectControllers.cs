@@ -20,12 +20,12 @@ namespace MonetEngine.Controller
 		public readonly HashSet<string> Hidden = new HashSet<string>();
 		public static ViewState Of(object view) => view == null ? new ViewState() : _states.GetValue(view, v => new ViewState());
 		public static List<SelectedObject> Selection(MonetView view) => view?.GetSelection() ?? new List<SelectedObject>();
-		// The selected object. A preview's own view (not one of the application's views) shows the active view's selection.
+		// The selected object's kept properties. A preview's own view (not one of the application's views) shows the active view's selection.
 		public static ObjectPropertyBase Target(MonetView view)
 		{
 			MonetFramework.MonetApplication app = MonetFramework.MonetApplication.Me;
 			if (view == null || !app.Views.Contains(view)) view = app.ActiveView;
-			return view?.ObjectController.GetSelectionProperty();
+			return view?.SelectedItem?.Prop;
 		}
 		public static bool Any(MonetView view) => Selection(view).Count > 0;
 		public static bool Many(MonetView view) => Selection(view).Count > 1;

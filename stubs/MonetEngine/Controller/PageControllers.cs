@@ -55,10 +55,10 @@ namespace MonetEngine.Controller
 		public bool DoToggleLayerLocked(int index) { LayerDesc l = At(index); if (l == null) return false; l.Locked = !l.Locked; return Changed(); }
 		public bool DoToggleLayerPrintable(int index) { LayerDesc l = At(index); if (l == null) return false; l.Printable = !l.Printable; return Changed(); }
 		public bool DoToggleLayerVisible(int index) { LayerDesc l = At(index); if (l == null) return false; l.Visible = !l.Visible; return Changed(); }
-		public bool DoMoveToLayer(int index) => At(index) != null && Changed();
+		public bool DoMoveToLayer(int index) => At(index) != null && _view.MoveSelection(l => index) && Changed();
 		// Moving the selection needs a selection and a layer to move it to.
-		public bool DoMoveSelectionUpOneLayer() => ViewState.Any(_view) && _layers.FindIndex(l => l.IsCurrentLayer) < _layers.Count - 1 && Changed();
-		public bool DoMoveSelectionDownOneLayer() => ViewState.Any(_view) && _layers.FindIndex(l => l.IsCurrentLayer) > 0 && Changed();
+		public bool DoMoveSelectionUpOneLayer() => ViewState.Any(_view) && _layers.FindIndex(l => l.IsCurrentLayer) < _layers.Count - 1 && _view.MoveSelection(l => Math.Min(l + 1, _layers.Count - 1)) && Changed();
+		public bool DoMoveSelectionDownOneLayer() => ViewState.Any(_view) && _layers.FindIndex(l => l.IsCurrentLayer) > 0 && _view.MoveSelection(l => Math.Max(l - 1, 0)) && Changed();
 		public bool IsLayersAllHiddenAfterFirstFace() => _hiddenAfterFirstFace;
 		public void MakeLayersVisibleAfterFirstFace(bool visible) { _hiddenAfterFirstFace = !visible; }
 		public bool IsFaceLayersHidden(int face) => face > 0 && _hiddenAfterFirstFace;

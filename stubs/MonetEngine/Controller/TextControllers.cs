@@ -37,10 +37,15 @@ namespace MonetEngine.Controller
 
 		// The kept properties change only when the value does.
 		public void DoSetText(string text) { if (Title != null && Title.Text != text) { Title.Text = text; Edit(); } }
-		public void DoSetFontName(string name) { if (Title != null && Title.FontName != name) { Title.FontName = name; Edit(); } }
+		public void DoSetFontName(string name)
+		{
+			if (Title != null && Title.FontName != name) { Title.FontName = name; Edit(); }
+			else if (Body != null && Body.FontName != name) { Body.FontName = name; Edit(); }
+		}
+		// A point size fixes a title text's size: it no longer fits its frame.
 		public void DoSetPointSize(int size)
 		{
-			if (Title != null && Title.FontSize != size) { Title.FontSize = size; Edit(); }
+			if (Title != null && (Title.FontSize != size || Title.IsFitLetterToFrame)) { Title.FontSize = size; Title.IsFitLetterToFrame = false; Edit(); }
 			else if (Body != null && Body.FontSize != size) { Body.FontSize = size; Edit(); }
 		}
 		public void DoSetWordWrap(bool wrap) { if (Title != null && Title.WordWrap != wrap) { Title.WordWrap = wrap; Edit(); } }
@@ -57,7 +62,7 @@ namespace MonetEngine.Controller
 		public void DoSetFontWidth(int width) => Edit();
 		public void DoSetExtraLetterSpacing(int spacing) => Edit();
 		public void DoSetExtraLineSpacing(int spacing) => Edit();
-		public void DoSetFixToPoint(int point) => Edit();
+		public void DoSetFixToPoint(int point) => DoSetPointSize(point);
 		public void DoSetLeftMargin(double margin) => Edit();
 		public void DoSetTopMargin(double margin) => Edit();
 		public void DoSetRightMargin(double margin) => Edit();
@@ -113,7 +118,7 @@ namespace MonetEngine.Controller
 		// Double-arc text is title text in the second shape frame.
 		public void DoInsertDoubleArcText(string text, string fontName)
 			=> Add(SelectionType.aTitleText, new TitleText { Text = text, FontName = string.IsNullOrEmpty(fontName) ? DefaultFont : fontName, ShapeVariantion = { FrameShape = 1 } });
-		public void DoInsertBodyText() => Add(SelectionType.BodyText, new BodyText { FontSize = 12 });
+		public void DoInsertBodyText() => Add(SelectionType.BodyText, new BodyText { FontName = DefaultFont, FontSize = 12 });
 		// Into a selected body text the characters go in (the stand-in keeps no body text); with nothing selected they make a new title text.
 		public void DoInsertSpecialChar(string chars, string fontName)
 		{
