@@ -208,7 +208,7 @@ namespace MonetEngine.Controller
 		public void DoEditPhotoFrameIncreaseSize() { if (_editing && Photo != null) Edit(); }
 		public void DoEditPhotoFrameDecreaseSize() { if (_editing && Photo != null) Edit(); }
 		public void DoAddPhotoToPhotoFrame(AEXLAXLocation location) => Put(MonetView.EntryFile(location));
-		public void DoAddPhotoToPhotoFrameFromFile(string path) { if (File.Exists(path)) Put(path); }
+		public void DoAddPhotoToPhotoFrameFromFile(string path) { if (File.Exists(path)) Put(MonetView.KeepCopy(path)); } // callers delete edited files
 		// Clipboard images and scanners are devices the stand-in has none of: nothing is added.
 		public void DoAddPhotoFromClipboard() { }
 		public void DoAddPhotoFromTwain() { }

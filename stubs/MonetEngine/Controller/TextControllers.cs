@@ -133,8 +133,8 @@ namespace MonetEngine.Controller
 		public void DoInsertBorder(AEXLAXLocation location) => Add(SelectionType.SelectionBorder, new VectorGraphic { PathLink = Link(location, false) }, MonetView.EntryFile(location));
 		public void DoInsertPhotoFrame(AEXLAXLocation location) => Add(SelectionType.SelectionPhotoFrame, new PhotoFrame { FramePathLink = Link(location, false) });
 		public void DoInsertGraphicFromLibrary(AEXLAXLocation location) => Add(SelectionType.SelectionGraphic, new RasterGraphic { PhotoFilePath = Link(location, false) }, MonetView.EntryFile(location));
-		// A photo from a file keeps the file; it is no library item, so it has no library link.
-		public void DoInsertGraphicFromFile(string path) { if (File.Exists(path)) Add(SelectionType.SelectionGraphic, new RasterGraphic(), path); }
+		// A photo from a file keeps a copy of the file (callers delete temporary ones); it is no library item, so it has no library link.
+		public void DoInsertGraphicFromFile(string path) { if (File.Exists(path)) Add(SelectionType.SelectionGraphic, new RasterGraphic(), MonetView.KeepCopy(path)); }
 		// A calendar's current cell is its first one: an hour of a day, a day of a week or of a month.
 		public void DoInsertDailyCalendar(DateTime start, DateTime end, DayOfWeek firstDay)
 			=> AddCalendar(Calendar(CalendarSubType.Daily, start, end, firstDay), CalendarSubType.WeekCalendarWeekDay);
