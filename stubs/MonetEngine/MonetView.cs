@@ -159,8 +159,15 @@ namespace MonetEngine
 		// The view a controller works on: a preview's own view (not one of the application's views) works on the active view.
 		internal static MonetView Working(MonetView view)
 		{
-			return view != null && MonetApplication.Me.Views.Contains(view) ? view : MonetApplication.Me.ActiveView;
+			return view != null && !view.IsPreview ? view : MonetApplication.Me.ActiveView;
 		}
+
+		internal bool IsPreview => !MonetApplication.Me.Views.Contains(this);
+
+		// The selected object; a preview's own view tries colours, effects and cell changes out on its own copy of the active
+		// view's selected object, made when first asked for: the shell applies what the dialog settles on to the page itself.
+		private Item _tried;
+		internal Item Own => !IsPreview ? SelectedItem : _tried ?? (_tried = MonetApplication.Me.ActiveView?.SelectedItem?.Copy());
 
 		// The new object goes on the current layer and becomes the selection, as the engine does.
 		internal Item Add(SelectionType type, ObjectPropertyBase prop, string file = null, int at = -1)
@@ -193,7 +200,7 @@ namespace MonetEngine
 		}
 
 		// A copy of the kept properties, nested ones included.
-		private static object Copy(object o)
+		internal static object Copy(object o)
 		{
 			if (o == null || o is string || o.GetType().IsValueType)
 				return o;
@@ -334,7 +341,7 @@ namespace MonetEngine
 
 		// The stand-in places nothing, so a click lands on the top shown object and selects it (nothing to select clears);
 		// a click on a selected calendar picks its current cell. A double click on the selected object raises
-		// ObjectDblClicked with its properties (the picked cell's, if any).
+		// ObjectDblClicked with its properties (a snapshot of the picked cell's, if any, as GetCalendarCellProperties gives).
 		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
 		{
 			base.OnMouseLeftButtonDown(e);
@@ -343,7 +350,7 @@ namespace MonetEngine
 			if (e.ClickCount == 2 && _selection.Count == 1)
 			{
 				BodyTextEditing |= _selection[0].Prop is BodyText; // a double click on a body text starts editing it
-				ObjectDblClicked?.Invoke(SelectedCell ?? (object)_selection[0].Prop);
+				ObjectDblClicked?.Invoke(SelectedCell != null ? Copy(SelectedCell) : _selection[0].Prop);
 			}
 			else if (e.ClickCount == 2)
 				return;

@@ -18,18 +18,22 @@ namespace MonetEngine.Controller
 		int _macroStart = -1;
 		public CalendarController(MonetView view) { _view = view; }
 
+		// The calendar changes of a preview (the properties dialog) reach the active view's calendar: the preview's commit
+		// writes nothing back in the stand-in. Cell changes stay in the preview's own copy (MonetView.Own) until the shell applies them.
 		MonetCalendar Calendar => ViewState.Target(_view) as MonetCalendar;
 		MonetView View => MonetView.Working(_view);
+		MonetView.Item Own => _view?.Own?.Prop is MonetCalendar ? _view.Own : null;
 		// The selected calendar's cell pictures.
-		Dictionary<DateTime, string> Pictures => Calendar != null ? View.SelectedItem.CellPictures : new Dictionary<DateTime, string>();
-		MonetCalendarCell Cell(DateTime date) { MonetCalendarCell c = GetCalendarCellProperties(); return c != null && c.CellDate == date ? c : null; }
-		void Change(Action<MonetCalendar> change) { MonetCalendar c = Calendar; if (c == null) return; change(c); ViewState.Edited(_view); }
+		Dictionary<DateTime, string> Pictures => Own?.CellPictures ?? new Dictionary<DateTime, string>();
+		MonetCalendarCell Cell(DateTime date) { MonetCalendarCell c = Own?.Cell; return c != null && c.CellDate == date ? c : null; }
+		void Change(Action<MonetCalendar> change) { MonetCalendar c = Calendar; if (c == null) return; change(c); ViewState.Edited(View); }
 		void ChangeCell(DateTime date, Action<MonetCalendarCell> change) { MonetCalendarCell c = Cell(date); if (c == null) return; change(c); ViewState.Edited(_view); }
 
 		public MonetCalendar GetCalendarProperties() => Calendar;
-		// The selected calendar's current cell, once a click on the calendar has picked it.
-		public MonetCalendarCell GetCalendarCellProperties() => View?.SelectedCell;
-		public bool CanEditCell() => GetCalendarCellProperties() != null;
+		// A snapshot of the selected calendar's current cell, once a click on the calendar has picked it: the cell dialog
+		// edits it, and the shell applies it through the Do* calls.
+		public MonetCalendarCell GetCalendarCellProperties() => (MonetCalendarCell)MonetView.Copy(View?.SelectedCell);
+		public bool CanEditCell() => View?.SelectedCell != null;
 		public void SelectCalendarOnPage() { MonetView.Item c = _view.Shown.FirstOrDefault(i => i.Prop is MonetCalendar); if (c != null) _view.Select(new[] { c }); }
 		public void ClearCellSelection() { if (View != null) View.SelectedCell = null; }
 

@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using MonetData.Enum;
 using MonetData.ObjectProperty.Base;
@@ -57,10 +58,10 @@ namespace MonetEngine.Controller
 		public ColorEffectController(MonetView view) { _view = view; }
 
 		// The selected object's colour effect.
-		ColorEffect Effect { get { object p = ViewState.Target(_view); return (p as TitleText)?.ColorEffect ?? (p as ShapeEffect)?.ColorEffect ?? (p as BodyText)?.ColorEffect ?? (p as VectorGraphic)?.ColorEffect; } }
+		ColorEffect Effect { get { object p = ViewState.Own(_view); return (p as TitleText)?.ColorEffect ?? (p as ShapeEffect)?.ColorEffect ?? (p as BodyText)?.ColorEffect ?? (p as VectorGraphic)?.ColorEffect; } }
 		bool Edit() { ViewState.Edited(_view); return true; }
 
-		public bool CanDoColorEffect() { object p = ViewState.Target(_view); return p is TitleText || p is ShapeEffect || p is BodyText || p is VectorGraphic; }
+		public bool CanDoColorEffect() { object p = ViewState.Own(_view); return p is TitleText || p is ShapeEffect || p is BodyText || p is VectorGraphic; }
 		public void DoSetColorEffect(string id) { ColorEffect e = Effect; if (e != null) { e.ColorEffectID = id; Edit(); } }
 		public bool DoSetFillBackground(bool fill) { ColorEffect e = Effect; if (e == null) return false; e.IsFillBackground = fill; return Edit(); }
 		public bool DoSetReverseColors(bool reverse) => CanDoColorEffect() && Edit();
@@ -74,7 +75,7 @@ namespace MonetEngine.Controller
 		readonly List<CustomColorSurfaceDesc> _surfaces = new List<CustomColorSurfaceDesc>(); // when nothing is selected
 		public CustomizeColorController(MonetView view) { _view = view; }
 
-		ObjectPropertyBase Target => ViewState.Target(_view);
+		ObjectPropertyBase Target => ViewState.Own(_view);
 		List<CustomColorSurfaceDesc> Surfaces
 		{
 			get
@@ -89,19 +90,31 @@ namespace MonetEngine.Controller
 		public bool CanApplyCustomColorFace() => Target != null;
 		public bool CanApplyCustomColorFaceOutline() => Target != null;
 		// The face and outline colours are the selected object's; an undoable apply is an edit.
-		MonetView.Item Item => MonetView.Working(_view)?.SelectedItem;
+		MonetView.Item Item => _view?.Own;
 		public void ApplyCustomColorFace(Color color, bool undo) { if (Item != null) Item.Face = color; else _face = color; if (undo) Edit(); }
 		public void ApplyCustomColorFaceOutline(Color color, bool undo) { if (Item != null) Item.Outline = color; else _outline = color; if (undo) Edit(); }
 		public void GetCustomColorFace(ref Color color) { color = Item?.Face ?? _face; }
 		public void GetCustomColorFaceOutline(ref Color color) { color = Item?.Outline ?? _outline; }
-		public void LoadCustomColorSurfaceList(ref List<CustomColorSurfaceDesc> list) { list = Surfaces.Select(s => new CustomColorSurfaceDesc { SurfaceColor = s.SurfaceColor }).ToList(); }
+		// The surfaces are handed out as copies; each copy remembers its surface, so that a recoloured copy applies to it.
+		readonly ConditionalWeakTable<CustomColorSurfaceDesc, StrongBox<int>> _places = new ConditionalWeakTable<CustomColorSurfaceDesc, StrongBox<int>>();
+		public void LoadCustomColorSurfaceList(ref List<CustomColorSurfaceDesc> list)
+		{
+			list = Surfaces.Select(s => new CustomColorSurfaceDesc { SurfaceColor = s.SurfaceColor }).ToList();
+			for (int i = 0; i < list.Count; i++) _places.Add(list[i], new StrongBox<int>(i));
+		}
+		// An object has as many surfaces as it has: a list colours them from the first (a body text's list leaves out its background).
 		public void ApplyCustomColorEffect(List<CustomColorSurfaceDesc> list)
 		{
 			if (list == null) return;
-			List<CustomColorSurfaceDesc> s = Surfaces, copy = list.Select(d => new CustomColorSurfaceDesc { SurfaceColor = d.SurfaceColor }).ToList();
-			s.Clear(); s.AddRange(copy); Edit();
+			List<CustomColorSurfaceDesc> s = Surfaces;
+			for (int i = 0; i < list.Count && i < s.Count; i++) s[i].SurfaceColor = list[i].SurfaceColor;
+			Edit();
 		}
-		public void ApplyCustomColorSurface(CustomColorSurfaceDesc desc) { if (desc != null) { Surfaces.Add(new CustomColorSurfaceDesc { SurfaceColor = desc.SurfaceColor }); Edit(); } }
+		public void ApplyCustomColorSurface(CustomColorSurfaceDesc desc)
+		{
+			List<CustomColorSurfaceDesc> s = Surfaces;
+			if (desc != null && _places.TryGetValue(desc, out StrongBox<int> at) && at.Value < s.Count) { s[at.Value].SurfaceColor = desc.SurfaceColor; Edit(); }
+		}
 		// Blend runs the colours evenly from the first surface's to the last's.
 		public void DoCustomColorBlend()
 		{
@@ -133,16 +146,16 @@ namespace MonetEngine.Controller
 		void Apply(string kind, CustomSpecialEffectVarDesc a, CustomSpecialEffectVarDesc b, CustomSpecialEffectVarDesc c, CustomSpecialEffectVarDesc d)
 			=> ApplyCustomSpecialEffectData(new CustomSpecialEffect { SpecialFxID = kind, VariantZero = a?.IdentifyID ?? 0, VariantOne = b?.IdentifyID ?? 0, VariantTwo = c?.IdentifyID ?? 0, VariantThree = d?.IdentifyID ?? 0 });
 
-		public bool CanApplyCustomSpecialEffect() => ViewState.Target(_view) is TitleText || ViewState.Target(_view) is ShapeEffect;
+		public bool CanApplyCustomSpecialEffect() => ViewState.Own(_view) is TitleText || ViewState.Own(_view) is ShapeEffect;
 		public void LoadCustomSpecialEffectData(ref CustomSpecialEffect effect)
 		{
-			object p = ViewState.Target(_view);
+			object p = ViewState.Own(_view);
 			CustomSpecialEffect kept = (p as TitleText)?.CustomSpecialEffect ?? (p as ShapeEffect)?.CustomSpecialEffect;
 			if (kept != null) effect = kept;
 		}
 		public void ApplyCustomSpecialEffectData(CustomSpecialEffect effect)
 		{
-			object p = ViewState.Target(_view);
+			object p = ViewState.Own(_view);
 			if (p is TitleText t) t.CustomSpecialEffect = effect; else if (p is ShapeEffect s) s.CustomSpecialEffect = effect; else return;
 			ViewState.Edited(_view);
 		}

@@ -23,14 +23,14 @@ namespace MonetEngine.Controller
 		// The selected object's kept properties. A preview's own view (not one of the application's views) shows the active view's selection.
 		public static ObjectPropertyBase Target(MonetView view)
 		{
-			MonetFramework.MonetApplication app = MonetFramework.MonetApplication.Me;
-			if (view == null || !app.Views.Contains(view)) view = app.ActiveView;
-			return view?.SelectedItem?.Prop;
+			return MonetView.Working(view)?.SelectedItem?.Prop;
 		}
+		// The selected object's kept properties; a preview's own copy of them (MonetView.Own).
+		public static ObjectPropertyBase Own(MonetView view) => view?.Own?.Prop;
 		public static bool Any(MonetView view) => Selection(view).Count > 0;
 		public static bool Many(MonetView view) => Selection(view).Count > 1;
-		// Records one undoable change; a new change drops what could be redone.
-		public static void Edited(object view) { ViewState s = Of(view); s.Undo++; s.Redo = 0; (view as MonetView)?.Document.MakeDirty(); }
+		// Records one undoable change; a new change drops what could be redone. What a preview tries out is no edit.
+		public static void Edited(object view) { if ((view as MonetView)?.IsPreview == true) return; ViewState s = Of(view); s.Undo++; s.Redo = 0; (view as MonetView)?.Document.MakeDirty(); }
 	}
 
 	public class ObjectController
