@@ -20,9 +20,13 @@ namespace MonetEngine.Controller
 		readonly Dictionary<string, string> _nextLink = new Dictionary<string, string>();
 		public TextController(MonetView view) { _view = view; }
 
-		TitleText Title => ViewState.Target(_view) as TitleText;
-		BodyText Body => ViewState.Target(_view) as BodyText;
+		// The selected title and body texts: the text settings apply to each of them.
+		List<ObjectPropertyBase> Texts => MonetView.Working(_view)?.Selected.Select(i => i.Prop).Where(p => p is TitleText || p is BodyText).ToList() ?? new List<ObjectPropertyBase>();
+		TitleText Title => Texts.OfType<TitleText>().FirstOrDefault();
+		BodyText Body => Texts.OfType<BodyText>().FirstOrDefault();
 		void Edit() { if (CanSetTextProperty()) ViewState.Edited(_view); }
+		// Sets the value on each selected text of the kind where it differs; that is one edit.
+		void Set<T>(Func<T, bool> same, Action<T> set) { List<T> l = Texts.OfType<T>().Where(t => !same(t)).ToList(); l.ForEach(set); if (l.Count > 0) ViewState.Edited(_view); }
 
 		public bool CanSetTextProperty() => Title != null || Body != null;
 		public bool CanSetTitleTextProperty() => Title != null;
@@ -36,20 +40,16 @@ namespace MonetEngine.Controller
 		public void EditBodyText() { if (_view.SelectionType == SelectionType.BodyText) _view.BodyTextEditing = true; }
 
 		// The kept properties change only when the value does.
-		public void DoSetText(string text) { if (Title != null && Title.Text != text) { Title.Text = text; Edit(); } }
-		public void DoSetFontName(string name)
-		{
-			if (Title != null && Title.FontName != name) { Title.FontName = name; Edit(); }
-			else if (Body != null && Body.FontName != name) { Body.FontName = name; Edit(); }
-		}
+		public void DoSetText(string text) => Set<TitleText>(t => t.Text == text, t => t.Text = text);
+		public void DoSetFontName(string name) { Set<TitleText>(t => t.FontName == name, t => t.FontName = name); Set<BodyText>(b => b.FontName == name, b => b.FontName = name); }
 		// A point size fixes a title text's size: it no longer fits its frame.
 		public void DoSetPointSize(int size)
 		{
-			if (Title != null && (Title.FontSize != size || Title.IsFitLetterToFrame)) { Title.FontSize = size; Title.IsFitLetterToFrame = false; Edit(); }
-			else if (Body != null && Body.FontSize != size) { Body.FontSize = size; Edit(); }
+			Set<TitleText>(t => t.FontSize == size && !t.IsFitLetterToFrame, t => { t.FontSize = size; t.IsFitLetterToFrame = false; });
+			Set<BodyText>(b => b.FontSize == size, b => b.FontSize = size);
 		}
-		public void DoSetWordWrap(bool wrap) { if (Title != null && Title.WordWrap != wrap) { Title.WordWrap = wrap; Edit(); } }
-		public void DoSetFitLetterToFrame(bool fit) { if (Title != null && Title.IsFitLetterToFrame != fit) { Title.IsFitLetterToFrame = fit; Edit(); } }
+		public void DoSetWordWrap(bool wrap) => Set<TitleText>(t => t.WordWrap == wrap, t => t.WordWrap = wrap);
+		public void DoSetFitLetterToFrame(bool fit) => Set<TitleText>(t => t.IsFitLetterToFrame == fit, t => t.IsFitLetterToFrame = fit);
 		public void DoSetHorizontalAlignment(HorzAlignment alignment) => Edit();
 		public void DoSetVerticalAlignment(VertAlignment alignment) => Edit();
 		public void DoSetBold(bool on) => Edit();
@@ -71,7 +71,7 @@ namespace MonetEngine.Controller
 		// Links between the view's body texts, by object ID.
 		public BodyTextLinkInfo GetBodyTextLinkInfo()
 		{
-			BodyTextLinkInfo info = new BodyTextLinkInfo { CurrentBodyTextID = Body != null ? ViewState.Selection(_view).FirstOrDefault()?.ID : null };
+			BodyTextLinkInfo info = new BodyTextLinkInfo { CurrentBodyTextID = ViewState.Target(_view) is BodyText ? ViewState.Selection(_view).FirstOrDefault()?.ID : null };
 			IEnumerable<string> ids = _view.Items.Where(i => i.Prop is BodyText).Select(i => i.Object.ID);
 			info.Pages.Add(new BodyTextLinkInfoPage { BodyTextes = ids.Select(id => new BodyTextLinkDesc { ID = id, HasNextLink = _nextLink.ContainsKey(id), HasPrevLink = _nextLink.ContainsValue(id), CanBeDestin = !_nextLink.ContainsValue(id) && id != info.CurrentBodyTextID }).ToList() });
 			return info;
