@@ -64,7 +64,8 @@ namespace MonetEngine
 		public event DisplayBufferUpdatedHandler DisplayBufferUpdated;
 
 		// One object on the page: its ID and kind, its properties, the picture file it shows (a photo, a frame's photo),
-		// a calendar's current cell and cell pictures (file path, or null for a library picture), a group's objects, its layer.
+		// a calendar's current cell and cell pictures (file path, or null for a library picture), a group's objects, its layer,
+		// a text's alignment.
 		internal class Item
 		{
 			public SelectedObject Object;
@@ -75,6 +76,8 @@ namespace MonetEngine
 			public List<Item> Members;
 			public bool FlipHorz, FlipVert;
 			public int Rotation, Skew, Layer;
+			public HorzAlignment Horz;
+			public VertAlignment Vert;
 			public Color Face = Colors.Black, Outline = Colors.Black;
 
 			public Item Copy()

@@ -21,37 +21,40 @@ namespace MonetEngine.Controller
 		public TextController(MonetView view) { _view = view; }
 
 		// The selected title and body texts: the text settings apply to each of them.
-		List<ObjectPropertyBase> Texts => MonetView.Working(_view)?.Selected.Select(i => i.Prop).Where(p => p is TitleText || p is BodyText).ToList() ?? new List<ObjectPropertyBase>();
-		TitleText Title => Texts.OfType<TitleText>().FirstOrDefault();
-		BodyText Body => Texts.OfType<BodyText>().FirstOrDefault();
+		List<MonetView.Item> Texts => MonetView.Working(_view)?.Selected.Where(i => i.Prop is TitleText || i.Prop is BodyText).ToList() ?? new List<MonetView.Item>();
+		IEnumerable<TitleText> Titles => Texts.Select(i => i.Prop).OfType<TitleText>();
+		IEnumerable<BodyText> Bodies => Texts.Select(i => i.Prop).OfType<BodyText>();
+		TitleText Title => Titles.FirstOrDefault();
+		BodyText Body => Bodies.FirstOrDefault();
 		void Edit() { if (CanSetTextProperty()) ViewState.Edited(_view); }
-		// Sets the value on each selected text of the kind where it differs; that is one edit.
-		void Set<T>(Func<T, bool> same, Action<T> set) { List<T> l = Texts.OfType<T>().Where(t => !same(t)).ToList(); l.ForEach(set); if (l.Count > 0) ViewState.Edited(_view); }
+		// Sets the value on each of the texts where it differs; that is one edit.
+		void Set<T>(IEnumerable<T> texts, Func<T, bool> same, Action<T> set) { List<T> l = texts.Where(t => !same(t)).ToList(); l.ForEach(set); if (l.Count > 0) ViewState.Edited(_view); }
 
 		public bool CanSetTextProperty() => Title != null || Body != null;
 		public bool CanSetTitleTextProperty() => Title != null;
 		public bool CanSetBodyTextProperty() => Body != null;
 		public bool CanSetFontWidth() => Title != null;
 		public bool CanSetWordWrap() => Title != null;
-		public bool CanSetHorzAlignment(HorzAlignment alignment, ref bool forced) { forced = false; return CanSetTextProperty(); }
-		public bool CanSetVertAlignment(VertAlignment alignment, ref bool forced) { forced = false; return CanSetTextProperty(); }
+		// The flag tells whether the selected texts have that alignment (the menu checks it).
+		public bool CanSetHorzAlignment(HorzAlignment alignment, ref bool current) { current = Texts.Count > 0 && Texts.All(i => i.Horz == alignment); return CanSetTextProperty(); }
+		public bool CanSetVertAlignment(VertAlignment alignment, ref bool current) { current = Texts.Count > 0 && Texts.All(i => i.Vert == alignment); return CanSetTextProperty(); }
 		public bool IsBodyTextInEditMode(ref bool inEdit) { inEdit = _view.SelectionType == SelectionType.TEXTBODYEDIT; return true; }
 		// Editing lasts until the selection changes.
 		public void EditBodyText() { if (_view.SelectionType == SelectionType.BodyText) _view.BodyTextEditing = true; }
 
 		// The kept properties change only when the value does.
-		public void DoSetText(string text) => Set<TitleText>(t => t.Text == text, t => t.Text = text);
-		public void DoSetFontName(string name) { Set<TitleText>(t => t.FontName == name, t => t.FontName = name); Set<BodyText>(b => b.FontName == name, b => b.FontName = name); }
+		public void DoSetText(string text) => Set(Titles, t => t.Text == text, t => t.Text = text);
+		public void DoSetFontName(string name) { Set(Titles, t => t.FontName == name, t => t.FontName = name); Set(Bodies, b => b.FontName == name, b => b.FontName = name); }
 		// A point size fixes a title text's size: it no longer fits its frame.
 		public void DoSetPointSize(int size)
 		{
-			Set<TitleText>(t => t.FontSize == size && !t.IsFitLetterToFrame, t => { t.FontSize = size; t.IsFitLetterToFrame = false; });
-			Set<BodyText>(b => b.FontSize == size, b => b.FontSize = size);
+			Set(Titles, t => t.FontSize == size && !t.IsFitLetterToFrame, t => { t.FontSize = size; t.IsFitLetterToFrame = false; });
+			Set(Bodies, b => b.FontSize == size, b => b.FontSize = size);
 		}
-		public void DoSetWordWrap(bool wrap) => Set<TitleText>(t => t.WordWrap == wrap, t => t.WordWrap = wrap);
-		public void DoSetFitLetterToFrame(bool fit) => Set<TitleText>(t => t.IsFitLetterToFrame == fit, t => t.IsFitLetterToFrame = fit);
-		public void DoSetHorizontalAlignment(HorzAlignment alignment) => Edit();
-		public void DoSetVerticalAlignment(VertAlignment alignment) => Edit();
+		public void DoSetWordWrap(bool wrap) => Set(Titles, t => t.WordWrap == wrap, t => t.WordWrap = wrap);
+		public void DoSetFitLetterToFrame(bool fit) => Set(Titles, t => t.IsFitLetterToFrame == fit, t => t.IsFitLetterToFrame = fit);
+		public void DoSetHorizontalAlignment(HorzAlignment alignment) => Set(Texts, i => i.Horz == alignment, i => i.Horz = alignment);
+		public void DoSetVerticalAlignment(VertAlignment alignment) => Set(Texts, i => i.Vert == alignment, i => i.Vert = alignment);
 		public void DoSetBold(bool on) => Edit();
 		public void DoSetItalic(bool on) => Edit();
 		public void DoSetUnderline(bool on) => Edit();
