@@ -96,7 +96,7 @@ namespace MonetEngine
 		private readonly List<Item> _items = new List<Item>();
 		private List<Item> _selection = new List<Item>();
 		private int _count;
-		private bool _cellSelected;
+		private bool _cellSelected, _cellBefore;
 
 		// Library items can be dropped on the view.
 		static MonetView()
@@ -344,7 +344,8 @@ namespace MonetEngine
 
 		// The stand-in places nothing, so a click lands on the top shown object and selects it (nothing to select clears);
 		// a click on a selected calendar picks its current cell. A double click on the selected object raises
-		// ObjectDblClicked with its properties (a snapshot of the picked cell's, if any, as GetCalendarCellProperties gives).
+		// ObjectDblClicked with its properties; on a calendar whose cell a click had picked before, with a snapshot of the
+		// cell's (as GetCalendarCellProperties gives).
 		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
 		{
 			base.OnMouseLeftButtonDown(e);
@@ -353,14 +354,20 @@ namespace MonetEngine
 			if (e.ClickCount == 2 && _selection.Count == 1)
 			{
 				BodyTextEditing |= _selection[0].Prop is BodyText; // a double click on a body text starts editing it
-				ObjectDblClicked?.Invoke(SelectedCell != null ? Copy(SelectedCell) : _selection[0].Prop);
+				ObjectDblClicked?.Invoke(_cellBefore && SelectedCell != null ? Copy(SelectedCell) : _selection[0].Prop);
 			}
 			else if (e.ClickCount == 2)
 				return;
 			else if (top != null && top.Cell != null && _selection.Count == 1 && _selection[0] == top)
+			{
+				_cellBefore = _cellSelected;
 				_cellSelected = true;
+			}
 			else
+			{
+				_cellBefore = false;
 				Select(top == null ? new Item[0] : new[] { top });
+			}
 		}
 
 		// A drop of library items (ListBoxDragDropHelper's list: a marker, then path, index and name per item).
