@@ -1,6 +1,7 @@
 // Stand-in for the engine's shape, colour, special-effect and photo controllers: it keeps the effects, colours, flips,
-// rotation and skew the shell applies on the selected object, and the pictures of graphics and photo frames, and
+// rotation and skew the shell applies on the selected objects (a preview on its own copy), and the pictures of graphics and photo frames, and
 // answers from them; nothing is drawn.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -27,18 +28,19 @@ namespace MonetEngine.Controller
 		public static void Get2DEffects(ref List<ShapeEffectDesc2D> list) { list = Enumerable.Range(0, 33).Select(i => new ShapeEffectDesc2D { ID = i.ToString() }).ToList(); }
 		public static void Get3DEffects(ref List<ShapeEffectDesc3D> list) { list = Enumerable.Range(0, 33).Select(i => new ShapeEffectDesc3D(i.ToString(), i.ToString(), i, 0, 0, 0, 0)).ToList(); }
 
-		// Flips, rotation and skew are kept on the selected object and change only when the value does.
-		MonetView.Item Item => _view.SelectedItem;
-		public bool CanSetFlipVert() => Item != null;
-		public bool CanSetFlipHorz() => Item != null;
-		public void DoToggleFlipVert() { if (Item != null) DoSetFlipVert(!Item.FlipVert); }
-		public void DoToggleFlipHorz() { if (Item != null) DoSetFlipHorz(!Item.FlipHorz); }
-		public void DoSetFlipVert(bool flip) { if (Item != null && Item.FlipVert != flip) { Item.FlipVert = flip; Edit(); } }
-		public void DoSetFlipHorz(bool flip) { if (Item != null && Item.FlipHorz != flip) { Item.FlipHorz = flip; Edit(); } }
-		public bool CanSetRotation() => Item != null;
-		public void DoSetRotation(int angle) { if (Item != null && Item.Rotation != angle) { Item.Rotation = angle; Edit(); _view.ReportAngle(false, angle); } }
-		public bool CanSetSkew() => Item != null;
-		public void DoSetSkew(int angle) { if (Item != null && Item.Skew != angle) { Item.Skew = angle; Edit(); _view.ReportAngle(true, angle); } }
+		// Flips, rotation and skew are kept on each selected object and change only when the value does; that is one edit.
+		List<MonetView.Item> Items => _view.Selected;
+		bool Set(Func<MonetView.Item, bool> same, Action<MonetView.Item> set) { List<MonetView.Item> l = Items.Where(i => !same(i)).ToList(); l.ForEach(set); if (l.Count > 0) Edit(); return l.Count > 0; }
+		public bool CanSetFlipVert() => Items.Count > 0;
+		public bool CanSetFlipHorz() => Items.Count > 0;
+		public void DoToggleFlipVert() => Set(i => false, i => i.FlipVert = !i.FlipVert);
+		public void DoToggleFlipHorz() => Set(i => false, i => i.FlipHorz = !i.FlipHorz);
+		public void DoSetFlipVert(bool flip) => Set(i => i.FlipVert == flip, i => i.FlipVert = flip);
+		public void DoSetFlipHorz(bool flip) => Set(i => i.FlipHorz == flip, i => i.FlipHorz = flip);
+		public bool CanSetRotation() => Items.Count > 0;
+		public void DoSetRotation(int angle) { if (Set(i => i.Rotation == angle, i => i.Rotation = angle)) _view.ReportAngle(false, angle); }
+		public bool CanSetSkew() => Items.Count > 0;
+		public void DoSetSkew(int angle) { if (Set(i => i.Skew == angle, i => i.Skew = angle)) _view.ReportAngle(true, angle); }
 		public bool CanSetCutOut() => ViewState.Target(_view) != null;
 		public void DoSetCutOut(bool cutOut) { if (CanSetCutOut()) Edit(); }
 		public bool CanSetKeepInFrame() => ViewState.Target(_view) != null;
