@@ -52,7 +52,7 @@ namespace MonetEngine.Controller
 		public void DoSelectAll(SelectAllType type)
 		{
 			if (!CanSelectAll(type)) return;
-			SelectionType kind = _view.SelectionType;
+			SelectionType? kind = _view.SelectedItem?.Object.Type; // the kind, also of a body text being edited
 			_view.Select(_view.Shown.Where(i => type != SelectAllType.SelectItem || i.Object.Type == kind));
 		}
 		public string GetSelectedItemName() { List<SelectedObject> s = ViewState.Selection(_view); return s.Count == 1 ? s[0].ID : null; }
