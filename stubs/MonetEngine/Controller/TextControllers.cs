@@ -122,11 +122,12 @@ namespace MonetEngine.Controller
 		public void DoInsertDoubleArcText(string text, string fontName)
 			=> Add(SelectionType.aTitleText, new TitleText { Text = text, FontName = string.IsNullOrEmpty(fontName) ? DefaultFont : fontName, ShapeVariantion = { FrameShape = 1 } });
 		public void DoInsertBodyText() => Add(SelectionType.BodyText, new BodyText { FontName = DefaultFont, FontSize = 12 });
-		// Into a selected body text the characters go in (the stand-in keeps no body text); with nothing selected they make a new title text.
+		// Into a selected body text the characters go in (the stand-in keeps no body text); otherwise (nothing selected, or the
+		// title text that the still open dialog's last insert made) they make a new title text.
 		public void DoInsertSpecialChar(string chars, string fontName)
 		{
 			if (ViewState.Target(_view) is BodyText) ViewState.Edited(_view);
-			else if (!ViewState.Any(_view)) DoInsertTitleText(chars, fontName, true, 26);
+			else DoInsertTitleText(chars, fontName, true, 26);
 		}
 		public void DoInsertLine() => Add(SelectionType.aShape, new ShapeEffect());
 		public void DoInsertRectangle() => Add(SelectionType.aShape, new ShapeEffect());
