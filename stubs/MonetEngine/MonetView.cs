@@ -217,12 +217,12 @@ namespace MonetEngine
 			return copy;
 		}
 
-		// Puts a new object in the old one's place and selects it.
+		// Puts a new object in the old one's place (and layer) and selects it.
 		internal void Replace(Item old, SelectionType type, ObjectPropertyBase prop, string file)
 		{
 			int at = _items.IndexOf(old);
 			_items.Remove(old);
-			Add(type, prop, file, at);
+			Add(type, prop, file, at).Layer = old.Layer;
 		}
 
 		// Puts the selected objects on the layer the function gives (from each one's layer); the caller records the edit.
