@@ -64,7 +64,8 @@ namespace MonetEngine
 		public event DisplayBufferUpdatedHandler DisplayBufferUpdated;
 
 		// One object on the page: its ID and kind, its properties, the picture file it shows (a photo, a frame's photo),
-		// a calendar's current cell and cell pictures (file path, or null for a library picture), a group's objects.
+		// a calendar's current cell and cell pictures (file path, or null for a library picture), a group's objects, its layer,
+		// a text's alignment.
 		internal class Item
 		{
 			public SelectedObject Object;
@@ -74,7 +75,9 @@ namespace MonetEngine
 			public Dictionary<DateTime, string> CellPictures = new Dictionary<DateTime, string>();
 			public List<Item> Members;
 			public bool FlipHorz, FlipVert;
-			public int Rotation, Skew;
+			public int Rotation, Skew, Layer;
+			public HorzAlignment Horz;
+			public VertAlignment Vert;
 			public Color Face = Colors.Black, Outline = Colors.Black;
 
 			public Item Copy()
@@ -93,7 +96,7 @@ namespace MonetEngine
 		private readonly List<Item> _items = new List<Item>();
 		private List<Item> _selection = new List<Item>();
 		private int _count;
-		private bool _cellSelected;
+		private bool _cellSelected, _cellBefore;
 
 		// Library items can be dropped on the view.
 		static MonetView()
@@ -137,9 +140,10 @@ namespace MonetEngine
 			return _selection.Select(i => i.Object).ToList();
 		}
 
+		// A snapshot, as the engine hands out: what the caller sets on it reaches the object only through a controller.
 		public ObjectPropertyBase GetObjectProp(string id)
 		{
-			return _items.FirstOrDefault(i => i.Object.ID == id)?.Prop;
+			return (ObjectPropertyBase)Copy(_items.FirstOrDefault(i => i.Object.ID == id)?.Prop);
 		}
 
 		internal List<Item> Items => _items;
@@ -158,13 +162,22 @@ namespace MonetEngine
 		// The view a controller works on: a preview's own view (not one of the application's views) works on the active view.
 		internal static MonetView Working(MonetView view)
 		{
-			return view != null && MonetApplication.Me.Views.Contains(view) ? view : MonetApplication.Me.ActiveView;
+			return view != null && !view.IsPreview ? view : MonetApplication.Me.ActiveView;
 		}
 
-		// The new object becomes the selection, as the engine does.
+		internal bool IsPreview => !MonetApplication.Me.Views.Contains(this);
+
+		// The selected object; a preview's own view tries colours, effects and cell changes out on its own copy of the active
+		// view's selected object, made when first asked for: the shell applies what the dialog settles on to the page itself.
+		private Item _tried;
+		internal Item Own => !IsPreview ? SelectedItem : _tried ?? (_tried = MonetApplication.Me.ActiveView?.SelectedItem?.Copy());
+
+		// The new object goes on the current layer and becomes the selection, as the engine does.
 		internal Item Add(SelectionType type, ObjectPropertyBase prop, string file = null, int at = -1)
 		{
-			Item item = new Item { Object = new SelectedObject { Type = type }, Prop = prop, File = file };
+			List<LayerDesc> layers = null;
+			LayerController.DoGetLayers(ref layers);
+			Item item = new Item { Object = new SelectedObject { Type = type }, Prop = prop, File = file, Layer = layers.FindIndex(l => l.IsCurrentLayer) };
 			Name(item);
 			_items.Insert(at < 0 ? _items.Count : at, item);
 			Select(new[] { item });
@@ -190,7 +203,7 @@ namespace MonetEngine
 		}
 
 		// A copy of the kept properties, nested ones included.
-		private static object Copy(object o)
+		internal static object Copy(object o)
 		{
 			if (o == null || o is string || o.GetType().IsValueType)
 				return o;
@@ -204,12 +217,19 @@ namespace MonetEngine
 			return copy;
 		}
 
-		// Puts a new object in the old one's place and selects it.
+		// Puts a new object in the old one's place (and layer) and selects it.
 		internal void Replace(Item old, SelectionType type, ObjectPropertyBase prop, string file)
 		{
 			int at = _items.IndexOf(old);
 			_items.Remove(old);
-			Add(type, prop, file, at);
+			Add(type, prop, file, at).Layer = old.Layer;
+		}
+
+		// Puts the selected objects on the layer the function gives (from each one's layer); the caller records the edit.
+		internal bool MoveSelection(Func<int, int> layer)
+		{
+			_selection.ForEach(i => i.Layer = layer(i.Layer));
+			return true;
 		}
 
 		internal void Remove(IEnumerable<Item> items)
@@ -324,20 +344,30 @@ namespace MonetEngine
 
 		// The stand-in places nothing, so a click lands on the top shown object and selects it (nothing to select clears);
 		// a click on a selected calendar picks its current cell. A double click on the selected object raises
-		// ObjectDblClicked with its properties (the picked cell's, if any).
+		// ObjectDblClicked with its properties; on a calendar whose cell a click had picked before, with a snapshot of the
+		// cell's (as GetCalendarCellProperties gives).
 		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
 		{
 			base.OnMouseLeftButtonDown(e);
 			LButtonDown?.Invoke();
 			Item top = Shown.LastOrDefault();
 			if (e.ClickCount == 2 && _selection.Count == 1)
-				ObjectDblClicked?.Invoke(SelectedCell ?? (object)_selection[0].Prop);
+			{
+				BodyTextEditing |= _selection[0].Prop is BodyText; // a double click on a body text starts editing it
+				ObjectDblClicked?.Invoke(_cellBefore && SelectedCell != null ? Copy(SelectedCell) : _selection[0].Prop);
+			}
 			else if (e.ClickCount == 2)
 				return;
 			else if (top != null && top.Cell != null && _selection.Count == 1 && _selection[0] == top)
+			{
+				_cellBefore = _cellSelected;
 				_cellSelected = true;
+			}
 			else
+			{
+				_cellBefore = false;
 				Select(top == null ? new Item[0] : new[] { top });
+			}
 		}
 
 		// A drop of library items (ListBoxDragDropHelper's list: a marker, then path, index and name per item).

@@ -1,9 +1,11 @@
 // Stand-in for the engine's shape, colour, special-effect and photo controllers: it keeps the effects, colours, flips,
-// rotation and skew the shell applies on the selected object, and the pictures of graphics and photo frames, and
+// rotation and skew the shell applies on the selected objects (a preview on its own copy), and the pictures of graphics and photo frames, and
 // answers from them; nothing is drawn.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using MonetData.Enum;
 using MonetData.ObjectProperty.Base;
@@ -26,18 +28,19 @@ namespace MonetEngine.Controller
 		public static void Get2DEffects(ref List<ShapeEffectDesc2D> list) { list = Enumerable.Range(0, 33).Select(i => new ShapeEffectDesc2D { ID = i.ToString() }).ToList(); }
 		public static void Get3DEffects(ref List<ShapeEffectDesc3D> list) { list = Enumerable.Range(0, 33).Select(i => new ShapeEffectDesc3D(i.ToString(), i.ToString(), i, 0, 0, 0, 0)).ToList(); }
 
-		// Flips, rotation and skew are kept on the selected object and change only when the value does.
-		MonetView.Item Item => _view.SelectedItem;
-		public bool CanSetFlipVert() => Item != null;
-		public bool CanSetFlipHorz() => Item != null;
-		public void DoToggleFlipVert() { if (Item != null) DoSetFlipVert(!Item.FlipVert); }
-		public void DoToggleFlipHorz() { if (Item != null) DoSetFlipHorz(!Item.FlipHorz); }
-		public void DoSetFlipVert(bool flip) { if (Item != null && Item.FlipVert != flip) { Item.FlipVert = flip; Edit(); } }
-		public void DoSetFlipHorz(bool flip) { if (Item != null && Item.FlipHorz != flip) { Item.FlipHorz = flip; Edit(); } }
-		public bool CanSetRotation() => Item != null;
-		public void DoSetRotation(int angle) { if (Item != null && Item.Rotation != angle) { Item.Rotation = angle; Edit(); _view.ReportAngle(false, angle); } }
-		public bool CanSetSkew() => Item != null;
-		public void DoSetSkew(int angle) { if (Item != null && Item.Skew != angle) { Item.Skew = angle; Edit(); _view.ReportAngle(true, angle); } }
+		// Flips, rotation and skew are kept on each selected object and change only when the value does; that is one edit.
+		List<MonetView.Item> Items => _view.Selected;
+		bool Set(Func<MonetView.Item, bool> same, Action<MonetView.Item> set) { List<MonetView.Item> l = Items.Where(i => !same(i)).ToList(); l.ForEach(set); if (l.Count > 0) Edit(); return l.Count > 0; }
+		public bool CanSetFlipVert() => Items.Count > 0;
+		public bool CanSetFlipHorz() => Items.Count > 0;
+		public void DoToggleFlipVert() => Set(i => false, i => i.FlipVert = !i.FlipVert);
+		public void DoToggleFlipHorz() => Set(i => false, i => i.FlipHorz = !i.FlipHorz);
+		public void DoSetFlipVert(bool flip) => Set(i => i.FlipVert == flip, i => i.FlipVert = flip);
+		public void DoSetFlipHorz(bool flip) => Set(i => i.FlipHorz == flip, i => i.FlipHorz = flip);
+		public bool CanSetRotation() => Items.Count > 0;
+		public void DoSetRotation(int angle) { if (Set(i => i.Rotation == angle, i => i.Rotation = angle)) _view.ReportAngle(false, angle); }
+		public bool CanSetSkew() => Items.Count > 0;
+		public void DoSetSkew(int angle) { if (Set(i => i.Skew == angle, i => i.Skew = angle)) _view.ReportAngle(true, angle); }
 		public bool CanSetCutOut() => ViewState.Target(_view) != null;
 		public void DoSetCutOut(bool cutOut) { if (CanSetCutOut()) Edit(); }
 		public bool CanSetKeepInFrame() => ViewState.Target(_view) != null;
@@ -56,24 +59,11 @@ namespace MonetEngine.Controller
 		readonly MonetView _view;
 		public ColorEffectController(MonetView view) { _view = view; }
 
-		// The selected object's colour effect, made when it has none yet.
-		ColorEffect Effect
-		{
-			get
-			{
-				object p = ViewState.Target(_view);
-				ColorEffect e = (p as TitleText)?.ColorEffect ?? (p as ShapeEffect)?.ColorEffect ?? (p as BodyText)?.ColorEffect ?? (p as VectorGraphic)?.ColorEffect;
-				if (e == null && p != null)
-				{
-					e = new ColorEffect();
-					if (p is TitleText t) t.ColorEffect = e; else if (p is ShapeEffect s) s.ColorEffect = e; else if (p is BodyText b) b.ColorEffect = e; else if (p is VectorGraphic v) v.ColorEffect = e; else e = null;
-				}
-				return e;
-			}
-		}
+		// The selected object's colour effect.
+		ColorEffect Effect { get { object p = ViewState.Own(_view); return (p as TitleText)?.ColorEffect ?? (p as ShapeEffect)?.ColorEffect ?? (p as BodyText)?.ColorEffect ?? (p as VectorGraphic)?.ColorEffect; } }
 		bool Edit() { ViewState.Edited(_view); return true; }
 
-		public bool CanDoColorEffect() { object p = ViewState.Target(_view); return p is TitleText || p is ShapeEffect || p is BodyText || p is VectorGraphic; }
+		public bool CanDoColorEffect() { object p = ViewState.Own(_view); return p is TitleText || p is ShapeEffect || p is BodyText || p is VectorGraphic; }
 		public void DoSetColorEffect(string id) { ColorEffect e = Effect; if (e != null) { e.ColorEffectID = id; Edit(); } }
 		public bool DoSetFillBackground(bool fill) { ColorEffect e = Effect; if (e == null) return false; e.IsFillBackground = fill; return Edit(); }
 		public bool DoSetReverseColors(bool reverse) => CanDoColorEffect() && Edit();
@@ -87,7 +77,7 @@ namespace MonetEngine.Controller
 		readonly List<CustomColorSurfaceDesc> _surfaces = new List<CustomColorSurfaceDesc>(); // when nothing is selected
 		public CustomizeColorController(MonetView view) { _view = view; }
 
-		ObjectPropertyBase Target => ViewState.Target(_view);
+		ObjectPropertyBase Target => ViewState.Own(_view);
 		List<CustomColorSurfaceDesc> Surfaces
 		{
 			get
@@ -102,19 +92,31 @@ namespace MonetEngine.Controller
 		public bool CanApplyCustomColorFace() => Target != null;
 		public bool CanApplyCustomColorFaceOutline() => Target != null;
 		// The face and outline colours are the selected object's; an undoable apply is an edit.
-		MonetView.Item Item => MonetView.Working(_view)?.SelectedItem;
+		MonetView.Item Item => _view?.Own;
 		public void ApplyCustomColorFace(Color color, bool undo) { if (Item != null) Item.Face = color; else _face = color; if (undo) Edit(); }
 		public void ApplyCustomColorFaceOutline(Color color, bool undo) { if (Item != null) Item.Outline = color; else _outline = color; if (undo) Edit(); }
 		public void GetCustomColorFace(ref Color color) { color = Item?.Face ?? _face; }
 		public void GetCustomColorFaceOutline(ref Color color) { color = Item?.Outline ?? _outline; }
-		public void LoadCustomColorSurfaceList(ref List<CustomColorSurfaceDesc> list) { list = Surfaces.Select(s => new CustomColorSurfaceDesc { SurfaceColor = s.SurfaceColor }).ToList(); }
+		// The surfaces are handed out as copies; each copy remembers its surface, so that a recoloured copy applies to it.
+		readonly ConditionalWeakTable<CustomColorSurfaceDesc, StrongBox<int>> _places = new ConditionalWeakTable<CustomColorSurfaceDesc, StrongBox<int>>();
+		public void LoadCustomColorSurfaceList(ref List<CustomColorSurfaceDesc> list)
+		{
+			list = Surfaces.Select(s => new CustomColorSurfaceDesc { SurfaceColor = s.SurfaceColor }).ToList();
+			for (int i = 0; i < list.Count; i++) _places.Add(list[i], new StrongBox<int>(i));
+		}
+		// An object has as many surfaces as it has: a list colours them from the first (a body text's list leaves out its background).
 		public void ApplyCustomColorEffect(List<CustomColorSurfaceDesc> list)
 		{
 			if (list == null) return;
-			List<CustomColorSurfaceDesc> s = Surfaces, copy = list.Select(d => new CustomColorSurfaceDesc { SurfaceColor = d.SurfaceColor }).ToList();
-			s.Clear(); s.AddRange(copy); Edit();
+			List<CustomColorSurfaceDesc> s = Surfaces;
+			for (int i = 0; i < list.Count && i < s.Count; i++) s[i].SurfaceColor = list[i].SurfaceColor;
+			Edit();
 		}
-		public void ApplyCustomColorSurface(CustomColorSurfaceDesc desc) { if (desc != null) { Surfaces.Add(new CustomColorSurfaceDesc { SurfaceColor = desc.SurfaceColor }); Edit(); } }
+		public void ApplyCustomColorSurface(CustomColorSurfaceDesc desc)
+		{
+			List<CustomColorSurfaceDesc> s = Surfaces;
+			if (desc != null && _places.TryGetValue(desc, out StrongBox<int> at) && at.Value < s.Count) { s[at.Value].SurfaceColor = desc.SurfaceColor; Edit(); }
+		}
 		// Blend runs the colours evenly from the first surface's to the last's.
 		public void DoCustomColorBlend()
 		{
@@ -146,16 +148,16 @@ namespace MonetEngine.Controller
 		void Apply(string kind, CustomSpecialEffectVarDesc a, CustomSpecialEffectVarDesc b, CustomSpecialEffectVarDesc c, CustomSpecialEffectVarDesc d)
 			=> ApplyCustomSpecialEffectData(new CustomSpecialEffect { SpecialFxID = kind, VariantZero = a?.IdentifyID ?? 0, VariantOne = b?.IdentifyID ?? 0, VariantTwo = c?.IdentifyID ?? 0, VariantThree = d?.IdentifyID ?? 0 });
 
-		public bool CanApplyCustomSpecialEffect() => ViewState.Target(_view) is TitleText || ViewState.Target(_view) is ShapeEffect;
+		public bool CanApplyCustomSpecialEffect() => ViewState.Own(_view) is TitleText || ViewState.Own(_view) is ShapeEffect;
 		public void LoadCustomSpecialEffectData(ref CustomSpecialEffect effect)
 		{
-			object p = ViewState.Target(_view);
+			object p = ViewState.Own(_view);
 			CustomSpecialEffect kept = (p as TitleText)?.CustomSpecialEffect ?? (p as ShapeEffect)?.CustomSpecialEffect;
 			if (kept != null) effect = kept;
 		}
 		public void ApplyCustomSpecialEffectData(CustomSpecialEffect effect)
 		{
-			object p = ViewState.Target(_view);
+			object p = ViewState.Own(_view);
 			if (p is TitleText t) t.CustomSpecialEffect = effect; else if (p is ShapeEffect s) s.CustomSpecialEffect = effect; else return;
 			ViewState.Edited(_view);
 		}
@@ -221,7 +223,7 @@ namespace MonetEngine.Controller
 		public void DoEditPhotoFrameIncreaseSize() { if (_editing && Photo != null) Edit(); }
 		public void DoEditPhotoFrameDecreaseSize() { if (_editing && Photo != null) Edit(); }
 		public void DoAddPhotoToPhotoFrame(AEXLAXLocation location) => Put(MonetView.EntryFile(location));
-		public void DoAddPhotoToPhotoFrameFromFile(string path) { if (File.Exists(path)) Put(path); }
+		public void DoAddPhotoToPhotoFrameFromFile(string path) { if (File.Exists(path)) Put(MonetView.KeepCopy(path)); } // callers delete edited files
 		// Clipboard images and scanners are devices the stand-in has none of: nothing is added.
 		public void DoAddPhotoFromClipboard() { }
 		public void DoAddPhotoFromTwain() { }

@@ -20,17 +20,17 @@ namespace MonetEngine.Controller
 		public readonly HashSet<string> Hidden = new HashSet<string>();
 		public static ViewState Of(object view) => view == null ? new ViewState() : _states.GetValue(view, v => new ViewState());
 		public static List<SelectedObject> Selection(MonetView view) => view?.GetSelection() ?? new List<SelectedObject>();
-		// The selected object. A preview's own view (not one of the application's views) shows the active view's selection.
+		// The selected object's kept properties. A preview's own view (not one of the application's views) shows the active view's selection.
 		public static ObjectPropertyBase Target(MonetView view)
 		{
-			MonetFramework.MonetApplication app = MonetFramework.MonetApplication.Me;
-			if (view == null || !app.Views.Contains(view)) view = app.ActiveView;
-			return view?.ObjectController.GetSelectionProperty();
+			return MonetView.Working(view)?.SelectedItem?.Prop;
 		}
+		// The selected object's kept properties; a preview's own copy of them (MonetView.Own).
+		public static ObjectPropertyBase Own(MonetView view) => view?.Own?.Prop;
 		public static bool Any(MonetView view) => Selection(view).Count > 0;
 		public static bool Many(MonetView view) => Selection(view).Count > 1;
-		// Records one undoable change; a new change drops what could be redone.
-		public static void Edited(object view) { ViewState s = Of(view); s.Undo++; s.Redo = 0; (view as MonetView)?.Document.MakeDirty(); }
+		// Records one undoable change; a new change drops what could be redone. What a preview tries out is no edit.
+		public static void Edited(object view) { if ((view as MonetView)?.IsPreview == true) return; ViewState s = Of(view); s.Undo++; s.Redo = 0; (view as MonetView)?.Document.MakeDirty(); }
 	}
 
 	public class ObjectController
@@ -52,7 +52,7 @@ namespace MonetEngine.Controller
 		public void DoSelectAll(SelectAllType type)
 		{
 			if (!CanSelectAll(type)) return;
-			SelectionType kind = _view.SelectionType;
+			SelectionType? kind = _view.SelectedItem?.Object.Type; // the kind, also of a body text being edited
 			_view.Select(_view.Shown.Where(i => type != SelectAllType.SelectItem || i.Object.Type == kind));
 		}
 		public string GetSelectedItemName() { List<SelectedObject> s = ViewState.Selection(_view); return s.Count == 1 ? s[0].ID : null; }

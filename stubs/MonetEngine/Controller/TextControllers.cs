@@ -20,33 +20,41 @@ namespace MonetEngine.Controller
 		readonly Dictionary<string, string> _nextLink = new Dictionary<string, string>();
 		public TextController(MonetView view) { _view = view; }
 
-		TitleText Title => ViewState.Target(_view) as TitleText;
-		BodyText Body => ViewState.Target(_view) as BodyText;
+		// The selected title and body texts: the text settings apply to each of them.
+		List<MonetView.Item> Texts => MonetView.Working(_view)?.Selected.Where(i => i.Prop is TitleText || i.Prop is BodyText).ToList() ?? new List<MonetView.Item>();
+		IEnumerable<TitleText> Titles => Texts.Select(i => i.Prop).OfType<TitleText>();
+		IEnumerable<BodyText> Bodies => Texts.Select(i => i.Prop).OfType<BodyText>();
+		TitleText Title => Titles.FirstOrDefault();
+		BodyText Body => Bodies.FirstOrDefault();
 		void Edit() { if (CanSetTextProperty()) ViewState.Edited(_view); }
+		// Sets the value on each of the texts where it differs; that is one edit.
+		void Set<T>(IEnumerable<T> texts, Func<T, bool> same, Action<T> set) { List<T> l = texts.Where(t => !same(t)).ToList(); l.ForEach(set); if (l.Count > 0) ViewState.Edited(_view); }
 
 		public bool CanSetTextProperty() => Title != null || Body != null;
 		public bool CanSetTitleTextProperty() => Title != null;
 		public bool CanSetBodyTextProperty() => Body != null;
 		public bool CanSetFontWidth() => Title != null;
 		public bool CanSetWordWrap() => Title != null;
-		public bool CanSetHorzAlignment(HorzAlignment alignment, ref bool forced) { forced = false; return CanSetTextProperty(); }
-		public bool CanSetVertAlignment(VertAlignment alignment, ref bool forced) { forced = false; return CanSetTextProperty(); }
+		// The flag tells whether the selected texts have that alignment (the menu checks it).
+		public bool CanSetHorzAlignment(HorzAlignment alignment, ref bool current) { current = Texts.Count > 0 && Texts.All(i => i.Horz == alignment); return CanSetTextProperty(); }
+		public bool CanSetVertAlignment(VertAlignment alignment, ref bool current) { current = Texts.Count > 0 && Texts.All(i => i.Vert == alignment); return CanSetTextProperty(); }
 		public bool IsBodyTextInEditMode(ref bool inEdit) { inEdit = _view.SelectionType == SelectionType.TEXTBODYEDIT; return true; }
 		// Editing lasts until the selection changes.
 		public void EditBodyText() { if (_view.SelectionType == SelectionType.BodyText) _view.BodyTextEditing = true; }
 
 		// The kept properties change only when the value does.
-		public void DoSetText(string text) { if (Title != null && Title.Text != text) { Title.Text = text; Edit(); } }
-		public void DoSetFontName(string name) { if (Title != null && Title.FontName != name) { Title.FontName = name; Edit(); } }
+		public void DoSetText(string text) => Set(Titles, t => t.Text == text, t => t.Text = text);
+		public void DoSetFontName(string name) { Set(Titles, t => t.FontName == name, t => t.FontName = name); Set(Bodies, b => b.FontName == name, b => b.FontName = name); }
+		// A point size fixes a title text's size: it no longer fits its frame.
 		public void DoSetPointSize(int size)
 		{
-			if (Title != null && Title.FontSize != size) { Title.FontSize = size; Edit(); }
-			else if (Body != null && Body.FontSize != size) { Body.FontSize = size; Edit(); }
+			Set(Titles, t => t.FontSize == size && !t.IsFitLetterToFrame, t => { t.FontSize = size; t.IsFitLetterToFrame = false; });
+			Set(Bodies, b => b.FontSize == size, b => b.FontSize = size);
 		}
-		public void DoSetWordWrap(bool wrap) { if (Title != null && Title.WordWrap != wrap) { Title.WordWrap = wrap; Edit(); } }
-		public void DoSetFitLetterToFrame(bool fit) { if (Title != null && Title.IsFitLetterToFrame != fit) { Title.IsFitLetterToFrame = fit; Edit(); } }
-		public void DoSetHorizontalAlignment(HorzAlignment alignment) => Edit();
-		public void DoSetVerticalAlignment(VertAlignment alignment) => Edit();
+		public void DoSetWordWrap(bool wrap) => Set(Titles, t => t.WordWrap == wrap, t => t.WordWrap = wrap);
+		public void DoSetFitLetterToFrame(bool fit) => Set(Titles, t => t.IsFitLetterToFrame == fit, t => t.IsFitLetterToFrame = fit);
+		public void DoSetHorizontalAlignment(HorzAlignment alignment) => Set(Texts, i => i.Horz == alignment, i => i.Horz = alignment);
+		public void DoSetVerticalAlignment(VertAlignment alignment) => Set(Texts, i => i.Vert == alignment, i => i.Vert = alignment);
 		public void DoSetBold(bool on) => Edit();
 		public void DoSetItalic(bool on) => Edit();
 		public void DoSetUnderline(bool on) => Edit();
@@ -57,7 +65,7 @@ namespace MonetEngine.Controller
 		public void DoSetFontWidth(int width) => Edit();
 		public void DoSetExtraLetterSpacing(int spacing) => Edit();
 		public void DoSetExtraLineSpacing(int spacing) => Edit();
-		public void DoSetFixToPoint(int point) => Edit();
+		public void DoSetFixToPoint(int point) => DoSetPointSize(point);
 		public void DoSetLeftMargin(double margin) => Edit();
 		public void DoSetTopMargin(double margin) => Edit();
 		public void DoSetRightMargin(double margin) => Edit();
@@ -66,7 +74,7 @@ namespace MonetEngine.Controller
 		// Links between the view's body texts, by object ID.
 		public BodyTextLinkInfo GetBodyTextLinkInfo()
 		{
-			BodyTextLinkInfo info = new BodyTextLinkInfo { CurrentBodyTextID = Body != null ? ViewState.Selection(_view).FirstOrDefault()?.ID : null };
+			BodyTextLinkInfo info = new BodyTextLinkInfo { CurrentBodyTextID = ViewState.Target(_view) is BodyText ? ViewState.Selection(_view).FirstOrDefault()?.ID : null };
 			IEnumerable<string> ids = _view.Items.Where(i => i.Prop is BodyText).Select(i => i.Object.ID);
 			info.Pages.Add(new BodyTextLinkInfoPage { BodyTextes = ids.Select(id => new BodyTextLinkDesc { ID = id, HasNextLink = _nextLink.ContainsKey(id), HasPrevLink = _nextLink.ContainsValue(id), CanBeDestin = !_nextLink.ContainsValue(id) && id != info.CurrentBodyTextID }).ToList() });
 			return info;
@@ -113,12 +121,13 @@ namespace MonetEngine.Controller
 		// Double-arc text is title text in the second shape frame.
 		public void DoInsertDoubleArcText(string text, string fontName)
 			=> Add(SelectionType.aTitleText, new TitleText { Text = text, FontName = string.IsNullOrEmpty(fontName) ? DefaultFont : fontName, ShapeVariantion = { FrameShape = 1 } });
-		public void DoInsertBodyText() => Add(SelectionType.BodyText, new BodyText { FontSize = 12 });
-		// Into a selected body text the characters go in (the stand-in keeps no body text); with nothing selected they make a new title text.
+		public void DoInsertBodyText() => Add(SelectionType.BodyText, new BodyText { FontName = DefaultFont, FontSize = 12 });
+		// Into a selected body text the characters go in (the stand-in keeps no body text); otherwise (nothing selected, or the
+		// title text that the still open dialog's last insert made) they make a new title text.
 		public void DoInsertSpecialChar(string chars, string fontName)
 		{
 			if (ViewState.Target(_view) is BodyText) ViewState.Edited(_view);
-			else if (!ViewState.Any(_view)) DoInsertTitleText(chars, fontName, true, 26);
+			else DoInsertTitleText(chars, fontName, true, 26);
 		}
 		public void DoInsertLine() => Add(SelectionType.aShape, new ShapeEffect());
 		public void DoInsertRectangle() => Add(SelectionType.aShape, new ShapeEffect());
@@ -128,8 +137,8 @@ namespace MonetEngine.Controller
 		public void DoInsertBorder(AEXLAXLocation location) => Add(SelectionType.SelectionBorder, new VectorGraphic { PathLink = Link(location, false) }, MonetView.EntryFile(location));
 		public void DoInsertPhotoFrame(AEXLAXLocation location) => Add(SelectionType.SelectionPhotoFrame, new PhotoFrame { FramePathLink = Link(location, false) });
 		public void DoInsertGraphicFromLibrary(AEXLAXLocation location) => Add(SelectionType.SelectionGraphic, new RasterGraphic { PhotoFilePath = Link(location, false) }, MonetView.EntryFile(location));
-		// A photo from a file keeps the file; it is no library item, so it has no library link.
-		public void DoInsertGraphicFromFile(string path) { if (File.Exists(path)) Add(SelectionType.SelectionGraphic, new RasterGraphic(), path); }
+		// A photo from a file keeps a copy of the file (callers delete temporary ones); it is no library item, so it has no library link.
+		public void DoInsertGraphicFromFile(string path) { if (File.Exists(path)) Add(SelectionType.SelectionGraphic, new RasterGraphic(), MonetView.KeepCopy(path)); }
 		// A calendar's current cell is its first one: an hour of a day, a day of a week or of a month.
 		public void DoInsertDailyCalendar(DateTime start, DateTime end, DayOfWeek firstDay)
 			=> AddCalendar(Calendar(CalendarSubType.Daily, start, end, firstDay), CalendarSubType.WeekCalendarWeekDay);
