@@ -17,7 +17,8 @@ namespace MonetData.Enum
 	// None: an ordinary project, not one of the kinds the shell's checks exclude.
 	public enum PADocumentSubType { None, DateCube, FullSheetLabel }
 	// Project: an ordinary project, not one of the kinds the shell's checks exclude.
-	public enum PADocumentType { Project, Face, ToCard, BookMark, ToCalendar, ToLabel, NonConvertedMergeDocument, GreetingCard, Card, Flyer, Poster, Banner, Booklet, Envelope }
+	// A card is ToCard to the paper-stock check, Card to the template preview and GreetingCard to the print preview.
+	public enum PADocumentType { Project, Face, ToCard, BookMark, ToCalendar, ToLabel, NonConvertedMergeDocument, Flyer, Poster, Banner, Booklet, Envelope, Card = ToCard, GreetingCard = ToCard }
 	public enum PaperSizeType { CM, Metric, kLegal, kLetter }
 	public enum PreviewType { ArtworkGridView, SimulatedPrintware, PreviewPageBackground, CalendarDayCell, CalendarProperty }
 	// Select All is asked for with and without a parameter: NONE and SelectAll name the same choice.
@@ -42,7 +43,8 @@ namespace MonetData.Enum.PrintingConfig
 	public enum AnimationSceneType { FeedSideFlipBothSides, FeedSideFlipNone, FlipHorizontal, FlipVertical, TopFeedFlipBothSides, TopFeedFlipNone, TopFeedFlipHorizontal, TopFeedFlipVertical }
 	public enum ArrowsPrinted { None, TopToTop, BottomToTop, TopToBottom, BottomToBottom }
 	public enum EnvelopeInsert { None, Tray1, Tray2, SlotFeed, Top_Left, Top_Right, Center, EnvelopeFlap, EnvelopeBrink, EnvelopeSelfSide }
-	public enum LineUpPaper { None, Left, Center, Right, Line, ColumnAlignment, OddPageOrEvenPage, Y, X, Origin }
+	// The envelope wizard stores the line-up as Line/ColumnAlignment/OddPageOrEvenPage, the animation reads Left/Center/Right.
+	public enum LineUpPaper { None, Left, Center, Right, Y, X, Origin, Line = Left, ColumnAlignment = Center, OddPageOrEvenPage = Right }
 	public enum PaperFedFrom { None, FrontSlot, kTray, kMultiFeeder, kStandbyMultiFeeder, Front, Blow, MainTray, Tray2 }
 	public enum PrinterType { None, Inkjet, Laser }
 	public enum XPageWas { None, FaceUp, FaceDown }

@@ -101,11 +101,11 @@ namespace MonetEngine.Controller
 		public InsertController(MonetView view) { _view = view; }
 
 		// Where a library item lives under the graphics folder, as the replace browsers read it back:
-		// \<archive name>\<item>, a background's with its folder in front.
+		// <archive name>\<item>, a background's with its folder in front (the graphics folder setting ends in a separator).
 		internal static string Link(AEXLAXLocation l, bool inFolder)
 		{
 			string archive = Path.GetFileNameWithoutExtension(l.Path), folder = Path.GetFileName(Path.GetDirectoryName(l.Path));
-			return (inFolder ? "\\" + folder : "") + "\\" + archive + "\\" + l.Name;
+			return (inFolder ? folder + "\\" : "") + archive + "\\" + l.Name;
 		}
 		static MonetCalendar Calendar(CalendarSubType type, DateTime start, DateTime end, DayOfWeek firstDay)
 		{
