@@ -34,9 +34,10 @@ namespace MonetEngine
 		{
 		}
 
-		// The calendar changes stay in the preview's controller: the stand-in has no document model to write them into.
+		// The calendar changes made on the preview's own copy of the selected calendar go to the active view's calendar, as one edit.
 		public void CommitCalendarChanges()
 		{
+			_view.CalendarController.Commit();
 		}
 	}
 

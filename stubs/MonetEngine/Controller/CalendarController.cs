@@ -18,18 +18,29 @@ namespace MonetEngine.Controller
 		int _macroStart = -1;
 		public CalendarController(MonetView view) { _view = view; }
 
-		// The calendar changes of a preview (the properties dialog) reach the active view's calendar: the preview's commit
-		// writes nothing back in the stand-in. Cell changes stay in the preview's own copy (MonetView.Own) until the shell applies them.
-		MonetCalendar Calendar => ViewState.Target(_view) as MonetCalendar;
+		// The selected calendar; a preview works on its own copy of it (MonetView.Own): the properties dialog's OK writes the
+		// copy back (Commit), Cancel drops it. Cell changes stay in the preview's copy until the shell applies them.
+		MonetCalendar Calendar => Own?.Prop as MonetCalendar;
+		bool _changed;
 		MonetView View => MonetView.Working(_view);
 		MonetView.Item Own => _view?.Own?.Prop is MonetCalendar ? _view.Own : null;
 		// The selected calendar's cell pictures.
 		Dictionary<DateTime, string> Pictures => Own?.CellPictures ?? new Dictionary<DateTime, string>();
 		MonetCalendarCell Cell(DateTime date) { MonetCalendarCell c = Own?.Cell; return c != null && c.CellDate == date ? c : null; }
-		void Change(Action<MonetCalendar> change) { MonetCalendar c = Calendar; if (c == null) return; change(c); ViewState.Edited(View); }
+		void Change(Action<MonetCalendar> change) { MonetCalendar c = Calendar; if (c == null) return; change(c); _changed = true; ViewState.Edited(_view); }
 		void ChangeCell(DateTime date, Action<MonetCalendarCell> change) { MonetCalendarCell c = Cell(date); if (c == null) return; change(c); ViewState.Edited(_view); }
 
-		public MonetCalendar GetCalendarProperties() => Calendar;
+		// A snapshot, as the engine hands out: what the caller sets on it reaches the calendar only through the Do* calls.
+		public MonetCalendar GetCalendarProperties() => (MonetCalendar)MonetView.Copy(Calendar);
+		// A preview's changed calendar replaces the active view's selected calendar, as one edit.
+		internal void Commit()
+		{
+			MonetView.Item page = View?.SelectedItem;
+			if (!_view.IsPreview || !_changed || Calendar == null || !(page?.Prop is MonetCalendar)) return;
+			page.Prop = (MonetCalendar)MonetView.Copy(Calendar);
+			_changed = false;
+			ViewState.Edited(View);
+		}
 		// A snapshot of the selected calendar's current cell, once a click on the calendar has picked it: the cell dialog
 		// edits it, and the shell applies it through the Do* calls.
 		public MonetCalendarCell GetCalendarCellProperties() => (MonetCalendarCell)MonetView.Copy(View?.SelectedCell);

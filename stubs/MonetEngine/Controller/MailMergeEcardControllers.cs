@@ -1,5 +1,6 @@
 // Stand-in for the engine's mail-merge and e-card controllers: it keeps the merge fields, data source and
-// e-card choices the shell sets and answers from them; no merged document or movie is rendered.
+// e-card choices the shell sets and answers from them (and from the <<name>> tags in the view's title texts); no merged
+// document or movie is rendered.
 // The address-book source is the address book's own contacts (Telranix.AddressBook.AddressBookCore.GetAllData:
 // the XML file that HKCU\Software\AddressBook\DataFile names); its fields are that table's columns.
 using System;
@@ -7,6 +8,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using MonetData.Enum;
 using MonetData.ObjectProperty.ElementProperty;
 using MonetData.Struct;
@@ -52,12 +54,23 @@ namespace MonetEngine.Controller
 		public void InsertMailMergeFields(List<string> names)
 		{
 			if (!CanInsertMailMergeField() || names == null || names.Count == 0) return;
-			// A tag's field id is the place of its name among the view's tag names, so it maps to that column of the source.
-			foreach (string n in names) _tags.Add(new MailMergeTag(_tags.Select(t => t.TagName).Distinct().TakeWhile(t => t != n).Count(), n) { SiteText = n });
+			foreach (string n in names) _tags.Add(new MailMergeTag(0, n) { SiteText = n });
 			ViewState.Edited(_view);
 		}
-		public bool CanDoMailMerge() => _tags.Count > 0;
-		public List<MailMergeTag> LoadMergeTags() => _tags.Select(t => new MailMergeTag(t.FieldID, t.TagName) { SiteText = t.SiteText }).ToList();
+		public bool CanDoMailMerge() => LoadMergeTags().Count > 0;
+		// The fields inserted through the controller, then each <<name>> in the view's title texts, grouped ones included (the
+		// stand-in keeps no body text). A tag's field id is the place of its name among the view's tag names, so it maps to that
+		// column of the source.
+		public List<MailMergeTag> LoadMergeTags()
+		{
+			List<MailMergeTag> tags = _tags.Select(t => new MailMergeTag(0, t.TagName) { SiteText = t.SiteText }).ToList();
+			foreach (TitleText t in Items(_view.Items).Select(i => i.Prop).OfType<TitleText>())
+				tags.AddRange(Regex.Matches(t.Text ?? "", "<<(.+?)>>").Cast<Match>().Select(m => new MailMergeTag(0, m.Groups[1].Value) { SiteText = t.Text }));
+			List<string> names = tags.Select(t => t.TagName).Distinct().ToList();
+			tags.ForEach(t => t.FieldID = names.IndexOf(t.TagName));
+			return tags;
+		}
+		static IEnumerable<MonetView.Item> Items(IEnumerable<MonetView.Item> items) => items.SelectMany(i => new[] { i }.Concat(Items(i.Members ?? new List<MonetView.Item>())));
 		// Building the merged document is the engine's layout work: the stand-in hands back an empty one.
 		public MonetDocDocument PrepareMailMerge(MailMergeSource source, List<MailMergeTag> tags, List<int> records) => new MonetDocDocument();
 	}
