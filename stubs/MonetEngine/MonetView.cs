@@ -354,7 +354,7 @@ namespace MonetEngine
 			if (e.ClickCount == 2 && _selection.Count == 1)
 			{
 				BodyTextEditing |= _selection[0].Prop is BodyText; // a double click on a body text starts editing it
-				ObjectDblClicked?.Invoke(_cellBefore && SelectedCell != null ? Copy(SelectedCell) : _selection[0].Prop);
+				ObjectDblClicked?.Invoke(_cellBefore && SelectedCell != null ? Copy(SelectedCell) : Copy(_selection[0].Prop));
 			}
 			else if (e.ClickCount == 2)
 				return;
