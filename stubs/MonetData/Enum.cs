@@ -6,9 +6,9 @@ namespace MonetData.Enum
 	// 1-3 are the cell patterns that the calendar dialog picks by list index.
 	public enum CalendarBackgroundPattern { Solid = 0, SolidHeaderText = 4, TwoColorHeaderText }
 	// One value per calendar kind: the shell inserts Daily/Weekly/Monthly, the date dialog reads Day/Week/Month, the properties
-	// dialog DayCalendar/WeeklyCalendar/MonthCalendar and the date presets the planner names. The rest name cell kinds.
-	public enum CalendarSubType { Daily, Weekly, Monthly, YearlyCalendar, GridYearly, WeekCalendarWeekDay, CalendarDay, WeekCalendarSaturday, WeekCalendarSunday,
-		Day = Daily, DayCalendar = Daily, DailyPlanner = Daily, Week = Weekly, WeeklyCalendar = Weekly, WeekelyPlanner = Weekly, GridWeekly = Weekly,
+	// dialog DayCalendar/WeeklyCalendar/MonthCalendar (its background page calls the daily one's hour cells GridYearly) and the date presets the planner names. The rest name cell kinds.
+	public enum CalendarSubType { Daily, Weekly, Monthly, YearlyCalendar, WeekCalendarWeekDay, CalendarDay, WeekCalendarSaturday, WeekCalendarSunday,
+		Day = Daily, DayCalendar = Daily, DailyPlanner = Daily, GridYearly = Daily, Week = Weekly, WeeklyCalendar = Weekly, WeekelyPlanner = Weekly, GridWeekly = Weekly,
 		Month = Monthly, MonthCalendar = Monthly, MonthlyCalendar = Monthly, GridMonthly = Monthly, Year = YearlyCalendar }
 	public enum HorzAlignment { HorzAlignFlush, HorzAlignCenter, HorzAlignRight, HorzAlignLetterJustified, HorzAlignWordJustified }
 	public enum MailMergeSource { ContactsFromMonet, ClipboardTable, TextFile }

@@ -99,7 +99,7 @@ namespace MonetEngine.Controller
 			{
 				case CalendarSubType.Daily: case CalendarSubType.CalendarDay:
 					return new[] { "{0:dddd, MMMM d, yyyy}", "{0:MMMM d, yyyy}", "{0:d}" };
-				case CalendarSubType.YearlyCalendar: case CalendarSubType.GridYearly:
+				case CalendarSubType.YearlyCalendar:
 					return new[] { "{0:yyyy}", "{0:MMMM yyyy} - {1:MMMM yyyy}" };
 				default:
 					return monthSpanning ? new[] { "{0:MMMM} - {1:MMMM yyyy}", "{0:MMM} - {1:MMM yyyy}", "{0:MMMM d} - {1:MMMM d, yyyy}" }
