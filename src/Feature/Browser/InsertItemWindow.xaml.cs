@@ -609,7 +609,6 @@ namespace PAShell.Feature.Browser
             //Add onCompleted Callback of storyboard
             sb.Completed += AddFavAni_Completed;
 
-            sb.Freeze();
 
             this._animationLayer.Children.Add(flyingImage);
 

@@ -1173,7 +1173,6 @@ namespace PAShell.Feature.Browser
             // flight just ended.
             sb.Completed += new EventHandler(AddFavAni_Completed);
 
-            sb.Freeze();
             _animationLayer.Children.Add(imgClone);
             sb.Begin();
         }

@@ -200,7 +200,6 @@ namespace PAShell.Feature.WelcomeScreen
             // stays centred.
             sb.FillBehavior = FillBehavior.Stop;
 
-            sb.Freeze();
             sb.Begin(); 
         
         
