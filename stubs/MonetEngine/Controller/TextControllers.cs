@@ -166,17 +166,4 @@ namespace MonetEngine.Controller
 		public void SetTabStops(float defaultStop, List<float> stops) { _default = defaultStop; _stops.Clear(); _stops.AddRange(stops.Distinct().OrderBy(s => s)); }
 		public void ClearTabStops(float defaultStop, List<float> stops) { _default = defaultStop; _stops.RemoveAll(stops.Contains); }
 	}
-
-	public class SpellCheckController
-	{
-		public interface IContinueRunCheckPromptUI { bool Prompt(); }
-		public interface ICompleteCheckPromptUI { void Prompt(); }
-
-		public SpellCheckController(MonetView view) { }
-		public ICompleteCheckPromptUI CompleteCheckPromptUI { get; set; }
-		public IContinueRunCheckPromptUI ContinueRunCheckPromptUI { get; set; }
-
-		// The stand-in has no dictionary, so a check finds nothing and reports that it is complete.
-		public void DoSpellCheck(ISpellCheckUI selectionUI, ISpellCheckUI documentUI) => CompleteCheckPromptUI?.Prompt();
-	}
 }
