@@ -39,13 +39,23 @@ namespace MonetData.Enum
 
 namespace MonetData.Enum.PrintingConfig
 {
-	public enum AddressInsert { None, Front, External, Internal, Flap_Closed, FaceUp }
+	// The envelope wizard stores the address place as External (printed on the envelope, with or without a return
+	// address) or Internal (printed inside it). The wizard's pictures and the animation read the printed outside as
+	// Flap_Closed (the flap is shut for it), FaceUp and Front (the same pictures 01-06, the inside 07-12).
+	public enum AddressInsert { None, External, Internal, Front = External, Flap_Closed = External, FaceUp = External }
 	public enum AnimationSceneType { FeedSideFlipBothSides, FeedSideFlipNone, FlipHorizontal, FlipVertical, TopFeedFlipBothSides, TopFeedFlipNone, TopFeedFlipHorizontal, TopFeedFlipVertical }
 	public enum ArrowsPrinted { None, TopToTop, BottomToTop, TopToBottom, BottomToBottom }
-	public enum EnvelopeInsert { None, Tray1, Tray2, SlotFeed, Top_Left, Top_Right, Center, EnvelopeFlap, EnvelopeBrink, EnvelopeSelfSide }
+	// The envelope wizard stores where the envelope goes in as Top_Left/Top_Right/Center (its list's first, second and third
+	// choice); the line-up page reads them as EnvelopeFlap/EnvelopeBrink/EnvelopeSelfSide and the animation as
+	// Tray1/Tray2/SlotFeed, each by the pictures 01, 02 and 03 of one set.
+	public enum EnvelopeInsert { None, Top_Left, Top_Right, Center, Tray1 = Top_Left, Tray2 = Top_Right, SlotFeed = Center,
+		EnvelopeFlap = Top_Left, EnvelopeBrink = Top_Right, EnvelopeSelfSide = Center }
 	// The envelope wizard stores the line-up as Line/ColumnAlignment/OddPageOrEvenPage, the animation reads Left/Center/Right.
 	public enum LineUpPaper { None, Left, Center, Right, Y, X, Origin, Line = Left, ColumnAlignment = Center, OddPageOrEvenPage = Right }
-	public enum PaperFedFrom { None, FrontSlot, kTray, kMultiFeeder, kStandbyMultiFeeder, Front, Blow, MainTray, Tray2 }
+	// The envelope wizard stores the feed as kTray, kMultiFeeder or kStandbyMultiFeeder. The tray feeds from the front, below:
+	// the insert page reads it as Front (its front-feed picture, the feeders the back-feed one), the line-up page as Blow and
+	// the animation as FrontSlot (the same pictures). The duplex wizard stores MainTray or Tray2.
+	public enum PaperFedFrom { None, kTray, kMultiFeeder, kStandbyMultiFeeder, MainTray, Tray2, FrontSlot = kTray, Front = kTray, Blow = kTray }
 	public enum PrinterType { None, Inkjet, Laser }
 	public enum XPageWas { None, FaceUp, FaceDown }
 }

@@ -249,16 +249,20 @@ namespace MonetData.Struct
 
 	public class MonetDocDocument : IDisposable
 	{
+		// The print document made on this document that holds a merged document, until it is disposed.
+		protected internal PrintDocumentOnDocDocument PrintDocument;
 		public virtual void Dispose() { }
 	}
 
-	// Prints a document; the mail merge points it at the merged document.
+	// Prints a document; the mail merge points it at the merged document. From then until it is disposed it is the print
+	// document of the document it was made on.
 	public class PrintDocumentOnDocDocument : IDisposable
 	{
+		readonly MonetDocDocument _owner;
 		MonetDocDocument _document;
-		public PrintDocumentOnDocDocument(MonetDocDocument document) { _document = document; }
-		public void SetDocument(MonetDocDocument document) { _document = document; }
+		public PrintDocumentOnDocDocument(MonetDocDocument document) { _owner = _document = document; }
+		public void SetDocument(MonetDocDocument document) { _document = document; if (_owner != null) _owner.PrintDocument = document != null ? this : null; }
 		public void SavePrintSetting() { }
-		public void Dispose() { _document = null; }
+		public void Dispose() { if (_owner?.PrintDocument == this) _owner.PrintDocument = null; _document = null; }
 	}
 }

@@ -106,8 +106,8 @@ namespace MonetEngine
 		// The one page count of the document: page navigation changes it, the print preview and page numbers read it.
 		public int CanvasCount { get; internal set; }
 
-		// No merge print document is made by the stand-in.
-		public bool IsPrintDocumentAvailable { get; }
+		// A mail merge's print document holds the merged document (from the merge until it is cleared).
+		public bool IsPrintDocumentAvailable => PrintDocument != null;
 
 		// Every edit of a view on this document comes here (ViewState.Edited).
 		internal void MakeDirty()
@@ -217,9 +217,11 @@ namespace MonetEngine
 			MakeDirty();
 		}
 
+		// The kinds the shell offers a paper stock for: cards, bookmarks, calendars and full-sheet labels.
 		public bool CanChangePaperStock()
 		{
-			return !_closed;
+			return !_closed && (DocType == PADocumentType.ToCard || DocType == PADocumentType.BookMark || DocType == PADocumentType.ToCalendar
+				|| (DocType == PADocumentType.ToLabel && DocSubType == PADocumentSubType.FullSheetLabel));
 		}
 
 		// The catalogue's root element, or null when the setting names no readable XML file.

@@ -1,9 +1,12 @@
 // Stand-in for the engine's printing controllers: it keeps each document's print settings and each printer's
 // settings and wizard answers, and answers from them; nothing is ever printed, but printing raises the view's
-// envelope and two-sided animations as the engine does.
+// envelope and two-sided animations as the engine does. Sizes come from the document's page size and label layout
+// as a view's DimensionsController reports them (and its paper stock's faces), papers and printer capabilities from
+// System.Drawing.Printing.
 using System;
 using System.Collections.Generic;
 using System.Drawing.Printing;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using MonetData.Enum;
 using MonetData.Enum.PrintingConfig;
@@ -13,7 +16,7 @@ namespace MonetEngine.Controller
 {
 	public static class PrinterController
 	{
-		// One document's print layout. The printed size follows the zoom, from a letter-size design.
+		// One document's print layout. The printed size is the document's page size at the zoom.
 		class Layout
 		{
 			public double Zoom = 100; public bool FitPage = true, Overlap, Orientation = true, Rotate, ColoringBook, Mirror, Tile, CropMarks; public int StartRow = 1, StartCol = 1;
@@ -21,29 +24,58 @@ namespace MonetEngine.Controller
 			public bool Same(Layout o) => Zoom == o.Zoom && FitPage == o.FitPage && Overlap == o.Overlap && Orientation == o.Orientation && Rotate == o.Rotate && ColoringBook == o.ColoringBook
 				&& Mirror == o.Mirror && Tile == o.Tile && CropMarks == o.CropMarks && StartRow == o.StartRow && StartCol == o.StartCol;
 		}
-		class Saved { public Layout Current = new Layout(), Stored = new Layout(); }
-		const double DesignWidth = 8.5, DesignHeight = 11;
+		class Saved { public Layout Current = new Layout(), Stored = new Layout(); public PrintDialogSetting Dialog; }
 		static readonly ConditionalWeakTable<MonetDocument, Saved> _layouts = new ConditionalWeakTable<MonetDocument, Saved>();
 		static readonly Dictionary<string, PrinterSetting> _printers = new Dictionary<string, PrinterSetting>();
 		static string _lastPrinter;
-		static readonly PrintDialogSetting _dialog = new PrintDialogSetting { FromPage = 1, ToPage = 1 };
 
 		static Layout Of(MonetDocument doc) => _layouts.GetValue(doc, d => new Saved()).Current;
 		// The printer last set, else the system's default printer.
 		static string CurrentPrinter => _lastPrinter ?? new PrinterSettings().PrinterName;
-		// Sheets printed: one a page when fitted, else as many letter sheets (in the chosen orientation) as the printed size covers.
-		internal static int SheetCount(MonetDocument doc)
+		static MonetView ViewOf(MonetDocument doc) => MonetFramework.MonetApplication.Me.Views.FirstOrDefault(v => v.Document == doc);
+		// The document's page size in inches as a view on it reports it; letter size when no view shows it.
+		static (double Width, double Height) DesignSize(MonetDocument doc)
+		{
+			CanvasDimensions canvas = null;
+			ViewOf(doc)?.DimensionsController.GetCanvasDimensions(ref canvas);
+			return canvas != null && canvas.Width > 0 && canvas.Height > 0 ? (canvas.Width, canvas.Height) : (8.5, 11);
+		}
+		// The paper the setting names (the current printer's kept setting when none is given), as the printer lists it; null when unknown.
+		static PaperSize Paper(PrinterSetting setting)
+		{
+			if (setting == null) _printers.TryGetValue(CurrentPrinter ?? "", out setting);
+			PrinterSettings printer = new PrinterSettings { PrinterName = setting?.PrinterName };
+			return setting == null || !printer.IsValid ? null : printer.PaperSizes.Cast<PaperSize>().FirstOrDefault(p => p.RawKind == setting.PaperSize);
+		}
+		// Sheets printed: one a page when fitted, else as many sheets of the printer's paper (letter when unknown), in the
+		// chosen orientation, as the printed size covers.
+		internal static int SheetCount(MonetDocument doc, PrinterSetting setting = null)
 		{
 			Layout l = Of(doc);
-			double width = DesignWidth * l.Zoom / 100, height = DesignHeight * l.Zoom / 100, sheetWidth = l.Orientation ? DesignWidth : DesignHeight, sheetHeight = l.Orientation ? DesignHeight : DesignWidth;
-			return doc.CanvasCount * (l.FitPage ? 1 : Math.Max(1, (int)Math.Ceiling(width / sheetWidth - 1e-9) * (int)Math.Ceiling(height / sheetHeight - 1e-9)));
+			(double width, double height) = DesignSize(doc);
+			PaperSize paper = Paper(setting);
+			double paperWidth = paper?.Width / 100.0 ?? 8.5, paperHeight = paper?.Height / 100.0 ?? 11, sheetWidth = l.Orientation ? paperWidth : paperHeight, sheetHeight = l.Orientation ? paperHeight : paperWidth;
+			return doc.CanvasCount * (l.FitPage ? 1 : Math.Max(1, (int)Math.Ceiling(width * l.Zoom / 100 / sheetWidth - 1e-9) * (int)Math.Ceiling(height * l.Zoom / 100 / sheetHeight - 1e-9)));
+		}
+		// Items across and down a sheet: the faces of the document's paper stock, else the label layout a view keeps.
+		static (int Rows, int Cols) Items(MonetDocument doc)
+		{
+			string part = null;
+			List<PaperStockInfo> stocks = new List<PaperStockInfo>();
+			doc.GetPaperStockPartNo(ref part);
+			if (part != null) doc.GetPaperStocks(ref stocks);
+			System.Windows.Point[] faces = stocks.FirstOrDefault(s => s.Part == part)?.FaceLocations;
+			if (faces?.Length > 0) return (faces.Select(p => p.Y).Distinct().Count(), faces.Select(p => p.X).Distinct().Count());
+			FaceDimensions face = null;
+			ViewOf(doc)?.DimensionsController.GetFaceDimensions(ref face, true);
+			return (Math.Max(1, face?.ItemsDown ?? 1), Math.Max(1, face?.ItemsAcross ?? 1));
 		}
 
-		public static void GetPrintSettingWidth(MonetDocument doc, ref double width) { width = DesignWidth * Of(doc).Zoom / 100; }
-		public static void GetPrintSettingHeight(MonetDocument doc, ref double height) { height = DesignHeight * Of(doc).Zoom / 100; }
+		public static void GetPrintSettingWidth(MonetDocument doc, ref double width) { width = DesignSize(doc).Width * Of(doc).Zoom / 100; }
+		public static void GetPrintSettingHeight(MonetDocument doc, ref double height) { height = DesignSize(doc).Height * Of(doc).Zoom / 100; }
 		public static void GetPrintSettingZoom(MonetDocument doc, ref double zoom) { zoom = Of(doc).Zoom; }
-		public static void SetPrintSettingWidth(MonetDocument doc, double width) { Of(doc).Zoom = width * 100 / DesignWidth; }
-		public static void SetPrintSettingHeight(MonetDocument doc, double height) { Of(doc).Zoom = height * 100 / DesignHeight; }
+		public static void SetPrintSettingWidth(MonetDocument doc, double width) { Of(doc).Zoom = width * 100 / DesignSize(doc).Width; }
+		public static void SetPrintSettingHeight(MonetDocument doc, double height) { Of(doc).Zoom = height * 100 / DesignSize(doc).Height; }
 		public static void SetPrintSettingZoom(MonetDocument doc, double zoom) { Of(doc).Zoom = zoom; }
 		public static void GetPrintSettingFitPage(MonetDocument doc, ref bool value) { value = Of(doc).FitPage; }
 		public static void SetPrintSettingFitPage(MonetDocument doc, bool value) { Of(doc).FitPage = value; }
@@ -65,15 +97,25 @@ namespace MonetEngine.Controller
 		public static void SetPrintSettingStartRow(MonetDocument doc, int value) { Of(doc).StartRow = value; }
 		public static void GetPrintSettingStartCol(MonetDocument doc, ref int value) { value = Of(doc).StartCol; }
 		public static void SetPrintSettingStartCol(MonetDocument doc, int value) { Of(doc).StartCol = value; }
-		// A sheet holds one item: the stand-in lays out no label sheets.
-		public static void GetRowMax(MonetDocument doc, ref int rows) { rows = 1; }
-		public static void GetColMax(MonetDocument doc, ref int cols) { cols = 1; }
-		public static void GetPrintSettingItemCount(MonetDocument doc, ref int count) { Layout l = Of(doc); count = l.StartRow == 1 && l.StartCol == 1 ? 1 : 0; }
+		public static void GetRowMax(MonetDocument doc, ref int rows) { rows = Items(doc).Rows; }
+		public static void GetColMax(MonetDocument doc, ref int cols) { cols = Items(doc).Cols; }
+		// The items a sheet prints: all but those before the start row and column, which are skipped.
+		public static void GetPrintSettingItemCount(MonetDocument doc, ref int count)
+		{
+			Layout l = Of(doc);
+			(int rows, int cols) = Items(doc);
+			count = Math.Max(0, rows * cols - (l.StartRow - 1) * cols - (l.StartCol - 1));
+		}
 		public static void GetIsLabelDoc(MonetDocument doc, ref bool isLabel) { isLabel = doc != null && doc.DocType == PADocumentType.ToLabel; }
 		public static void GetIsPrintSettingDirty(MonetDocument doc, ref bool dirty) { Saved s = _layouts.GetValue(doc, d => new Saved()); dirty = !s.Current.Same(s.Stored); }
 		public static void DoSavePrintSettings(MonetDocument doc) { Saved s = _layouts.GetValue(doc, d => new Saved()); s.Stored = s.Current.Copy(); }
 		public static void DoLoadPrintSettings(MonetDocument doc) { Saved s = _layouts.GetValue(doc, d => new Saved()); s.Current = s.Stored.Copy(); }
-		public static void GetPrintDialogSetting(MonetDocument doc, ref PrintDialogSetting setting) { setting = _dialog; }
+		// Each document keeps its own: at first every sheet (1 to the sheet count), not to a file.
+		public static void GetPrintDialogSetting(MonetDocument doc, ref PrintDialogSetting setting)
+		{
+			Saved s = _layouts.GetValue(doc, d => new Saved());
+			setting = s.Dialog ?? (s.Dialog = new PrintDialogSetting { FromPage = 1, ToPage = SheetCount(doc), PrintToFile = false });
+		}
 
 		public static void GetInstalledPrinterList(ref List<string> printers)
 		{
@@ -84,7 +126,12 @@ namespace MonetEngine.Controller
 		public static void GetPrinterSetting(string name, ref PrinterSetting setting)
 		{
 			name = name ?? CurrentPrinter;
-			if (!_printers.TryGetValue(name ?? "", out PrinterSetting kept)) _printers[name ?? ""] = kept = new PrinterSetting { PrinterName = name, Copies = 1 };
+			// Collate is offered when the printer makes the copies itself.
+			if (!_printers.TryGetValue(name ?? "", out PrinterSetting kept))
+			{
+				PrinterSettings printer = new PrinterSettings { PrinterName = name };
+				_printers[name ?? ""] = kept = new PrinterSetting { PrinterName = name, Copies = 1, Fields = printer.IsValid && printer.MaximumCopies > 1 ? PrinterSetting.DM_COLLATE : 0 };
+			}
 			setting = kept;
 		}
 		public static void SetPrinterSetting(PrinterSetting setting) { if (setting == null) return; _printers[setting.PrinterName ?? ""] = setting; _lastPrinter = setting.PrinterName; }
@@ -102,8 +149,23 @@ namespace MonetEngine.Controller
 		public static void GetPrinterMediaTypeList(string printer, string port, ref List<int> types) { types = new List<int>(); }
 		// The driver's own properties dialog is not shown; nothing changes.
 		public static bool PopupPrinterPropertiesUI(IntPtr owner, ref PrinterSetting setting) => false;
-		public static bool GetPaperSizeMismatchMessage(MonetDocument doc, PrinterSetting setting, ref string message) => false;
-		public static int GetPrintPageCount(MonetView view, PrinterSetting setting) => view == null ? 1 : SheetCount(view.Document);
+		// The printed size (turned for landscape) against the setting's paper: a mismatch when it is not fitted to the page and
+		// is larger than the paper. No paper known, no mismatch.
+		public static bool GetPaperSizeMismatchMessage(MonetDocument doc, PrinterSetting setting, ref string message)
+		{
+			PaperSize paper = setting == null || doc == null ? null : Paper(setting);
+			if (paper == null) return false;
+			Layout l = Of(doc);
+			(double width, double height) = DesignSize(doc);
+			width *= l.Zoom / 100; height *= l.Zoom / 100;
+			if (!l.Orientation) (width, height) = (height, width);
+			bool metric = UserPreferenceController.MeasurementUnit == MeasurementUnitType.milimeters;
+			string Size(double w, double h) => metric ? $"{w * 2.54:0.##} x {h * 2.54:0.##} cm" : $"{w:0.##} x {h:0.##} in";
+			bool mismatch = !l.FitPage && (width > paper.Width / 100.0 + 0.01 || height > paper.Height / 100.0 + 0.01);
+			message = mismatch ? $"The print ({Size(width, height)}) is larger than the paper ({Size(paper.Width / 100.0, paper.Height / 100.0)})." : "The print fits the paper";
+			return mismatch;
+		}
+		public static int GetPrintPageCount(MonetView view, PrinterSetting setting) => view == null ? 1 : SheetCount(view.Document, setting);
 		// An envelope document needs the envelope wizard until its answers are kept for the current printer.
 		public static bool NeedToConfigEnvelopPrint(MonetView view, ref string message)
 			=> view != null && view.Document.DocType == PADocumentType.Envelope && !EnvelopePrintingController.GetEnvelopeConfigured(CurrentPrinter);
@@ -121,7 +183,7 @@ namespace MonetEngine.Controller
 				view.RaiseEnvelopePrintingAnimation(envelope);
 				if (!envelope.bReturnContinue) return;
 			}
-			int sheets = dialogSetting != null && dialogSetting.FromPage >= 1 && dialogSetting.ToPage >= dialogSetting.FromPage ? dialogSetting.ToPage - dialogSetting.FromPage + 1 : SheetCount(view.Document);
+			int sheets = dialogSetting != null && dialogSetting.FromPage >= 1 && dialogSetting.ToPage >= dialogSetting.FromPage ? dialogSetting.ToPage - dialogSetting.FromPage + 1 : SheetCount(view.Document, setting);
 			if (sheets > 1 && DuplexPrintingController.GetDuplexPrinterConfigured(setting?.PrinterName))
 				view.RaiseDuplexPrintingAnimation(new DuplexAnimationInfo { SceneType = DuplexPrintingController.Scene(setting?.PrinterName) });
 		}
