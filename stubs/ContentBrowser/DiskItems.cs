@@ -4,9 +4,9 @@
 //   <ContentTree Name="Templates">
 //     <Category Name="Cards" Path="Cards">
 //       <Category Name="Birthday" Path="Cards\Birthday.lax">
-//         <Item Name="Balloons.lyt" Index="0" Thumbnail="Thumbs\Balloons.png" Keywords="party cake" DigitPrefix="10"/>
+//         <Item Name="Balloons.lyt" Index="1" Thumbnail="Thumbs\Balloons.png" Keywords="party cake" DigitPrefix="10"/>
 // An item's ContentPath is its own Path attribute, else its category's Path. Favourites are kept in
-// an XML file: <Favorites><Item Path="..." Index="0" Name="..."/></Favorites>.
+// an XML file: <Favorites><Item Path="..." Index="1" Name="..."/></Favorites>.
 using System;
 using System.Collections;
 using System.Collections.Generic;

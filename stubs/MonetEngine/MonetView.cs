@@ -285,18 +285,18 @@ namespace MonetEngine
 			return copy;
 		}
 
-		// An archive entry's file: the archive X.aex is a folder, entry n its n-th file in ordinal name order; a location
-		// already unpacked to a file is that file.
+		// An archive entry's file: entry n (from 1) of the zip file X.aex, as AexProcessor reads it, extracted to a new
+		// temporary file with the item's extension; else the item's file in a plain folder X (the online edition's unpacked
+		// copies, the bonus pane's folders).
 		internal static string EntryFile(AEXLAXLocation location)
 		{
 			if (location == null || string.IsNullOrEmpty(location.Path))
 				return null;
-			if (System.IO.File.Exists(location.Path))
-				return location.Path;
-			if (!Directory.Exists(location.Path))
-				return null;
-			string[] files = Directory.GetFiles(location.Path).OrderBy(f => Path.GetFileName(f), StringComparer.Ordinal).ToArray();
-			return location.Index >= 0 && location.Index < files.Length ? files[location.Index] : null;
+			string copy = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + Path.GetExtension(location.Name));
+			if (AexReader.AexProcessor.ExtractImage(location.Path, location.Index, copy))
+				return copy;
+			string unpacked = Path.Combine(location.Path.Replace(".aex", ""), location.Name ?? "");
+			return System.IO.File.Exists(unpacked) ? unpacked : null;
 		}
 
 		public bool PanToolSelected
