@@ -9,8 +9,11 @@ using MonetData.Struct;
 
 namespace MonetData.ObjectProperty.Base
 {
+	// Cut-out and keep-in-frame apply to every kind of object.
 	public class ObjectPropertyBase
 	{
+		public bool IsCutOut { get; set; }
+		public bool IsKeepInFrame { get; set; }
 	}
 }
 
@@ -20,6 +23,8 @@ namespace MonetData.ObjectProperty.PropertyStruct
 	{
 		public string ColorEffectID { get; set; }
 		public bool IsFillBackground { get; set; }
+		public bool IsReverseColors { get; set; }
+		public int Lightness { get; set; }
 	}
 
 	public class CustomSpecialEffect
@@ -49,6 +54,8 @@ namespace MonetData.ObjectProperty.PropertyStruct
 	{
 		public int FrameShape { get; set; }
 		public int OutlineThickness { get; set; }
+		public ShapeEffect2D ShapeEffect2D { get; set; }
+		public ShapeEffect3D ShapeEffect3D { get; set; }
 	}
 }
 
@@ -67,14 +74,27 @@ namespace MonetData.ObjectProperty.ElementProperty
 		public int FontSize { get; set; }
 		public bool WordWrap { get; set; }
 		public bool IsFitLetterToFrame { get; set; }
+		public bool Bold { get; set; }
+		public bool Italic { get; set; }
+		public bool Underline { get; set; }
+		public bool Tilted { get; set; }
+		public bool Wacky { get; set; }
+		public bool Staggered { get; set; }
+		public bool VerticalOrientation { get; set; }
+		public int FontWidth { get; set; } = 100; // per cent of the letters' own width
+		public int ExtraLetterSpacing { get; set; }
+		public int ExtraLineSpacing { get; set; }
 		public ShapeVariantion ShapeVariantion { get; set; } = new ShapeVariantion();
 		public ColorEffect ColorEffect { get; set; } = new ColorEffect();
 		public CustomSpecialEffect CustomSpecialEffect { get; set; }
 		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
 
+	// A line, rectangle or circle: one kind of object to the shell, each its own figure.
 	public class ShapeEffect : ObjectPropertyBase
 	{
+		public enum Figure { Line, Rectangle, Circle }
+		public Figure Kind { get; set; }
 		public ShapeVariantion ShapeVariantion { get; set; } = new ShapeVariantion();
 		public ColorEffect ColorEffect { get; set; } = new ColorEffect();
 		public CustomSpecialEffect CustomSpecialEffect { get; set; }
@@ -85,6 +105,13 @@ namespace MonetData.ObjectProperty.ElementProperty
 	{
 		public string FontName { get; set; }
 		public int FontSize { get; set; }
+		public bool Bold { get; set; }
+		public bool Italic { get; set; }
+		public bool Underline { get; set; }
+		public double LeftMargin { get; set; }
+		public double TopMargin { get; set; }
+		public double RightMargin { get; set; }
+		public double BottomMargin { get; set; }
 		public ColorEffect ColorEffect { get; set; } = new ColorEffect();
 		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
@@ -96,9 +123,12 @@ namespace MonetData.ObjectProperty.ElementProperty
 		public List<CustomColorSurfaceDesc> CustomColorSurfaceList { get; set; } = Surfaces.Default();
 	}
 
+	// A photo or background.
 	public class RasterGraphic : ObjectPropertyBase
 	{
 		public string PhotoFilePath { get; set; }
+		public ShapeVariantion ShapeVariantion { get; set; } = new ShapeVariantion();
+		public ColorEffect ColorEffect { get; set; } = new ColorEffect();
 	}
 
 	public class PhotoFrame : ObjectPropertyBase

@@ -32,12 +32,14 @@ namespace MonetEngine.Controller
 
 		// A snapshot, as the engine hands out: what the caller sets on it reaches the calendar only through the Do* calls.
 		public MonetCalendar GetCalendarProperties() => (MonetCalendar)MonetView.Copy(Calendar);
-		// A preview's changed calendar replaces the active view's selected calendar, as one edit.
+		// A preview's changed calendar (with its current cell and cell pictures) replaces the active view's selected calendar, as one edit.
 		internal void Commit()
 		{
 			MonetView.Item page = View?.SelectedItem;
 			if (!_view.IsPreview || !_changed || Calendar == null || !(page?.Prop is MonetCalendar)) return;
 			page.Prop = (MonetCalendar)MonetView.Copy(Calendar);
+			page.Cell = (MonetCalendarCell)MonetView.Copy(Own.Cell);
+			page.CellPictures = new Dictionary<DateTime, string>(Own.CellPictures);
 			_changed = false;
 			ViewState.Edited(View);
 		}
@@ -52,7 +54,14 @@ namespace MonetEngine.Controller
 		public void StartMacro(string name) { _macroStart = ViewState.Of(_view).Undo; }
 		public void ExecuteMacro() { ViewState s = ViewState.Of(_view); if (_macroStart >= 0 && s.Undo > _macroStart) s.Undo = _macroStart + 1; _macroStart = -1; }
 
-		public void DoSetCalendarDateRange(DateTime start, DateTime end, DayOfWeek firstDay) => Change(c => { c.StartDate = start; c.EndDate = end; c.SysStartingDayOfWeek = firstDay; });
+		// New dates keep the cell pictures within them; a current cell outside them becomes the new first cell.
+		public void DoSetCalendarDateRange(DateTime start, DateTime end, DayOfWeek firstDay) => Change(c =>
+		{
+			c.StartDate = start; c.EndDate = end; c.SysStartingDayOfWeek = firstDay;
+			foreach (DateTime d in Pictures.Keys.Where(d => d < start.Date || d > end.Date).ToList()) Pictures.Remove(d);
+			DateTime? at = Own.Cell?.CellDate.Date;
+			if (at < start.Date || at > end.Date) { Own.Cell = InsertController.FirstCell(c); Own.Cell.GraphicStyle.IsGraphic = Pictures.ContainsKey(start.Date); }
+		});
 		public void DoShowMiniMonths(bool show) => Change(c => c.IsMiniMonthVisible = show);
 		public void DoChangeTimeFormat(bool use24Hour) => Change(c => c.IsUse24HourFormat = use24Hour);
 		public void DoChangeCalendarTitleFormat(string format) => Change(c => c.TitleFormat = format);
@@ -83,7 +92,7 @@ namespace MonetEngine.Controller
 		public void DoApplyStyleCellItemGraphic(float size, MonetCalendar.TblHorizontalAlignment horizontal, MonetCalendar.TblVerticalAlignment vertical, DateTime date)
 			=> ChangeCell(date, c => { c.GraphicStyle.Size = size; c.GraphicStyle.HoriAlign = horizontal; c.GraphicStyle.VertAlign = vertical; });
 		public void DoInsertDayCellImportGraphic(string path, DateTime date) { if (path == null) return; Pictures[date.Date] = path; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
-		public void DoInsertDayCellRepGraphic(AEXLAXLocation location, DateTime date) { Pictures[date.Date] = null; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
+		public void DoInsertDayCellRepGraphic(AEXLAXLocation location, DateTime date) { if (location == null) return; Pictures[date.Date] = InsertController.Link(location, false); ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
 		public void DoRemoveDayCellGraphic(DateTime date) { if (Pictures.Remove(date.Date)) ChangeCell(date, c => c.GraphicStyle.IsGraphic = false); }
 		// A picture taken from a file can be edited: it is handed out as a copy in a temporary file.
 		public bool CanEditGraphic(DateTime date) => Pictures.TryGetValue(date.Date, out string p) && File.Exists(p);

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using MonetData.Enum;
 using MonetData.ObjectProperty.Base;
 using MonetData.ObjectProperty.ElementProperty;
@@ -15,12 +16,19 @@ using MonetData.Struct;
 
 namespace MonetEngine.Controller
 {
+	// The objects that effects and colours apply to: a view's selected objects; a preview's own copy of the active view's selected object.
+	static class Targets
+	{
+		internal static List<MonetView.Item> Of(MonetView view) => view == null ? new List<MonetView.Item>() : !view.IsPreview ? view.Selected : new[] { view.Own }.Where(i => i != null).ToList();
+	}
+
 	public class ShapeEffectController
 	{
 		readonly MonetView _view;
 		public ShapeEffectController(MonetView view) { _view = view; }
 
-		ShapeVariantion Shape => (ViewState.Target(_view) as TitleText)?.ShapeVariantion ?? (ViewState.Target(_view) as ShapeEffect)?.ShapeVariantion;
+		// The shape variations of the selected title texts, shapes, photos and backgrounds.
+		List<ShapeVariantion> Shapes => Items.Select(i => (i.Prop as TitleText)?.ShapeVariantion ?? (i.Prop as ShapeEffect)?.ShapeVariantion ?? (i.Prop as RasterGraphic)?.ShapeVariantion).Where(s => s != null).ToList();
 		void Edit() => ViewState.Edited(_view);
 
 		// The frames and effects the engine offers, in the order the toolbars give them their icons.
@@ -30,7 +38,8 @@ namespace MonetEngine.Controller
 
 		// Flips, rotation and skew are kept on each selected object and change only when the value does; that is one edit.
 		List<MonetView.Item> Items => _view.Selected;
-		bool Set(Func<MonetView.Item, bool> same, Action<MonetView.Item> set) { List<MonetView.Item> l = Items.Where(i => !same(i)).ToList(); l.ForEach(set); if (l.Count > 0) Edit(); return l.Count > 0; }
+		bool Set(Func<MonetView.Item, bool> same, Action<MonetView.Item> set) => Set(Items, same, set);
+		bool Set<T>(IEnumerable<T> kept, Func<T, bool> same, Action<T> set) { List<T> l = kept.Where(k => !same(k)).ToList(); l.ForEach(set); if (l.Count > 0) Edit(); return l.Count > 0; }
 		public bool CanSetFlipVert() => Items.Count > 0;
 		public bool CanSetFlipHorz() => Items.Count > 0;
 		public void DoToggleFlipVert() => Set(i => false, i => i.FlipVert = !i.FlipVert);
@@ -41,17 +50,25 @@ namespace MonetEngine.Controller
 		public void DoSetRotation(int angle) { if (Set(i => i.Rotation == angle, i => i.Rotation = angle)) _view.ReportAngle(false, angle); }
 		public bool CanSetSkew() => Items.Count > 0;
 		public void DoSetSkew(int angle) { if (Set(i => i.Skew == angle, i => i.Skew = angle)) _view.ReportAngle(true, angle); }
-		public bool CanSetCutOut() => ViewState.Target(_view) != null;
-		public void DoSetCutOut(bool cutOut) { if (CanSetCutOut()) Edit(); }
-		public bool CanSetKeepInFrame() => ViewState.Target(_view) != null;
-		public void DoSetKeepInFrame(bool keep) { if (CanSetKeepInFrame()) Edit(); }
-		public void DoApplyShapeFrame(int id) { ShapeVariantion s = Shape; if (s != null) { s.FrameShape = id; Edit(); } }
-		public bool CanApply2DEffect() => Shape != null;
-		public void DoApply2DEffect(ShapeEffectDesc2D desc) { if (CanApply2DEffect()) Edit(); }
-		public bool CanApply3DEffect() => Shape != null;
-		public void DoApply3DEffect(ShapeEffectDesc3D desc) { if (CanApply3DEffect()) Edit(); }
-		public bool CanSetOutlineThickness() => Shape != null;
-		public void DoSetOutlineThickness(int thickness) { ShapeVariantion s = Shape; if (s != null) { s.OutlineThickness = thickness; Edit(); } }
+		// Cut-out, keep-in-frame and the frame shape, effects and outline of those that have them too.
+		public bool CanSetCutOut() => Items.Count > 0;
+		public void DoSetCutOut(bool cutOut) => Set(Items.Select(i => i.Prop), p => p.IsCutOut == cutOut, p => p.IsCutOut = cutOut);
+		public bool CanSetKeepInFrame() => Items.Count > 0;
+		public void DoSetKeepInFrame(bool keep) => Set(Items.Select(i => i.Prop), p => p.IsKeepInFrame == keep, p => p.IsKeepInFrame = keep);
+		public void DoApplyShapeFrame(int id) => Set(Shapes, s => s.FrameShape == id, s => s.FrameShape = id);
+		public bool CanApply2DEffect() => Shapes.Count > 0;
+		public void DoApply2DEffect(ShapeEffectDesc2D desc)
+		{
+			if (desc != null) Set(Shapes, s => s.ShapeEffect2D?.ShapeEffectID2D == desc.ID, s => s.ShapeEffect2D = new ShapeEffect2D { ShapeEffectID2D = desc.ID });
+		}
+		public bool CanApply3DEffect() => Shapes.Count > 0;
+		public void DoApply3DEffect(ShapeEffectDesc3D desc)
+		{
+			if (desc != null) Set(Shapes, s => s.ShapeEffect3D is ShapeEffect3D e && e.ShapeEffectID3D == desc.ID && e.Var0 == desc.Var0 && e.Var1 == desc.Var1 && e.Var2 == desc.Var2 && e.Var3 == desc.Var3,
+				s => s.ShapeEffect3D = new ShapeEffect3D { ShapeEffectID3D = desc.ID, Var0 = desc.Var0, Var1 = desc.Var1, Var2 = desc.Var2, Var3 = desc.Var3 });
+		}
+		public bool CanSetOutlineThickness() => Shapes.Count > 0;
+		public void DoSetOutlineThickness(int thickness) => Set(Shapes, s => s.OutlineThickness == thickness, s => s.OutlineThickness = thickness);
 	}
 
 	public class ColorEffectController
@@ -59,15 +76,23 @@ namespace MonetEngine.Controller
 		readonly MonetView _view;
 		public ColorEffectController(MonetView view) { _view = view; }
 
-		// The selected object's colour effect.
-		ColorEffect Effect { get { object p = ViewState.Own(_view); return (p as TitleText)?.ColorEffect ?? (p as ShapeEffect)?.ColorEffect ?? (p as BodyText)?.ColorEffect ?? (p as VectorGraphic)?.ColorEffect; } }
-		bool Edit() { ViewState.Edited(_view); return true; }
+		// The colour effects of the selected objects (texts, shapes, graphics, photos and backgrounds).
+		List<ColorEffect> Effects => Targets.Of(_view).Select(i => i.Prop).Select(p => (p as TitleText)?.ColorEffect ?? (p as ShapeEffect)?.ColorEffect ?? (p as BodyText)?.ColorEffect
+			?? (p as VectorGraphic)?.ColorEffect ?? (p as RasterGraphic)?.ColorEffect).Where(e => e != null).ToList();
+		// Sets the value on each effect where it differs, as one edit; false when no selected object has a colour effect.
+		bool Set(Func<ColorEffect, bool> same, Action<ColorEffect> set)
+		{
+			List<ColorEffect> all = Effects, l = all.Where(e => !same(e)).ToList();
+			l.ForEach(set);
+			if (l.Count > 0) ViewState.Edited(_view);
+			return all.Count > 0;
+		}
 
-		public bool CanDoColorEffect() { object p = ViewState.Own(_view); return p is TitleText || p is ShapeEffect || p is BodyText || p is VectorGraphic; }
-		public void DoSetColorEffect(string id) { ColorEffect e = Effect; if (e != null) { e.ColorEffectID = id; Edit(); } }
-		public bool DoSetFillBackground(bool fill) { ColorEffect e = Effect; if (e == null) return false; e.IsFillBackground = fill; return Edit(); }
-		public bool DoSetReverseColors(bool reverse) => CanDoColorEffect() && Edit();
-		public bool DoSetColorLightness(int lightness) => CanDoColorEffect() && Edit();
+		public bool CanDoColorEffect() => Effects.Count > 0;
+		public void DoSetColorEffect(string id) => Set(e => e.ColorEffectID == id, e => e.ColorEffectID = id);
+		public bool DoSetFillBackground(bool fill) => Set(e => e.IsFillBackground == fill, e => e.IsFillBackground = fill);
+		public bool DoSetReverseColors(bool reverse) => Set(e => e.IsReverseColors == reverse, e => e.IsReverseColors = reverse);
+		public bool DoSetColorLightness(int lightness) => Set(e => e.Lightness == lightness, e => e.Lightness = lightness);
 	}
 
 	public class CustomizeColorController
@@ -89,14 +114,15 @@ namespace MonetEngine.Controller
 		void Edit() => ViewState.Edited(_view);
 
 		public bool CanApplyCustomColor() => Target != null;
-		public bool CanApplyCustomColorFace() => Target != null;
-		public bool CanApplyCustomColorFaceOutline() => Target != null;
-		// The face and outline colours are the selected object's; an undoable apply is an edit.
-		MonetView.Item Item => _view?.Own;
-		public void ApplyCustomColorFace(Color color, bool undo) { if (Item != null) Item.Face = color; else _face = color; if (undo) Edit(); }
-		public void ApplyCustomColorFaceOutline(Color color, bool undo) { if (Item != null) Item.Outline = color; else _outline = color; if (undo) Edit(); }
-		public void GetCustomColorFace(ref Color color) { color = Item?.Face ?? _face; }
-		public void GetCustomColorFaceOutline(ref Color color) { color = Item?.Outline ?? _outline; }
+		public bool CanApplyCustomColorFace() => Items.Count > 0;
+		public bool CanApplyCustomColorFaceOutline() => Items.Count > 0;
+		// The face and outline colours are each selected object's (the first one's answer); an undoable apply is an edit.
+		List<MonetView.Item> Items => Targets.Of(_view);
+		bool Paint(Action<MonetView.Item> set, bool undo) { List<MonetView.Item> l = Items; l.ForEach(set); if (undo && l.Count > 0) Edit(); return l.Count > 0; }
+		public void ApplyCustomColorFace(Color color, bool undo) { if (!Paint(i => i.Face = color, undo)) _face = color; }
+		public void ApplyCustomColorFaceOutline(Color color, bool undo) { if (!Paint(i => i.Outline = color, undo)) _outline = color; }
+		public void GetCustomColorFace(ref Color color) { color = Items.FirstOrDefault()?.Face ?? _face; }
+		public void GetCustomColorFaceOutline(ref Color color) { color = Items.FirstOrDefault()?.Outline ?? _outline; }
 		// The surfaces are handed out as copies; each copy remembers its surface, so that a recoloured copy applies to it.
 		readonly ConditionalWeakTable<CustomColorSurfaceDesc, StrongBox<int>> _places = new ConditionalWeakTable<CustomColorSurfaceDesc, StrongBox<int>>();
 		public void LoadCustomColorSurfaceList(ref List<CustomColorSurfaceDesc> list)
@@ -224,8 +250,19 @@ namespace MonetEngine.Controller
 		public void DoEditPhotoFrameDecreaseSize() { if (_editing && Photo != null) Edit(); }
 		public void DoAddPhotoToPhotoFrame(AEXLAXLocation location) => Put(MonetView.EntryFile(location));
 		public void DoAddPhotoToPhotoFrameFromFile(string path) { if (File.Exists(path)) Put(MonetView.KeepCopy(path)); } // callers delete edited files
-		// Clipboard images and scanners are devices the stand-in has none of: nothing is added.
-		public void DoAddPhotoFromClipboard() { }
+		// A clipboard image goes in as a photo of its own, kept in a temporary PNG file.
+		public void DoAddPhotoFromClipboard()
+		{
+			if (Item == null || !System.Windows.Clipboard.ContainsImage()) return;
+			BitmapSource image = System.Windows.Clipboard.GetImage();
+			if (image == null) return;
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+			PngBitmapEncoder png = new PngBitmapEncoder();
+			png.Frames.Add(BitmapFrame.Create(image));
+			using (FileStream file = File.Create(path)) png.Save(file);
+			Put(path);
+		}
+		// A scanner is a device the stand-in has none of: nothing is added.
 		public void DoAddPhotoFromTwain() { }
 		public void ReplacePhotoFrameWithPhotoFrame(AEXLAXLocation location) { if (Frame != null) { Frame.FramePathLink = InsertController.Link(location, false); Edit(); } }
 		// The composition is the framed photo: the edited one is kept as a copy, since the caller deletes its file.

@@ -53,7 +53,7 @@ namespace MonetEngine.Controller
 		{
 			if (!CanSelectAll(type)) return;
 			SelectionType? kind = _view.SelectedItem?.Object.Type; // the kind, also of a body text being edited
-			_view.Select(_view.Shown.Where(i => type != SelectAllType.SelectItem || i.Object.Type == kind));
+			_view.Select(_view.Shown.Where(i => type != SelectAllType.SelectItem || i.Object.Type == kind && (i.Prop as ShapeEffect)?.Kind == (_view.SelectedItem.Prop as ShapeEffect)?.Kind));
 		}
 		public string GetSelectedItemName() { List<SelectedObject> s = ViewState.Selection(_view); return s.Count == 1 ? s[0].ID : null; }
 		public ObjectPropertyBase GetSelectionProperty() { List<SelectedObject> s = ViewState.Selection(_view); return s.Count == 1 ? _view.GetObjectProp(s[0].ID) : null; }

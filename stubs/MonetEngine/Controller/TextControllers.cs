@@ -1,5 +1,5 @@
 // Stand-in for the engine's text, insert, tab-stop and spell-check controllers: inserts add objects built from their
-// arguments to the view; it keeps the text, links and tab stops the shell sets and answers from them and from the
+// arguments to the view; it keeps the text and its settings, links and tab stops the shell sets and answers from them and from the
 // selection; it lays out and draws nothing.
 using System;
 using System.Collections.Generic;
@@ -26,9 +26,14 @@ namespace MonetEngine.Controller
 		IEnumerable<BodyText> Bodies => Texts.Select(i => i.Prop).OfType<BodyText>();
 		TitleText Title => Titles.FirstOrDefault();
 		BodyText Body => Bodies.FirstOrDefault();
-		void Edit() { if (CanSetTextProperty()) ViewState.Edited(_view); }
 		// Sets the value on each of the texts where it differs; that is one edit.
-		void Set<T>(IEnumerable<T> texts, Func<T, bool> same, Action<T> set) { List<T> l = texts.Where(t => !same(t)).ToList(); l.ForEach(set); if (l.Count > 0) ViewState.Edited(_view); }
+		void Set<T>(IEnumerable<T> texts, Func<T, bool> same, Action<T> set) { if (Put(texts, same, set) > 0) ViewState.Edited(_view); }
+		static int Put<T>(IEnumerable<T> texts, Func<T, bool> same, Action<T> set) { List<T> l = texts.Where(t => !same(t)).ToList(); l.ForEach(set); return l.Count; }
+		// A value that title and body texts both keep: one edit too.
+		void Set(Func<TitleText, bool> sameTitle, Action<TitleText> setTitle, Func<BodyText, bool> sameBody, Action<BodyText> setBody)
+		{
+			if (Put(Titles, sameTitle, setTitle) + Put(Bodies, sameBody, setBody) > 0) ViewState.Edited(_view);
+		}
 
 		public bool CanSetTextProperty() => Title != null || Body != null;
 		public bool CanSetTitleTextProperty() => Title != null;
@@ -44,37 +49,35 @@ namespace MonetEngine.Controller
 
 		// The kept properties change only when the value does.
 		public void DoSetText(string text) => Set(Titles, t => t.Text == text, t => t.Text = text);
-		public void DoSetFontName(string name) { Set(Titles, t => t.FontName == name, t => t.FontName = name); Set(Bodies, b => b.FontName == name, b => b.FontName = name); }
+		public void DoSetFontName(string name) => Set(t => t.FontName == name, t => t.FontName = name, b => b.FontName == name, b => b.FontName = name);
 		// A point size fixes a title text's size: it no longer fits its frame.
 		public void DoSetPointSize(int size)
-		{
-			Set(Titles, t => t.FontSize == size && !t.IsFitLetterToFrame, t => { t.FontSize = size; t.IsFitLetterToFrame = false; });
-			Set(Bodies, b => b.FontSize == size, b => b.FontSize = size);
-		}
+			=> Set(t => t.FontSize == size && !t.IsFitLetterToFrame, t => { t.FontSize = size; t.IsFitLetterToFrame = false; }, b => b.FontSize == size, b => b.FontSize = size);
 		public void DoSetWordWrap(bool wrap) => Set(Titles, t => t.WordWrap == wrap, t => t.WordWrap = wrap);
 		public void DoSetFitLetterToFrame(bool fit) => Set(Titles, t => t.IsFitLetterToFrame == fit, t => t.IsFitLetterToFrame = fit);
 		public void DoSetHorizontalAlignment(HorzAlignment alignment) => Set(Texts, i => i.Horz == alignment, i => i.Horz = alignment);
 		public void DoSetVerticalAlignment(VertAlignment alignment) => Set(Texts, i => i.Vert == alignment, i => i.Vert = alignment);
-		public void DoSetBold(bool on) => Edit();
-		public void DoSetItalic(bool on) => Edit();
-		public void DoSetUnderline(bool on) => Edit();
-		public void DoSetTilted(bool on) => Edit();
-		public void DoSetWacky(bool on) => Edit();
-		public void DoSetStaggered(bool on) => Edit();
-		public void DoSetVerticalOrientation(bool on) => Edit();
-		public void DoSetFontWidth(int width) => Edit();
-		public void DoSetExtraLetterSpacing(int spacing) => Edit();
-		public void DoSetExtraLineSpacing(int spacing) => Edit();
+		// Bold, italic and underline apply to title and body texts; the letter settings to title texts; the margins to body texts.
+		public void DoSetBold(bool on) => Set(t => t.Bold == on, t => t.Bold = on, b => b.Bold == on, b => b.Bold = on);
+		public void DoSetItalic(bool on) => Set(t => t.Italic == on, t => t.Italic = on, b => b.Italic == on, b => b.Italic = on);
+		public void DoSetUnderline(bool on) => Set(t => t.Underline == on, t => t.Underline = on, b => b.Underline == on, b => b.Underline = on);
+		public void DoSetTilted(bool on) => Set(Titles, t => t.Tilted == on, t => t.Tilted = on);
+		public void DoSetWacky(bool on) => Set(Titles, t => t.Wacky == on, t => t.Wacky = on);
+		public void DoSetStaggered(bool on) => Set(Titles, t => t.Staggered == on, t => t.Staggered = on);
+		public void DoSetVerticalOrientation(bool on) => Set(Titles, t => t.VerticalOrientation == on, t => t.VerticalOrientation = on);
+		public void DoSetFontWidth(int width) => Set(Titles, t => t.FontWidth == width, t => t.FontWidth = width);
+		public void DoSetExtraLetterSpacing(int spacing) => Set(Titles, t => t.ExtraLetterSpacing == spacing, t => t.ExtraLetterSpacing = spacing);
+		public void DoSetExtraLineSpacing(int spacing) => Set(Titles, t => t.ExtraLineSpacing == spacing, t => t.ExtraLineSpacing = spacing);
 		public void DoSetFixToPoint(int point) => DoSetPointSize(point);
-		public void DoSetLeftMargin(double margin) => Edit();
-		public void DoSetTopMargin(double margin) => Edit();
-		public void DoSetRightMargin(double margin) => Edit();
-		public void DoSetBottomMargin(double margin) => Edit();
+		public void DoSetLeftMargin(double margin) => Set(Bodies, b => b.LeftMargin == margin, b => b.LeftMargin = margin);
+		public void DoSetTopMargin(double margin) => Set(Bodies, b => b.TopMargin == margin, b => b.TopMargin = margin);
+		public void DoSetRightMargin(double margin) => Set(Bodies, b => b.RightMargin == margin, b => b.RightMargin = margin);
+		public void DoSetBottomMargin(double margin) => Set(Bodies, b => b.BottomMargin == margin, b => b.BottomMargin = margin);
 
-		// Links between the view's body texts, by object ID.
+		// Links between the view's body texts, by object ID; the current one is the first selected body text.
 		public BodyTextLinkInfo GetBodyTextLinkInfo()
 		{
-			BodyTextLinkInfo info = new BodyTextLinkInfo { CurrentBodyTextID = ViewState.Target(_view) is BodyText ? ViewState.Selection(_view).FirstOrDefault()?.ID : null };
+			BodyTextLinkInfo info = new BodyTextLinkInfo { CurrentBodyTextID = Texts.FirstOrDefault(i => i.Prop is BodyText)?.Object.ID };
 			IEnumerable<string> ids = _view.Items.Where(i => i.Prop is BodyText).Select(i => i.Object.ID);
 			info.Pages.Add(new BodyTextLinkInfoPage { BodyTextes = ids.Select(id => new BodyTextLinkDesc { ID = id, HasNextLink = _nextLink.ContainsKey(id), HasPrevLink = _nextLink.ContainsValue(id), CanBeDestin = !_nextLink.ContainsValue(id) && id != info.CurrentBodyTextID }).ToList() });
 			return info;
@@ -114,7 +117,15 @@ namespace MonetEngine.Controller
 			return c;
 		}
 		void Add(SelectionType type, ObjectPropertyBase prop, string file = null) => _view.Add(type, prop, file);
-		void AddCalendar(MonetCalendar c, CalendarSubType cell) => _view.Add(SelectionType.Calendar, c).Cell = new MonetCalendarCell { CalendarType = cell, CellDate = c.StartDate, CellText = "" };
+		void AddCalendar(MonetCalendar c) => _view.Add(SelectionType.Calendar, c).Cell = FirstCell(c);
+		// A calendar's first cell: an hour of a day, a day of a week or of a month.
+		internal static MonetCalendarCell FirstCell(MonetCalendar c)
+		{
+			DayOfWeek day = c.StartDate.DayOfWeek;
+			CalendarSubType cell = c.CalendarType == CalendarSubType.Daily ? CalendarSubType.WeekCalendarWeekDay : c.CalendarType != CalendarSubType.Weekly ? CalendarSubType.CalendarDay
+				: day == DayOfWeek.Saturday ? CalendarSubType.WeekCalendarSaturday : day == DayOfWeek.Sunday ? CalendarSubType.WeekCalendarSunday : CalendarSubType.WeekCalendarWeekDay;
+			return new MonetCalendarCell { CalendarType = cell, CellDate = c.StartDate, CellText = "" };
+		}
 
 		public void DoInsertTitleText(string text, string fontName, bool fitToFrame, int pointSize)
 			=> Add(SelectionType.aTitleText, new TitleText { Text = text, FontName = string.IsNullOrEmpty(fontName) ? DefaultFont : fontName, IsFitLetterToFrame = fitToFrame, FontSize = pointSize });
@@ -129,9 +140,10 @@ namespace MonetEngine.Controller
 			if (ViewState.Target(_view) is BodyText) ViewState.Edited(_view);
 			else DoInsertTitleText(chars, fontName, true, 26);
 		}
-		public void DoInsertLine() => Add(SelectionType.aShape, new ShapeEffect());
-		public void DoInsertRectangle() => Add(SelectionType.aShape, new ShapeEffect());
-		public void DoInsertCircle() => Add(SelectionType.aShape, new ShapeEffect());
+		// Lines, rectangles and circles are one kind to the shell; each keeps its figure.
+		public void DoInsertLine() => Add(SelectionType.aShape, new ShapeEffect { Kind = ShapeEffect.Figure.Line });
+		public void DoInsertRectangle() => Add(SelectionType.aShape, new ShapeEffect { Kind = ShapeEffect.Figure.Rectangle });
+		public void DoInsertCircle() => Add(SelectionType.aShape, new ShapeEffect { Kind = ShapeEffect.Figure.Circle });
 		public void DoInsertBasicshape(AEXLAXLocation location) => Add(SelectionType.SelectionSimpleGraph, new VectorGraphic { PathLink = Link(location, false) }, MonetView.EntryFile(location));
 		public void DoInsertBackground(AEXLAXLocation location) => Add(SelectionType.SelectionBackground, new RasterGraphic { PhotoFilePath = Link(location, true) }, MonetView.EntryFile(location));
 		public void DoInsertBorder(AEXLAXLocation location) => Add(SelectionType.SelectionBorder, new VectorGraphic { PathLink = Link(location, false) }, MonetView.EntryFile(location));
@@ -139,16 +151,13 @@ namespace MonetEngine.Controller
 		public void DoInsertGraphicFromLibrary(AEXLAXLocation location) => Add(SelectionType.SelectionGraphic, new RasterGraphic { PhotoFilePath = Link(location, false) }, MonetView.EntryFile(location));
 		// A photo from a file keeps a copy of the file (callers delete temporary ones); it is no library item, so it has no library link.
 		public void DoInsertGraphicFromFile(string path) { if (File.Exists(path)) Add(SelectionType.SelectionGraphic, new RasterGraphic(), MonetView.KeepCopy(path)); }
-		// A calendar's current cell is its first one: an hour of a day, a day of a week or of a month.
-		public void DoInsertDailyCalendar(DateTime start, DateTime end, DayOfWeek firstDay)
-			=> AddCalendar(Calendar(CalendarSubType.Daily, start, end, firstDay), CalendarSubType.WeekCalendarWeekDay);
-		public void DoInsertWeeklyCalendar(DateTime start, DateTime end, DayOfWeek firstDay)
-			=> AddCalendar(Calendar(CalendarSubType.Weekly, start, end, firstDay),
-				start.DayOfWeek == DayOfWeek.Saturday ? CalendarSubType.WeekCalendarSaturday : start.DayOfWeek == DayOfWeek.Sunday ? CalendarSubType.WeekCalendarSunday : CalendarSubType.WeekCalendarWeekDay);
+		// A calendar's current cell is its first one.
+		public void DoInsertDailyCalendar(DateTime start, DateTime end, DayOfWeek firstDay) => AddCalendar(Calendar(CalendarSubType.Daily, start, end, firstDay));
+		public void DoInsertWeeklyCalendar(DateTime start, DateTime end, DayOfWeek firstDay) => AddCalendar(Calendar(CalendarSubType.Weekly, start, end, firstDay));
 		public void DoInsertMonthlyCalendar(DateTime start, DayOfWeek firstDay)
 		{
 			DateTime first = new DateTime(start.Year, start.Month, 1);
-			AddCalendar(Calendar(CalendarSubType.Monthly, first, first.AddMonths(1).AddDays(-1), firstDay), CalendarSubType.CalendarDay);
+			AddCalendar(Calendar(CalendarSubType.Monthly, first, first.AddMonths(1).AddDays(-1), firstDay));
 		}
 		// A scanner is a device the stand-in has none of.
 		public bool CanInsertGraphicFromScanner() => false;
@@ -157,14 +166,24 @@ namespace MonetEngine.Controller
 
 	public class TabStopsController
 	{
+		readonly MonetView _view;
 		float _default = 0.5f;
 		readonly List<float> _stops = new List<float>();
-		public TabStopsController(MonetView view) { }
+		public TabStopsController(MonetView view) { _view = view; }
 
 		public float GetDefaultTabStop() => _default;
 		public List<float> GetTabStops() => new List<float>(_stops);
-		public void SetTabStops(float defaultStop, List<float> stops) { _default = defaultStop; _stops.Clear(); _stops.AddRange(stops.Distinct().OrderBy(s => s)); }
-		public void ClearTabStops(float defaultStop, List<float> stops) { _default = defaultStop; _stops.RemoveAll(stops.Contains); }
+		public void SetTabStops(float defaultStop, List<float> stops) => Change(defaultStop, () => { _stops.Clear(); _stops.AddRange(stops.Distinct().OrderBy(s => s)); });
+		public void ClearTabStops(float defaultStop, List<float> stops) => Change(defaultStop, () => _stops.RemoveAll(stops.Contains));
+		// A change of the default or of the stops is an edit.
+		void Change(float defaultStop, Action change)
+		{
+			List<float> before = GetTabStops();
+			bool changed = _default != defaultStop;
+			_default = defaultStop;
+			change();
+			if (changed || !before.SequenceEqual(_stops)) ViewState.Edited(_view);
+		}
 	}
 
 	public class SpellCheckController
