@@ -1,4 +1,4 @@
-// Stand-in for the engine's text, insert, tab-stop and spell-check controllers: inserts add objects built from their
+// Stand-in for the engine's text, insert and tab-stop controllers: inserts add objects built from their
 // arguments to the view; it keeps the text and its settings, links and tab stops the shell sets and answers from them and from the
 // selection; it lays out and draws nothing.
 using System;
@@ -9,7 +9,6 @@ using System.Windows.Media;
 using MonetData.Enum;
 using MonetData.ObjectProperty.Base;
 using MonetData.ObjectProperty.ElementProperty;
-using MonetData.SpellCheck;
 using MonetData.Struct;
 
 namespace MonetEngine.Controller
