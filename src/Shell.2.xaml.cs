@@ -71,6 +71,7 @@ namespace PAShell
             AddCommandBinding(EditCommands.PhotoFrameActivateCommand, PhotoFrameActivateCommand_CanExecute, PhotoFrameActivateCommand_Executed);
             AddCommandBinding(EditCommands.UnlinkAllBodyTextsCommand, UnlinkAllBodyTextsCommand_CanExecute, UnlinkAllBodyTextsCommand_Executed);
             AddCommandBinding(EditCommands.EditBodyTextCommand, EditBodyTextCommand_CanExecute, EditBodyTextCommand_Executed);
+            AddCommandBinding(EditCommands.PhotoFrameReplaceFrameCommand, PhotoFrameReplaceFrameCommand_CanExecute, PhotoFrameReplaceFrameCommand_Executed);
             AddCommandBinding(EditCommands.SetShapeEffects2DCommand, SetShapeEffects2DCommand_CanExecute, SetShapeEffects2DCommand_Executed);
             AddCommandBinding(EditCommands.SetShapeEffects3DCommand, SetShapeEffects3DCommand_CanExecute, SetShapeEffects3DCommand_Executed);
             AddCommandBinding(EditCommands.SetFrameShapeCommand, SetFrameShapeCommand_CanExecute, SetFrameShapeCommand_Executed);

@@ -11,7 +11,7 @@ namespace PAShell.Tests
         [InlineData(0, 1, 0, 1.0 / 3, 1, 0.5)]      // pure green
         [InlineData(0, 0, 1, 2.0 / 3, 1, 0.5)]      // pure blue
         [InlineData(0.5, 0.5, 0.5, 0, 0, 0.5)]      // grey has no hue and no saturation
-        [InlineData(1, 1, 1, 0, 0, 1)]              // white
+        [InlineData(0.9, 0.5, 0.7, 11.0 / 12, 2.0 / 3, 0.7)] // pink: light above a half, red highest and blue above green (hue wraps)
         [InlineData(0.2, 0.4, 0.8, 0.6111111111, 0.6, 0.5)]
         public void RgbToHslAndBack(double r, double g, double b, double h, double s, double l)
         {

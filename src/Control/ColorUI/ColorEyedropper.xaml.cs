@@ -32,7 +32,7 @@ namespace PAShell.Control.ColorUI
     public partial class ColorEyedropper : UserControl
     {
         /// <summary>
-        /// Asked before each pick with the pointer in screen pixels; false skips the pick.
+        /// Each subscriber is asked in turn before each pick with the pointer in screen pixels; the first false skips the pick.
         /// </summary>
         public delegate bool OnPreToUpdatePixelColor(ColorEyedropper eyeDropper, Point pointScreen, bool bMouseDown);
         public static event OnPreToUpdatePixelColor OnPreUpdatePixelColor;
@@ -142,7 +142,9 @@ namespace PAShell.Control.ColorUI
         {
             Point pointScreen = PointToScreen(e.GetPosition(this));
             OnPreToUpdatePixelColor hook = OnPreUpdatePixelColor;
-            if (hook != null && !hook(this, pointScreen, mouseDown)) return;
+            if (hook != null)
+                foreach (OnPreToUpdatePixelColor ask in hook.GetInvocationList())
+                    if (!ask(this, pointScreen, mouseDown)) return;
 
             IntPtr dc = GetDC(IntPtr.Zero);
             uint pixel = GetPixel(dc, (int)pointScreen.X, (int)pointScreen.Y);

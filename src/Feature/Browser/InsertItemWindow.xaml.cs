@@ -200,6 +200,7 @@ namespace PAShell.Feature.Browser
         {
             if (!CanDragDrop(e))
             {
+                e.Handled = true;
                 return;
             }
             if (IsFavoriteView)

@@ -542,7 +542,8 @@ namespace PAShell.Feature.Browser
             _Shell = shell;
             _startPath = startPath;
             _browsingTemplates = browsingTemplates;
-            this.Title = title;
+            if (!string.IsNullOrEmpty(title))
+                this.Title = title;
 
             _animationLayer = new Canvas();
             LayoutRoot.Children.Add(_animationLayer);
