@@ -1,10 +1,30 @@
 // Stand-in for the document engine's document (MonetEngine.MonetDocument); a plain stand-in, not the engine.
-// It keeps the file's bytes, name, dirty state, type, pages and paper stock, and renders nothing.
-// From a file that parses as XML (the layout form that XMLTemplateAnalyser reads) it reads only the kind and the
-// page count: ID_DOCUMENT/Property/documenttype (a PADocumentType name), ID_DOCUMENT/Property/documentsubtype
-// (a PADocumentSubType name), ID_DOCUMENT/Property/resourcebasedtype (a PADocumentResourceBasedType name) and one
-// page per ID_CANVAS element (at least one). A missing element, or a file that is not XML, is an ordinary
-// one-page project.
+// It keeps the file name, dirty state and kind, and its content (MonetDocument.Content, what undo and revert put back):
+// the pages, each with its size in inches and its objects (MonetView.Item), the page setup, the layers, the paper stock
+// and the page-number setting. It renders nothing.
+// Open reads the layout XML form that XMLTemplateAnalyser reads; a file that is not XML is a blank one-page project:
+//   ID_DOCUMENT/Property: documenttype, documentsubtype and resourcebasedtype (PADocumentType, PADocumentSubType and
+//     PADocumentResourceBasedType names), documentunits (the units per inch that page sizes are given in; 72, points,
+//     when missing), and the content's other members: setup (the page setup), layers, paperstock, pagenumberplacement
+//     and pagenumberalignment, each in the value form below;
+//   each ID_CANVAS is a page (one letter-size page when there is none): Property/width and Property/height in
+//     document units (8.5 x 11 in when missing); each ID_OBJECT in it is an object on that page, bottom first. The
+//     object's Property holds the object's fields in the value form (object, prop, file, cell, layer, bounds...), its
+//     properties in prop. A layout's object has no prop: its Property holds the properties of the kind that its
+//     elements name: calendartype (a CalendarSubType name) a calendar, text a title text (fontname its font),
+//     PhotoPathLink a graphic, pathlink a library shape, none of these a line. An object without bounds takes the
+//     middle of its page, half the page's width and height.
+// The value form: an element named after the member in lower case (PhotoFilePath is PhotoPathLink, FramePathLink is
+// pathlink), its Type attribute the value's type name. A scalar is its invariant text (a date in the round-trip form), a
+// list holds an item element per entry (Type "Null" for none), a dictionary an entry element (key, and value unless
+// none) per pair, any other value an element per member that has a value: its public fields and public writable
+// properties, nested ones included. A missing element leaves the member as its class starts it; an unreadable one too.
+// Save and Save As write the whole document in that form: the kind, documentunits (72, or 10000 when a page size is not
+// a whole number of points), printorientationisportrait (the first page is not wider than high), the content's members,
+// then the pages with their sizes and objects. Revert puts back the content as last saved or, before that, opened.
+// A layout (any file but a project file, *.pra) opened not silently asks the shell for each calendar's dates
+// (MonetApplication.FeedCalendarDate), as a project does for a calendar without dates; a calendar's current cell is its
+// first one.
 // The paper-stock catalogue is the XML file that the engine setting PaperStockCatalog names (registry key
 // SOFTWARE\DocumentEngine, HKEY_CURRENT_USER first, then HKEY_LOCAL_MACHINE), of this form (sizes in
 // thousandths of an inch):
@@ -15,13 +35,19 @@
 //   </PaperStocks>
 // A stock's faces are laid out in rows and columns over its canvas.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Xml;
 using MonetData.Enum;
+using MonetData.ObjectProperty.Base;
+using MonetData.ObjectProperty.ElementProperty;
 using MonetData.Struct;
 using MonetEngine.Controller;
 
@@ -36,56 +62,142 @@ namespace MonetEngine
 		public static event OnDocumentDirtyDelegate DocumentDirty;
 		public static event Action<MonetDocument> DocumentPaperStockChanged;
 
-		private byte[] _content;
-		private string _name;
-		private bool _closed;
-		private PaperStockInfo _paperStock;
-		private int _pageNumberPlacement;
-		private int _pageNumberAlignment;
-
-		private MonetDocument(string path)
+		// One page: its size in inches and its objects, bottom first.
+		internal class Page
 		{
-			// An unreadable file throws here (OpenDocument opens no missing file).
-			_content = File.ReadAllBytes(path);
-			PathName = Path.GetFullPath(path);
-			_name = Path.GetFileName(path);
-			Load();
+			public double Width = 8.5, Height = 11;
+			public List<MonetView.Item> Items = new List<MonetView.Item>();
+			public Rect Middle => new Rect(Width / 4, Height / 4, Width / 2, Height / 2);
 		}
 
-		// Reads the kind and the pages out of the kept bytes; what was set since (paper stock, page numbers) is dropped.
-		private void Load()
+		// What undo and revert put back.
+		internal class Content
 		{
-			XmlDocument xml = new XmlDocument { XmlResolver = null };
+			public List<Page> Pages = new List<Page>();
+			public FaceDimensions Setup;
+			public List<LayerDesc> Layers = new List<LayerDesc>();
+			public PaperStockInfo PaperStock;
+			public int PageNumberPlacement, PageNumberAlignment;
+			public Content Copy() => (Content)MonetView.Copy(this);
+		}
+
+		private string _name;
+		private bool _closed;
+		private Content _saved;
+		private int _count;
+
+		private MonetDocument(string path, bool silent)
+		{
+			PathName = Path.GetFullPath(path);
+			_name = Path.GetFileName(path);
+			XmlDocument xml = new XmlDocument { XmlResolver = null, PreserveWhitespace = true };
 			try
 			{
-				using (MemoryStream stream = new MemoryStream(_content))
-					xml.Load(stream);
+				// An unreadable file throws here (OpenDocument opens no missing file).
+				xml.Load(path);
 			}
 			catch (XmlException)
 			{
 				xml = null;
 			}
-			Enum.TryParse(xml?.SelectSingleNode("ID_DOCUMENT/Property/documenttype")?.InnerText, out PADocumentType type);
-			Enum.TryParse(xml?.SelectSingleNode("ID_DOCUMENT/Property/documentsubtype")?.InnerText, out PADocumentSubType subType);
-			Enum.TryParse(xml?.SelectSingleNode("ID_DOCUMENT/Property/resourcebasedtype")?.InnerText, out PADocumentResourceBasedType resourceType);
-			DocType = type;
-			DocSubType = subType;
-			DocumentResourceBasedType = resourceType;
-			CanvasCount = Math.Max(1, xml?.GetElementsByTagName("ID_CANVAS").Count ?? 0);
-			_paperStock = null;
-			_pageNumberPlacement = _pageNumberAlignment = 0;
+			Load(xml?.DocumentElement?.Name == "ID_DOCUMENT" ? xml.DocumentElement : null);
+			bool layout = !PathName.EndsWith(".pra", StringComparison.OrdinalIgnoreCase);
+			if (!silent)
+				foreach (MonetCalendar c in All(Kept).Select(i => i.Prop).OfType<MonetCalendar>().Where(c => layout || c.StartDate == default(DateTime)))
+					MonetFramework.MonetApplication.Me.AskCalendarDates(c);
+			GiveCells(Kept);
+			_saved = Kept.Copy();
 		}
 
-		// The stand-in shows no UI while opening and does not convert the layout to A4. A missing file opens no
-		// document (null), so the caller takes its own branch, as the start-up falls back to the blank layout.
+		// Reads the kind and the content (see the header comment); every object gets a new ID.
+		private void Load(XmlElement root)
+		{
+			XmlElement property = Child(root, "Property");
+			DocType = Value(property, "documenttype", PADocumentType.Project);
+			DocSubType = Value(property, "documentsubtype", PADocumentSubType.None);
+			DocumentResourceBasedType = Value(property, "resourcebasedtype", default(PADocumentResourceBasedType));
+			double units = Value(property, "documentunits", 72.0);
+			units = units > 0 ? units : 72;
+			Content content = new Content();
+			ReadMembers(property, content);
+			foreach (XmlElement canvas in Children(root, "ID_CANVAS"))
+			{
+				XmlElement size = Child(canvas, "Property");
+				Page page = new Page { Width = Value(size, "width", 8.5 * units) / units, Height = Value(size, "height", 11 * units) / units };
+				page.Items.AddRange(Children(canvas, "ID_OBJECT").Select(o => ReadObject(Child(o, "Property"), page)));
+				content.Pages.Add(page);
+			}
+			if (content.Pages.Count == 0)
+				content.Pages.Add(new Page());
+			Page first = content.Pages[0];
+			content.Setup = content.Setup ?? new FaceDimensions { canvasProps = new CanvasDimensions { Width = first.Width, Height = first.Height },
+				ItemsAcross = 1, ItemsDown = 1, ItemWidth = first.Width, ItemHeight = first.Height, RegularFaces = true, DocumentWasEditable = true };
+			if (content.Layers.Count == 0)
+				content.Layers.Add(new LayerDesc { LayerName = "Layer 1", Visible = true, Printable = true, IsCurrentLayer = true });
+			Kept = content;
+			foreach (MonetView.Item item in content.Pages.SelectMany(p => p.Items))
+				AssignNewID(item);
+		}
+
+		// The kinds a layout's object can be, by the element that names it; the last is the kind of an object that names none.
+		private static readonly (string Element, SelectionType Kind, Type Prop)[] LayoutKinds =
+		{
+			("calendartype", SelectionType.Calendar, typeof(MonetCalendar)), ("text", SelectionType.aTitleText, typeof(TitleText)),
+			("PhotoPathLink", SelectionType.SelectionGraphic, typeof(RasterGraphic)), ("pathlink", SelectionType.SelectionSimpleGraph, typeof(VectorGraphic)),
+			(null, SelectionType.aShape, typeof(ShapeEffect))
+		};
+
+		// An object in the stand-in's form, or a layout's (see the header comment).
+		private static MonetView.Item ReadObject(XmlElement property, Page page)
+		{
+			MonetView.Item item = new MonetView.Item { Bounds = page.Middle };
+			ReadMembers(property, item);
+			if (item.Prop == null)
+			{
+				var kind = LayoutKinds.First(k => k.Element == null || Child(property, k.Element) != null);
+				item.Prop = (ObjectPropertyBase)Activator.CreateInstance(kind.Prop);
+				ReadMembers(property, item.Prop);
+				item.Object = new SelectedObject { Type = kind.Kind };
+			}
+			item.Object ??= new SelectedObject();
+			return item;
+		}
+
+		// A new ID for an object and the objects it groups.
+		internal void AssignNewID(MonetView.Item item)
+		{
+			item.Object.ID = item.Prop.GetType().Name + " " + ++_count;
+			item.Members?.ForEach(AssignNewID);
+		}
+
+		// Every object of the content, grouped ones included.
+		internal static IEnumerable<MonetView.Item> All(Content content) => All(content.Pages.SelectMany(p => p.Items));
+		static IEnumerable<MonetView.Item> All(IEnumerable<MonetView.Item> items) => items.SelectMany(i => new[] { i }.Concat(All(i.Members ?? new List<MonetView.Item>())));
+
+		// Gives each calendar without a current cell its first one: an hour of a day, a day of a week or of a month, as an insert does.
+		internal static void GiveCells(Content content)
+		{
+			foreach (MonetView.Item i in All(content).Where(i => i.Prop is MonetCalendar && i.Cell == null))
+			{
+				MonetCalendar c = (MonetCalendar)i.Prop;
+				DayOfWeek day = c.StartDate.DayOfWeek;
+				i.Cell = new MonetCalendarCell { CellDate = c.StartDate, CellText = "", CalendarType = c.CalendarType == CalendarSubType.Daily ? CalendarSubType.WeekCalendarWeekDay
+					: c.CalendarType != CalendarSubType.Weekly ? CalendarSubType.CalendarDay : day == DayOfWeek.Saturday ? CalendarSubType.WeekCalendarSaturday
+					: day == DayOfWeek.Sunday ? CalendarSubType.WeekCalendarSunday : CalendarSubType.WeekCalendarWeekDay };
+			}
+		}
+
+		// The stand-in shows no UI of its own while opening (unless silent, a layout's calendars ask the shell for their
+		// dates) and does not convert the layout to A4. A missing file opens no document (null), so the caller takes its
+		// own branch, as the start-up falls back to the blank layout.
 		public static MonetDocument OpenDocument(string path, bool silent, bool convertToA4 = false)
 		{
-			return File.Exists(path) ? new MonetDocument(path) : null;
+			return File.Exists(path) ? new MonetDocument(path, silent) : null;
 		}
 
 		public static MonetDocument OpenCopyDocument(string path)
 		{
-			return new MonetDocument(path);
+			return new MonetDocument(path, false);
 		}
 
 		public string PathName { get; private set; }
@@ -103,8 +215,10 @@ namespace MonetEngine
 
 		public PADocumentResourceBasedType DocumentResourceBasedType { get; private set; }
 
-		// The one page count of the document: page navigation changes it, the print preview and page numbers read it.
-		public int CanvasCount { get; internal set; }
+		internal Content Kept { get; set; }
+
+		// The page count: page navigation changes it, the print preview and page numbers read it.
+		public int CanvasCount => Kept.Pages.Count;
 
 		// No merge print document is made by the stand-in.
 		public bool IsPrintDocumentAvailable { get; }
@@ -116,23 +230,36 @@ namespace MonetEngine
 			DocumentDirty?.Invoke(this);
 		}
 
+		// A change of the document's own is an edit in each of its views, which undo puts back; with no view it only makes it dirty.
+		private void Changed()
+		{
+			List<MonetView> views = MonetFramework.MonetApplication.Me.Views.Where(v => v.Document == this).ToList();
+			views.ForEach(ViewState.Edited);
+			if (views.Count == 0)
+				MakeDirty();
+		}
+
 		public void ClearFileName()
 		{
 			PathName = string.Empty;
 		}
 
+		// Writes the document in the layout form; what was written is what a revert puts back.
 		public bool Save()
 		{
 			if (_closed || string.IsNullOrEmpty(PathName))
 				return false;
+			XmlDocument xml = Write();
 			try
 			{
-				File.WriteAllBytes(PathName, _content);
+				using (XmlWriter writer = XmlWriter.Create(PathName, new XmlWriterSettings { Indent = true, NewLineHandling = NewLineHandling.Entitize }))
+					xml.Save(writer);
 			}
 			catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
 			{
 				return false;
 			}
+			_saved = Kept.Copy();
 			IsDirty = false;
 			DocumentSaved?.Invoke(this);
 			return true;
@@ -155,17 +282,14 @@ namespace MonetEngine
 			return !_closed && IsDirty && File.Exists(PathName);
 		}
 
-		// Goes back to the kept bytes (those last opened or saved) and empties the document's views.
+		// Puts back the content as last saved (or opened) and shows it in the document's views, with no undo.
 		public bool Revert()
 		{
 			if (!CanRevert())
 				return false;
-			Load();
-			foreach (MonetView view in MonetFramework.MonetApplication.Me.Views.Where(v => v.Document == this))
-			{
-				view.ClearObjects();
-				view.RedoUndoController.ClearUndoRedoList();
-			}
+			Kept = _saved.Copy();
+			foreach (MonetView view in MonetFramework.MonetApplication.Me.Views.Where(v => v.Document == this).ToList())
+				view.Reverted();
 			IsDirty = false;
 			DocumentDirty?.Invoke(this);
 			return true;
@@ -174,7 +298,6 @@ namespace MonetEngine
 		public void Close()
 		{
 			_closed = true;
-			_content = null;
 		}
 
 		// Exporting renders the pages; the stand-in renders nothing, writes no file and reports failure.
@@ -205,16 +328,16 @@ namespace MonetEngine
 
 		public bool GetPageNumberSetting(ref int placement, ref int alignment)
 		{
-			placement = _pageNumberPlacement;
-			alignment = _pageNumberAlignment;
+			placement = Kept.PageNumberPlacement;
+			alignment = Kept.PageNumberAlignment;
 			return CanSetPageNumber();
 		}
 
 		public void UpdatePageNumberSetting(int placement, int alignment)
 		{
-			_pageNumberPlacement = placement;
-			_pageNumberAlignment = alignment;
-			MakeDirty();
+			Kept.PageNumberPlacement = placement;
+			Kept.PageNumberAlignment = alignment;
+			Changed();
 		}
 
 		public bool CanChangePaperStock()
@@ -279,21 +402,170 @@ namespace MonetEngine
 
 		public void GetPaperStockPartNo(ref string partNo)
 		{
-			partNo = _paperStock?.Part;
+			partNo = Kept.PaperStock?.Part;
 		}
 
 		public void GetPaperStockMatchedPartNo2(ref string partNo, ref int width, ref int height)
 		{
-			partNo = _paperStock?.Part;
-			width = (int)(_paperStock?.lFace_Width ?? 0);
-			height = (int)(_paperStock?.lFace_Height ?? 0);
+			partNo = Kept.PaperStock?.Part;
+			width = (int)(Kept.PaperStock?.lFace_Width ?? 0);
+			height = (int)(Kept.PaperStock?.lFace_Height ?? 0);
 		}
 
 		public void ChangePaperStock(PaperStockInfo info, bool setViewActive)
 		{
-			_paperStock = info;
-			MakeDirty();
+			Kept.PaperStock = info;
+			Changed();
 			DocumentPaperStockChanged?.Invoke(this);
+		}
+
+		// The document in the layout form (see the header comment).
+		private XmlDocument Write()
+		{
+			XmlDocument xml = new XmlDocument();
+			XmlElement root = Element(xml, "ID_DOCUMENT", 0), property = Element(root, "Property");
+			int units = Kept.Pages.All(p => Whole(p.Width * 72) && Whole(p.Height * 72)) ? 72 : 10000;
+			Write(property, "documenttype", DocType);
+			Write(property, "documentsubtype", DocSubType);
+			Write(property, "resourcebasedtype", DocumentResourceBasedType);
+			Write(property, "documentunits", units);
+			Write(property, "printorientationisportrait", Kept.Pages[0].Width <= Kept.Pages[0].Height);
+			foreach (MemberInfo m in MonetView.Members(typeof(Content)).Where(m => m.Name != nameof(Content.Pages) && MonetView.Get(m, Kept) != null))
+				Write(property, ElementName(m), MonetView.Get(m, Kept));
+			for (int i = 0; i < Kept.Pages.Count; i++)
+			{
+				Page page = Kept.Pages[i];
+				XmlElement canvas = Element(root, "ID_CANVAS", i), size = Element(canvas, "Property");
+				Write(size, "width", (int)Math.Round(page.Width * units));
+				Write(size, "height", (int)Math.Round(page.Height * units));
+				for (int j = 0; j < page.Items.Count; j++)
+					WriteMembers(Element(Element(canvas, "ID_OBJECT", j), "Property"), page.Items[j]);
+			}
+			return xml;
+		}
+
+		static bool Whole(double x) => Math.Abs(x - Math.Round(x)) < 1e-6;
+
+		// A new child element, with its index when it has one.
+		static XmlElement Element(XmlNode parent, string name, int index = -1)
+		{
+			XmlElement e = (XmlElement)parent.AppendChild((parent as XmlDocument ?? parent.OwnerDocument).CreateElement(name));
+			if (index >= 0)
+				e.SetAttribute("Index", index.ToString(CultureInfo.InvariantCulture));
+			return e;
+		}
+
+		static XmlElement Child(XmlElement parent, string name) => Children(parent, name).FirstOrDefault();
+		static IEnumerable<XmlElement> Children(XmlElement parent, string name = null)
+			=> parent?.ChildNodes.OfType<XmlElement>().Where(e => name == null || e.Name == name) ?? Enumerable.Empty<XmlElement>();
+
+		// The value form (see the header comment).
+		static string ElementName(MemberInfo m) => m.Name == "PhotoFilePath" ? "PhotoPathLink" : m.Name == "FramePathLink" ? "pathlink" : m.Name.ToLowerInvariant();
+
+		static bool IsScalar(Type t)
+		{
+			TypeConverter c = TypeDescriptor.GetConverter(t);
+			return t == typeof(string) || t.IsPrimitive || t.IsEnum || t == typeof(DateTime) || t == typeof(decimal)
+				|| t.IsValueType && c.CanConvertFrom(typeof(string)) && c.CanConvertTo(typeof(string));
+		}
+
+		static string Text(object v) => v is DateTime d ? d.ToString("o", CultureInfo.InvariantCulture) : v is double x ? x.ToString("R", CultureInfo.InvariantCulture)
+			: v is float f ? f.ToString("R", CultureInfo.InvariantCulture) : v is IConvertible c ? c.ToString(CultureInfo.InvariantCulture) : TypeDescriptor.GetConverter(v).ConvertToInvariantString(v);
+
+		static object Parse(string s, Type t) => t == typeof(string) ? s : t.IsEnum ? Enum.Parse(t, s, true)
+			: t == typeof(DateTime) ? DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
+			: typeof(IConvertible).IsAssignableFrom(t) ? Convert.ChangeType(s, t, CultureInfo.InvariantCulture) : TypeDescriptor.GetConverter(t).ConvertFromInvariantString(s);
+
+		static bool Unreadable(Exception e) => e is FormatException || e is ArgumentException || e is OverflowException || e is InvalidCastException || e is NotSupportedException || e is MissingMethodException;
+
+		// A scalar element's value, or the fallback when it is missing or unreadable.
+		static T Value<T>(XmlElement parent, string name, T fallback)
+		{
+			XmlElement e = Child(parent, name);
+			try
+			{
+				return e == null ? fallback : (T)Parse(e.InnerText, typeof(T));
+			}
+			catch (Exception x) when (Unreadable(x))
+			{
+				return fallback;
+			}
+		}
+
+		static void Write(XmlElement parent, string name, object value)
+		{
+			XmlElement e = Element(parent, name);
+			e.SetAttribute("Type", value?.GetType().Name ?? "Null");
+			if (value == null)
+				return;
+			if (IsScalar(value.GetType()))
+				e.InnerText = Text(value);
+			else if (value is IDictionary dictionary)
+				foreach (DictionaryEntry pair in dictionary)
+				{
+					XmlElement entry = Element(e, "entry");
+					Write(entry, "key", pair.Key);
+					if (pair.Value != null)
+						Write(entry, "value", pair.Value);
+				}
+			else if (value is IList list)
+				foreach (object item in list)
+					Write(e, "item", item);
+			else
+				WriteMembers(e, value);
+		}
+
+		static void WriteMembers(XmlElement e, object value)
+		{
+			foreach (MemberInfo m in MonetView.Members(value.GetType()).Where(m => MonetView.Get(m, value) != null))
+				Write(e, ElementName(m), MonetView.Get(m, value));
+		}
+
+		// A value of the declared type, or of the type of its class that the Type attribute names.
+		static object Read(XmlElement e, Type declared)
+		{
+			string name = e?.GetAttribute("Type");
+			if (e == null || name == "Null")
+				return null;
+			Type t = Nullable.GetUnderlyingType(declared) ?? declared;
+			if (name != "" && name != t.Name)
+				t = t.Assembly.GetTypes().FirstOrDefault(x => x.Name == name && t.IsAssignableFrom(x)) ?? t;
+			if (IsScalar(t))
+				return Parse(e.InnerText, t);
+			if (t.IsArray)
+			{
+				object[] items = Children(e, "item").Select(i => Read(i, t.GetElementType())).ToArray();
+				Array array = Array.CreateInstance(t.GetElementType(), items.Length);
+				Array.Copy(items, array, items.Length);
+				return array;
+			}
+			object value = Activator.CreateInstance(t);
+			Type[] arguments = t.IsGenericType ? t.GetGenericArguments() : new[] { typeof(object), typeof(object) };
+			if (value is IDictionary dictionary)
+				foreach (XmlElement entry in Children(e, "entry"))
+					dictionary[Read(Child(entry, "key"), arguments[0])] = Read(Child(entry, "value"), arguments[1]);
+			else if (value is IList list)
+				foreach (XmlElement item in Children(e, "item"))
+					list.Add(Read(item, arguments[0]));
+			else
+				ReadMembers(e, value);
+			return value;
+		}
+
+		static void ReadMembers(XmlElement e, object value)
+		{
+			foreach (MemberInfo m in MonetView.Members(value.GetType()))
+			{
+				XmlElement member = Children(e).FirstOrDefault(c => string.Equals(c.Name, ElementName(m), StringComparison.OrdinalIgnoreCase));
+				try
+				{
+					if (member != null)
+						MonetView.Set(m, value, Read(member, MonetView.TypeOf(m)));
+				}
+				catch (Exception x) when (Unreadable(x))
+				{
+				}
+			}
 		}
 	}
 }

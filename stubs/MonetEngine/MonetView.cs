@@ -1,6 +1,7 @@
 // Stand-in for the document engine's editing view (MonetEngine.MonetView); a plain stand-in, not the engine.
-// A real WPF element that draws nothing; it owns its controllers, keeps the objects inserted into it (with what the
-// insert call was given) and a selection, and raises the view events the engine raises.
+// A real WPF element that draws nothing; it owns its controllers, shows one page of its document (the objects inserted
+// into it keep what the insert call was given), keeps a selection on that page, and raises the view events the engine
+// raises, the selection's place and size among them. It takes and puts back the snapshots that undo and redo use.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -65,7 +66,7 @@ namespace MonetEngine
 
 		// One object on the page: its ID and kind, its properties, the picture file it shows (a photo, a frame's photo),
 		// a calendar's current cell and cell pictures (file path, or null for a library picture), a group's objects, its layer,
-		// a text's alignment.
+		// a text's alignment, its place and size on the page in inches.
 		internal class Item
 		{
 			public SelectedObject Object;
@@ -79,23 +80,14 @@ namespace MonetEngine
 			public HorzAlignment Horz;
 			public VertAlignment Vert;
 			public Color Face = Colors.Black, Outline = Colors.Black;
+			public Rect Bounds;
 
-			public Item Copy()
-			{
-				Item c = (Item)MemberwiseClone();
-				c.Object = new SelectedObject { ID = Object.ID, Type = Object.Type };
-				c.Prop = (ObjectPropertyBase)MonetView.Copy(Prop);
-				c.Cell = (MonetCalendarCell)MonetView.Copy(Cell);
-				c.CellPictures = new Dictionary<DateTime, string>(CellPictures);
-				c.Members = Members?.Select(m => m.Copy()).ToList();
-				return c;
-			}
+			// A copy of every field, nested values included; the copy keeps the ID.
+			public Item Copy() => (Item)MonetView.Copy(this);
 		}
 
-		// Bottom first: the last shown object is the top one.
-		private readonly List<Item> _items = new List<Item>();
 		private List<Item> _selection = new List<Item>();
-		private int _count;
+		private int _page;
 		private bool _cellSelected, _cellBefore;
 
 		// Library items can be dropped on the view.
@@ -118,6 +110,7 @@ namespace MonetEngine
 		{
 			MonetView view = new MonetView(document);
 			MonetApplication.Me.Views.Add(view);
+			view.RedoUndoController.ClearUndoRedoList(); // the first snapshot: undo goes back as far as the document as it is now
 			if (raiseViewCreatedEvent)
 				ViewCreated?.Invoke(view);
 			return view;
@@ -143,13 +136,17 @@ namespace MonetEngine
 		// A snapshot, as the engine hands out: what the caller sets on it reaches the object only through a controller.
 		public ObjectPropertyBase GetObjectProp(string id)
 		{
-			return (ObjectPropertyBase)Copy(_items.FirstOrDefault(i => i.Object.ID == id)?.Prop);
+			return (ObjectPropertyBase)Copy(Items.FirstOrDefault(i => i.Object.ID == id)?.Prop);
 		}
 
-		internal List<Item> Items => _items;
+		// The page shown (the last one when pages were dropped): the view shows, selects and inserts on its objects only,
+		// bottom first (the last shown object is the top one).
+		internal int PageIndex => Math.Min(_page, Document.Kept.Pages.Count - 1);
+		internal MonetDocument.Page Page => Document.Kept.Pages[PageIndex];
+		internal List<Item> Items => Page.Items;
 		internal Item SelectedItem => _selection.Count == 1 ? _selection[0] : null;
 		internal List<Item> Selected => new List<Item>(_selection);
-		internal IEnumerable<Item> Shown => _items.Where(i => !ViewState.Of(this).Hidden.Contains(i.Object.ID));
+		internal IEnumerable<Item> Shown => Items.Where(i => !ViewState.Of(this).Hidden.Contains(i.Object.ID));
 		internal bool BodyTextEditing { get; set; }
 
 		// The selected calendar's current cell, once a click on the selected calendar has picked it.
@@ -172,14 +169,16 @@ namespace MonetEngine
 		private Item _tried;
 		internal Item Own => !IsPreview ? SelectedItem : _tried ?? (_tried = MonetApplication.Me.ActiveView?.SelectedItem?.Copy());
 
-		// The new object goes on the current layer and becomes the selection, as the engine does.
-		internal Item Add(SelectionType type, ObjectPropertyBase prop, string file = null, int at = -1)
+		// The new object goes on the current layer, in the middle of the page, and becomes the selection, as the engine does;
+		// what the caller sets up on it (after its ID is given) is part of the edit.
+		internal Item Add(SelectionType type, ObjectPropertyBase prop, string file = null, int at = -1, Action<Item> setUp = null)
 		{
 			List<LayerDesc> layers = null;
 			LayerController.DoGetLayers(ref layers);
-			Item item = new Item { Object = new SelectedObject { Type = type }, Prop = prop, File = file, Layer = layers.FindIndex(l => l.IsCurrentLayer) };
-			Name(item);
-			_items.Insert(at < 0 ? _items.Count : at, item);
+			Item item = new Item { Object = new SelectedObject { Type = type }, Prop = prop, File = file, Layer = layers.FindIndex(l => l.IsCurrentLayer), Bounds = Page.Middle };
+			Document.AssignNewID(item);
+			setUp?.Invoke(item);
+			Items.Insert(at < 0 ? Items.Count : at, item);
 			Select(new[] { item });
 			ViewState.Edited(this);
 			return item;
@@ -189,47 +188,65 @@ namespace MonetEngine
 		internal void AddCopies(IEnumerable<Item> items)
 		{
 			List<Item> copies = items.Select(i => i.Copy()).ToList();
-			copies.ForEach(Name);
-			_items.AddRange(copies);
+			copies.ForEach(Document.AssignNewID);
+			Items.AddRange(copies);
 			Select(copies);
 			ViewState.Edited(this);
 		}
 
-		// A new ID for an object and the objects it groups.
-		private void Name(Item item)
+		// The members a value keeps: its public fields (an object's, a page's) and its public writable properties.
+		internal static IEnumerable<MemberInfo> Members(Type t) => t.GetFields(BindingFlags.Public | BindingFlags.Instance).Cast<MemberInfo>()
+			.Concat(t.GetProperties().Where(p => p.CanWrite && p.GetIndexParameters().Length == 0));
+		internal static Type TypeOf(MemberInfo m) => (m as FieldInfo)?.FieldType ?? ((PropertyInfo)m).PropertyType;
+		internal static object Get(MemberInfo m, object o) => m is FieldInfo f ? f.GetValue(o) : ((PropertyInfo)m).GetValue(o);
+		internal static void Set(MemberInfo m, object o, object value)
 		{
-			item.Object.ID = item.Prop.GetType().Name + " " + ++_count;
-			item.Members?.ForEach(Name);
+			if (m is FieldInfo f)
+				f.SetValue(o, value);
+			else
+				((PropertyInfo)m).SetValue(o, value);
 		}
 
-		// A copy of the kept properties, nested ones included.
+		// A copy of the kept members, nested ones included.
 		internal static object Copy(object o)
 		{
 			if (o == null || o is string || o.GetType().IsValueType)
 				return o;
+			if (o is Array array)
+			{
+				Array c = (Array)array.Clone();
+				for (int i = 0; i < c.Length; i++)
+					c.SetValue(Copy(array.GetValue(i)), i);
+				return c;
+			}
 			object copy = Activator.CreateInstance(o.GetType());
-			if (o is IList list)
+			if (o is IDictionary dictionary)
+				foreach (DictionaryEntry e in dictionary)
+					((IDictionary)copy).Add(Copy(e.Key), Copy(e.Value));
+			else if (o is IList list)
 				foreach (object e in list)
 					((IList)copy).Add(Copy(e));
 			else
-				foreach (PropertyInfo p in o.GetType().GetProperties().Where(p => p.CanWrite && p.GetIndexParameters().Length == 0))
-					p.SetValue(copy, Copy(p.GetValue(o)));
+				foreach (MemberInfo m in Members(o.GetType()))
+					Set(m, copy, Copy(Get(m, o)));
 			return copy;
 		}
 
-		// Puts a new object in the old one's place (and layer) and selects it.
+		// Puts a new object in the old one's place, layer and bounds, and selects it.
 		internal void Replace(Item old, SelectionType type, ObjectPropertyBase prop, string file)
 		{
-			int at = _items.IndexOf(old);
-			_items.Remove(old);
-			Add(type, prop, file, at).Layer = old.Layer;
+			int at = Items.IndexOf(old);
+			Items.Remove(old);
+			Add(type, prop, file, at, i => { i.Layer = old.Layer; i.Bounds = old.Bounds; });
 		}
 
-		// Puts the selected objects on the layer the function gives (from each one's layer); the caller records the edit.
+		// Puts the selected objects on the layer the function gives (from each one's layer); true when a layer changed, and
+		// the caller then records the edit.
 		internal bool MoveSelection(Func<int, int> layer)
 		{
-			_selection.ForEach(i => i.Layer = layer(i.Layer));
-			return true;
+			List<Item> moved = _selection.Where(i => layer(i.Layer) != i.Layer).ToList();
+			moved.ForEach(i => i.Layer = layer(i.Layer));
+			return moved.Count > 0;
 		}
 
 		internal void Remove(IEnumerable<Item> items)
@@ -237,12 +254,12 @@ namespace MonetEngine
 			List<Item> gone = items.ToList();
 			if (gone.Count == 0)
 				return;
-			_items.RemoveAll(gone.Contains);
+			Items.RemoveAll(gone.Contains);
 			Select(_selection.Except(gone));
 			ViewState.Edited(this);
 		}
 
-		// Sets the selection and raises what the engine raises for it.
+		// Sets the selection and raises what the engine raises for it, its place and size last.
 		internal void Select(IEnumerable<Item> items)
 		{
 			_selection = items.ToList();
@@ -254,14 +271,54 @@ namespace MonetEngine
 				ObjectSelected?.Invoke(_selection[0].Prop);
 			else
 				MultiObjectSelected?.Invoke();
+			Rect? bounds = SelectionBounds;
+			SelectionPositionReport?.Invoke(bounds?.TopLeft);
+			SelectionSizeReport?.Invoke(bounds?.Size);
 		}
 
-		// Empties the page (the document's Revert): no objects, nothing selected.
-		internal void ClearObjects()
+		// The box around the selected objects' bounds, in inches; null when nothing is selected.
+		internal Rect? SelectionBounds => _selection.Count == 0 ? (Rect?)null : _selection.Select(i => i.Bounds).Aggregate(Rect.Union);
+
+		// Shows a page, with nothing selected.
+		internal void ShowPage(int page)
 		{
-			_items.Clear();
-			ViewState.Of(this).Hidden.Clear();
+			_page = page;
 			Select(new Item[0]);
+		}
+
+		// What undo and redo put back: the document's content, the hidden objects, the page shown and the selection.
+		internal class Snapshot
+		{
+			public MonetDocument.Content Content;
+			public string[] Hidden, Selected;
+			public int Page;
+		}
+
+		internal Snapshot TakeSnapshot()
+		{
+			MonetDocument.Content content = Document.Kept.Copy();
+			MonetDocument.GiveCells(content); // a calendar insert sets the current cell once the calendar is added
+			return new Snapshot { Content = content, Hidden = ViewState.Of(this).Hidden.ToArray(), Page = PageIndex, Selected = _selection.Select(i => i.Object.ID).ToArray() };
+		}
+
+		// Puts a snapshot back and shows the page given; selecting what was selected raises the selection events, so the
+		// toolbars read the objects afresh.
+		internal void Restore(Snapshot snapshot, int page)
+		{
+			Document.Kept = snapshot.Content.Copy();
+			HashSet<string> hidden = ViewState.Of(this).Hidden;
+			hidden.Clear();
+			hidden.UnionWith(snapshot.Hidden);
+			_page = page;
+			Select(Items.Where(i => snapshot.Selected.Contains(i.Object.ID)));
+		}
+
+		// Shows the content that the document's Revert put back: the same page, nothing hidden or selected, nothing to undo.
+		internal void Reverted()
+		{
+			ViewState.Of(this).Hidden.Clear();
+			ShowPage(PageIndex);
+			RedoUndoController.ClearUndoRedoList();
 		}
 
 		internal void RaiseZoomed(int zoom)

@@ -1,5 +1,6 @@
 // Stand-in for the engine's object, clipboard, undo and zoom controllers: it keeps what the shell sets, changes
-// the view's kept objects and selection and answers from them; it draws nothing.
+// the view's kept objects and selection and answers from them; undo and redo put back the snapshot that the edit
+// before or after left; it draws nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,12 +13,21 @@ using MonetData.Struct;
 
 namespace MonetEngine.Controller
 {
-	// Edit state one view shares between its controllers: undo/redo depth and hidden objects. Every edit makes the view's document dirty.
+	// Edit state one view shares between its controllers: the hidden objects and the undo history, the snapshot of the
+	// view (MonetView.Snapshot) as it was at the start and after each edit since. Every edit makes the view's document dirty.
 	internal class ViewState
 	{
 		static readonly ConditionalWeakTable<object, ViewState> _states = new ConditionalWeakTable<object, ViewState>();
-		public int Undo, Redo;
 		public readonly HashSet<string> Hidden = new HashSet<string>();
+		readonly List<MonetView.Snapshot> _history = new List<MonetView.Snapshot>();
+		int _at;
+		// The edits that can be undone; lowering it makes the last edits one, which undo goes back over at once.
+		public int Undo
+		{
+			get { return _at; }
+			set { if (value >= 0 && value < _at) { _history.RemoveRange(value, _at - value); _at = value; } }
+		}
+		public int Redo => _history.Count - 1 - _at;
 		public static ViewState Of(object view) => view == null ? new ViewState() : _states.GetValue(view, v => new ViewState());
 		public static List<SelectedObject> Selection(MonetView view) => view?.GetSelection() ?? new List<SelectedObject>();
 		// The selected object's kept properties. A preview's own view (not one of the application's views) shows the active view's selection.
@@ -29,8 +39,33 @@ namespace MonetEngine.Controller
 		public static ObjectPropertyBase Own(MonetView view) => view?.Own?.Prop;
 		public static bool Any(MonetView view) => Selection(view).Count > 0;
 		public static bool Many(MonetView view) => Selection(view).Count > 1;
-		// Records one undoable change; a new change drops what could be redone. What a preview tries out is no edit.
-		public static void Edited(object view) { if ((view as MonetView)?.IsPreview == true) return; ViewState s = Of(view); s.Undo++; s.Redo = 0; (view as MonetView)?.Document.MakeDirty(); }
+		// Records one undoable change: a snapshot after it, which drops what could be redone. What a preview tries out is no edit.
+		public static void Edited(object view)
+		{
+			MonetView v = view as MonetView;
+			if (v == null || v.IsPreview) return;
+			ViewState s = Of(v);
+			if (s._history.Count > s._at + 1) s._history.RemoveRange(s._at + 1, s._history.Count - s._at - 1);
+			s._history.Add(v.TakeSnapshot());
+			s._at = s._history.Count - 1;
+			v.Document.MakeDirty();
+		}
+		// Undo puts back the snapshot before the current one on the page of the edit it undoes; redo the one after, on its page.
+		public void Step(MonetView view, int by)
+		{
+			if (view == null || _at + by < 0 || _at + by >= _history.Count) return;
+			int page = (by < 0 ? _history[_at] : _history[_at + by]).Page;
+			_at += by;
+			view.Restore(_history[_at], page);
+			view.Document.MakeDirty();
+		}
+		// Starts the history afresh from the view as it is now.
+		public void Reset(MonetView view)
+		{
+			_history.Clear();
+			_at = 0;
+			if (view != null) _history.Add(view.TakeSnapshot());
+		}
 	}
 
 	public class ObjectController
@@ -143,7 +178,7 @@ namespace MonetEngine.Controller
 			List<MonetView.Item> sel = _view.Selected.OrderBy(i => _view.Items.IndexOf(i)).ToList();
 			int at = _view.Items.IndexOf(sel[sel.Count - 1]) - sel.Count + 1;
 			_view.Items.RemoveAll(sel.Contains);
-			_view.Add(SelectionType.SelectionLayeredGroup, new ObjectPropertyBase(), null, at).Members = sel;
+			_view.Add(SelectionType.SelectionLayeredGroup, new ObjectPropertyBase(), null, at, g => { g.Members = sel; g.Bounds = sel.Select(i => i.Bounds).Aggregate(Rect.Union); });
 		}
 		public bool CanObjectUnGroup() => _view != null && _view.SelectionType == SelectionType.SelectionLayeredGroup;
 		public void DoObjectUnGroup()
@@ -179,10 +214,10 @@ namespace MonetEngine.Controller
 		readonly MonetView _view;
 		public RedoUndoController(MonetView view) { _view = view; }
 		public bool CanUndo() => ViewState.Of(_view).Undo > 0;
-		public void DoUndoLastCommand() { ViewState s = ViewState.Of(_view); if (s.Undo > 0) { s.Undo--; s.Redo++; } }
+		public void DoUndoLastCommand() => ViewState.Of(_view).Step(_view, -1);
 		public bool CanRedo() => ViewState.Of(_view).Redo > 0;
-		public void DoRedoLastCommand() { ViewState s = ViewState.Of(_view); if (s.Redo > 0) { s.Redo--; s.Undo++; } }
-		public void ClearUndoRedoList() { ViewState s = ViewState.Of(_view); s.Undo = s.Redo = 0; }
+		public void DoRedoLastCommand() => ViewState.Of(_view).Step(_view, 1);
+		public void ClearUndoRedoList() => ViewState.Of(_view).Reset(_view);
 	}
 
 	// Every zoom change is reported through the view's Zoomed.
@@ -193,18 +228,25 @@ namespace MonetEngine.Controller
 		bool _fit = true;
 		public ZoomController(MonetView view) { _view = view; }
 		void Zoomed(int zoom, bool fit) { _zoom = zoom; _fit = fit; _view.RaiseZoomed(zoom); }
+		// The zoom (10 to 400) that shows a size in inches whole in the view's area; a side of no length does not count. The
+		// current zoom when neither counts or the view has no area.
+		int Fit(Size size)
+		{
+			Size s = _view.RenderSize;
+			double fit = Math.Min(size.Width > 0 ? s.Width / size.Width : double.PositiveInfinity, size.Height > 0 ? s.Height / size.Height : double.PositiveInfinity) / 96 * 100;
+			return s.Width > 0 && s.Height > 0 && !double.IsInfinity(fit) ? Math.Max(10, Math.Min(400, (int)fit)) : _zoom;
+		}
 		// Fitting shows the whole canvas in the view's area.
 		public void DoFitToWindow(bool lowQuality)
 		{
 			CanvasDimensions c = null;
 			_view.DimensionsController.GetCanvasDimensions(ref c);
-			Size s = _view.RenderSize;
-			double fit = c.Width > 0 && c.Height > 0 && s.Width > 0 && s.Height > 0 ? Math.Min(s.Width / c.Width, s.Height / c.Height) / 96 * 100 : _zoom;
-			Zoomed(Math.Max(10, Math.Min(400, (int)fit)), true);
+			Zoomed(Fit(new Size(c.Width, c.Height)), true);
 		}
 		public bool IsFitToWindow() => _fit;
 		public void DoActualSize() => Zoomed(100, false);
-		public void DoZoomOnSelection() { _fit = false; }
+		// Zooming on the selection shows the box around the selected objects whole.
+		public void DoZoomOnSelection() { Rect? b = _view.SelectionBounds; if (b != null) Zoomed(Fit(b.Value.Size), false); }
 		public void DoZoom(int percentage) => Zoomed(percentage, false);
 		public int GetZoom() => _zoom;
 	}

@@ -1,4 +1,5 @@
 // Stand-in for the document engine's application object (MonetFramework.MonetApplication); a plain stand-in, not the engine.
+// It keeps the views and the active view, and asks the shell for the dates of the calendars a layout opens with.
 using System.Collections.Generic;
 using System.Windows;
 using MonetEngine;
@@ -19,11 +20,21 @@ namespace MonetFramework
 
 		public event OnActiveViewChangedDelegate ActiveViewChanged;
 
-		// The engine asks the shell for a calendar's dates through this when it opens a calendar layout. The stand-in reads
-		// no calendar from a layout, and its calendar inserts bring their dates with them (the shell asks the user before
-		// inserting), so nothing here raises it.
+		// The engine asks the shell for a calendar's dates through this when it opens a calendar layout (MonetDocument); its
+		// calendar inserts bring their dates with them (the shell asks the user before inserting).
 		public delegate void FeedCalendarDateDelegate(MonetData.Enum.CalendarSubType calType, out System.DateTime startDate, out System.DateTime endDate, out System.DayOfWeek startingDayOfWeek);
 		public event FeedCalendarDateDelegate FeedCalendarDate;
+
+		// The calendar takes the dates the shell gives for its kind; with no one to ask it keeps its own.
+		internal void AskCalendarDates(MonetData.ObjectProperty.ElementProperty.MonetCalendar calendar)
+		{
+			if (FeedCalendarDate == null)
+				return;
+			FeedCalendarDate(calendar.CalendarType, out System.DateTime start, out System.DateTime end, out System.DayOfWeek firstDay);
+			calendar.StartDate = start;
+			calendar.EndDate = end;
+			calendar.SysStartingDayOfWeek = firstDay;
+		}
 
 		public Window MainWindow { get; set; }
 
