@@ -58,19 +58,18 @@ namespace MonetEngine.Controller
 			ViewState.Edited(_view);
 		}
 		public bool CanDoMailMerge() => LoadMergeTags().Count > 0;
-		// The fields inserted through the controller, then each <<name>> in the view's title texts, grouped ones included (the
-		// stand-in keeps no body text). A tag's field id is the place of its name among the view's tag names, so it maps to that
-		// column of the source.
+		// The fields inserted through the controller, then each <<name>> in the document's title texts on every page, grouped ones
+		// included (the stand-in keeps no body text). A tag's field id is the place of its name among the document's tag names, so it
+		// maps to that column of the source.
 		public List<MailMergeTag> LoadMergeTags()
 		{
 			List<MailMergeTag> tags = _tags.Select(t => new MailMergeTag(0, t.TagName) { SiteText = t.SiteText }).ToList();
-			foreach (TitleText t in Items(_view.Items).Select(i => i.Prop).OfType<TitleText>())
+			foreach (TitleText t in MonetDocument.All(_view.Document.Kept).Select(i => i.Prop).OfType<TitleText>())
 				tags.AddRange(Regex.Matches(t.Text ?? "", "<<(.+?)>>").Cast<Match>().Select(m => new MailMergeTag(0, m.Groups[1].Value) { SiteText = t.Text }));
 			List<string> names = tags.Select(t => t.TagName).Distinct().ToList();
 			tags.ForEach(t => t.FieldID = names.IndexOf(t.TagName));
 			return tags;
 		}
-		static IEnumerable<MonetView.Item> Items(IEnumerable<MonetView.Item> items) => items.SelectMany(i => new[] { i }.Concat(Items(i.Members ?? new List<MonetView.Item>())));
 		// Building the merged document is the engine's layout work: the stand-in hands back an empty one.
 		public MonetDocDocument PrepareMailMerge(MailMergeSource source, List<MailMergeTag> tags, List<int> records) => new MonetDocDocument();
 	}

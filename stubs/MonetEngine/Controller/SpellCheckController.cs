@@ -43,8 +43,8 @@ namespace MonetEngine.Controller
 
 		// The title texts among the items, grouped ones included.
 		static List<MonetView.Item> Texts(IEnumerable<MonetView.Item> items) => items.SelectMany(i => new[] { i }.Concat(Texts(i.Members ?? new List<MonetView.Item>()))).Where(i => i.Prop is TitleText).ToList();
-		// EVERY TEXT OF THE DOCUMENT: the view keeps its current page's objects only; this is the one place to walk all the document's pages.
-		List<MonetView.Item> DocumentTexts() => Texts(_view.Items);
+		// Every title text of the document, on all its pages.
+		List<MonetView.Item> DocumentTexts() => Texts(_view.Document.Kept.Pages.SelectMany(p => p.Items));
 
 		// The selected texts in the selection dialog, then, when the user wants to go on, the document's other texts in the
 		// document dialog; with no text selected, all of the document's in the document dialog. Closing a dialog ends the
