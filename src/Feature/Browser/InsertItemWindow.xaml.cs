@@ -185,6 +185,10 @@ namespace PAShell.Feature.Browser
 
         private bool CanDragDrop(MouseEventArgs e)
         {
+            if (e.LeftButton != MouseButtonState.Pressed)
+            {
+                return false;
+            }
             if (this.SelectedItems.Count == 0)
             {
                 return false;
