@@ -28,7 +28,8 @@ namespace MonetEngine.Controller
 		Dictionary<DateTime, string> Pictures => Own?.CellPictures ?? new Dictionary<DateTime, string>();
 		MonetCalendarCell Cell(DateTime date) { MonetCalendarCell c = Own?.Cell; return c != null && c.CellDate == date ? c : null; }
 		void Change(Action<MonetCalendar> change) { MonetCalendar c = Calendar; if (c == null) return; change(c); _changed = true; ViewState.Edited(_view); }
-		void ChangeCell(DateTime date, Action<MonetCalendarCell> change) { MonetCalendarCell c = Cell(date); if (c == null) return; change(c); ViewState.Edited(_view); }
+		// A cell setting that the cell already has is no edit.
+		void ChangeCell(DateTime date, Action<MonetCalendarCell> change, Func<MonetCalendarCell, bool> same = null) { MonetCalendarCell c = Cell(date); if (c == null || same?.Invoke(c) == true) return; change(c); ViewState.Edited(_view); }
 
 		// A snapshot, as the engine hands out: what the caller sets on it reaches the calendar only through the Do* calls.
 		public MonetCalendar GetCalendarProperties() => (MonetCalendar)MonetView.Copy(Calendar);
@@ -87,10 +88,11 @@ namespace MonetEngine.Controller
 		public void DoChangeHeaderTextColor1(ref Color color) { Color v = color; Change(c => c.BackgroundProperties.HeaderText1 = v); }
 		public void DoChangeHeaderTextColor2(ref Color color) { Color v = color; Change(c => c.BackgroundProperties.HeaderText2 = v); }
 
-		public void DoChangeItemCellText(DateTime date, string text) => ChangeCell(date, c => c.CellText = text);
-		public void DoApplyStyleCellItemText(DateTime date, MonetCalendar.TextStyle style) => ChangeCell(date, c => c.TextStyle = style);
+		public void DoChangeItemCellText(DateTime date, string text) => ChangeCell(date, c => c.CellText = text, c => c.CellText == text);
+		public void DoApplyStyleCellItemText(DateTime date, MonetCalendar.TextStyle style) => ChangeCell(date, c => c.TextStyle = style, c => Targets.Same(c.TextStyle, style));
 		public void DoApplyStyleCellItemGraphic(float size, MonetCalendar.TblHorizontalAlignment horizontal, MonetCalendar.TblVerticalAlignment vertical, DateTime date)
-			=> ChangeCell(date, c => { c.GraphicStyle.Size = size; c.GraphicStyle.HoriAlign = horizontal; c.GraphicStyle.VertAlign = vertical; });
+			=> ChangeCell(date, c => { c.GraphicStyle.Size = size; c.GraphicStyle.HoriAlign = horizontal; c.GraphicStyle.VertAlign = vertical; },
+				c => c.GraphicStyle.Size == size && c.GraphicStyle.HoriAlign == horizontal && c.GraphicStyle.VertAlign == vertical);
 		public void DoInsertDayCellImportGraphic(string path, DateTime date) { if (path == null) return; Pictures[date.Date] = path; ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
 		public void DoInsertDayCellRepGraphic(AEXLAXLocation location, DateTime date) { if (location == null) return; Pictures[date.Date] = InsertController.Link(location, false); ChangeCell(date, c => c.GraphicStyle.IsGraphic = true); }
 		public void DoRemoveDayCellGraphic(DateTime date) { if (Pictures.Remove(date.Date)) ChangeCell(date, c => c.GraphicStyle.IsGraphic = false); }

@@ -20,6 +20,9 @@ namespace MonetEngine.Controller
 	static class Targets
 	{
 		internal static List<MonetView.Item> Of(MonetView view) => view == null ? new List<MonetView.Item>() : !view.IsPreview ? view.Selected : new[] { view.Own }.Where(i => i != null).ToList();
+		// Whether two settings (of no lists) keep the same values, nested ones included: setting what is kept again is no edit.
+		internal static bool Same(object a, object b) => a == null || b == null || a is string || a.GetType().IsValueType ? Equals(a, b)
+			: a.GetType() == b.GetType() && MonetView.Members(a.GetType()).All(m => Same(MonetView.Get(m, a), MonetView.Get(m, b)));
 	}
 
 	public class ShapeEffectController
@@ -116,11 +119,11 @@ namespace MonetEngine.Controller
 		public bool CanApplyCustomColor() => Target != null;
 		public bool CanApplyCustomColorFace() => Items.Count > 0;
 		public bool CanApplyCustomColorFaceOutline() => Items.Count > 0;
-		// The face and outline colours are each selected object's (the first one's answer); an undoable apply is an edit.
+		// The face and outline colours are each selected object's (the first one's answer); an undoable apply that changes one is an edit.
 		List<MonetView.Item> Items => Targets.Of(_view);
-		bool Paint(Action<MonetView.Item> set, bool undo) { List<MonetView.Item> l = Items; l.ForEach(set); if (undo && l.Count > 0) Edit(); return l.Count > 0; }
-		public void ApplyCustomColorFace(Color color, bool undo) { if (!Paint(i => i.Face = color, undo)) _face = color; }
-		public void ApplyCustomColorFaceOutline(Color color, bool undo) { if (!Paint(i => i.Outline = color, undo)) _outline = color; }
+		bool Paint(Func<MonetView.Item, bool> same, Action<MonetView.Item> set, bool undo) { List<MonetView.Item> l = Items, c = l.Where(i => !same(i)).ToList(); c.ForEach(set); if (undo && c.Count > 0) Edit(); return l.Count > 0; }
+		public void ApplyCustomColorFace(Color color, bool undo) { if (!Paint(i => i.Face == color, i => i.Face = color, undo)) _face = color; }
+		public void ApplyCustomColorFaceOutline(Color color, bool undo) { if (!Paint(i => i.Outline == color, i => i.Outline = color, undo)) _outline = color; }
 		public void GetCustomColorFace(ref Color color) { color = Items.FirstOrDefault()?.Face ?? _face; }
 		public void GetCustomColorFaceOutline(ref Color color) { color = Items.FirstOrDefault()?.Outline ?? _outline; }
 		// The surfaces are handed out as copies; each copy remembers its surface, so that a recoloured copy applies to it.
@@ -130,13 +133,15 @@ namespace MonetEngine.Controller
 			list = Surfaces.Select(s => new CustomColorSurfaceDesc { SurfaceColor = s.SurfaceColor }).ToList();
 			for (int i = 0; i < list.Count; i++) _places.Add(list[i], new StrongBox<int>(i));
 		}
-		// An object has as many surfaces as it has: a list colours them from the first (a body text's list leaves out its background).
+		// An object has as many surfaces as it has: a list colours them from the first (a body text's list leaves out its background);
+		// a changed colour is an edit.
 		public void ApplyCustomColorEffect(List<CustomColorSurfaceDesc> list)
 		{
 			if (list == null) return;
 			List<CustomColorSurfaceDesc> s = Surfaces;
-			for (int i = 0; i < list.Count && i < s.Count; i++) s[i].SurfaceColor = list[i].SurfaceColor;
-			Edit();
+			bool changed = false;
+			for (int i = 0; i < list.Count && i < s.Count; i++) { changed |= s[i].SurfaceColor != list[i].SurfaceColor; s[i].SurfaceColor = list[i].SurfaceColor; }
+			if (changed) Edit();
 		}
 		public void ApplyCustomColorSurface(CustomColorSurfaceDesc desc)
 		{
@@ -184,6 +189,7 @@ namespace MonetEngine.Controller
 		public void ApplyCustomSpecialEffectData(CustomSpecialEffect effect)
 		{
 			object p = ViewState.Own(_view);
+			if (Targets.Same((p as TitleText)?.CustomSpecialEffect ?? (p as ShapeEffect)?.CustomSpecialEffect, effect)) return; // the same effect again is no edit
 			if (p is TitleText t) t.CustomSpecialEffect = effect; else if (p is ShapeEffect s) s.CustomSpecialEffect = effect; else return;
 			ViewState.Edited(_view);
 		}

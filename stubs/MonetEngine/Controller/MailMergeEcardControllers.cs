@@ -1,6 +1,6 @@
 // Stand-in for the engine's mail-merge and e-card controllers: it keeps the merge fields, data source and
-// e-card choices the shell sets and answers from them (and from the <<name>> tags in the view's title texts); no merged
-// document or movie is rendered.
+// e-card choices the shell sets and answers from them (and from the <<name>> tags in the document's title texts, where a
+// field inserted into a title text goes); no merged document or movie is rendered.
 // The address-book source is the address book's own contacts (Telranix.AddressBook.AddressBookCore.GetAllData:
 // the XML file that HKCU\Software\AddressBook\DataFile names); its fields are that table's columns.
 using System;
@@ -51,14 +51,17 @@ namespace MonetEngine.Controller
 		public static string ReplaceTag(string tagName, string fieldName, string siteText) => string.IsNullOrEmpty(siteText) ? fieldName : siteText.Replace(tagName, fieldName);
 
 		public bool CanInsertMailMergeField() { object p = ViewState.Target(_view); return p is TitleText || p is BodyText; }
+		// Into a title text the fields go as <<name>> at its end (as the title text dialog inserts them), so undo and save carry
+		// them; a body text's are kept here (the stand-in keeps no body text).
 		public void InsertMailMergeFields(List<string> names)
 		{
 			if (!CanInsertMailMergeField() || names == null || names.Count == 0) return;
-			foreach (string n in names) _tags.Add(new MailMergeTag(0, n) { SiteText = n });
+			if (ViewState.Target(_view) is TitleText t) t.Text += string.Concat(names.Select(n => "<<" + n + ">>"));
+			else foreach (string n in names) _tags.Add(new MailMergeTag(0, n) { SiteText = n });
 			ViewState.Edited(_view);
 		}
 		public bool CanDoMailMerge() => LoadMergeTags().Count > 0;
-		// The fields inserted through the controller, then each <<name>> in the document's title texts on every page, grouped ones
+		// The fields inserted into body texts through the controller, then each <<name>> in the document's title texts on every page, grouped ones
 		// included (the stand-in keeps no body text). A tag's field id is the place of its name among the document's tag names, so it
 		// maps to that column of the source.
 		public List<MailMergeTag> LoadMergeTags()
