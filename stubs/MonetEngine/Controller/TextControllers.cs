@@ -73,14 +73,21 @@ namespace MonetEngine.Controller
 		public void DoSetRightMargin(double margin) => Set(Bodies, b => b.RightMargin == margin, b => b.RightMargin = margin);
 		public void DoSetBottomMargin(double margin) => Set(Bodies, b => b.BottomMargin == margin, b => b.BottomMargin = margin);
 
-		// Links between the view's body texts, by object ID; the current one is the first selected body text.
+		// Links between the document's body texts, by object ID, listed page by page with their places; the current one is the
+		// first selected body text. A body text's owner is the first of the linked ones it is in.
 		public BodyTextLinkInfo GetBodyTextLinkInfo()
 		{
 			BodyTextLinkInfo info = new BodyTextLinkInfo { CurrentBodyTextID = Texts.FirstOrDefault(i => i.Prop is BodyText)?.Object.ID };
-			IEnumerable<string> ids = _view.Items.Where(i => i.Prop is BodyText).Select(i => i.Object.ID);
-			info.Pages.Add(new BodyTextLinkInfoPage { BodyTextes = ids.Select(id => new BodyTextLinkDesc { ID = id, HasNextLink = _nextLink.ContainsKey(id), HasPrevLink = _nextLink.ContainsValue(id), CanBeDestin = !_nextLink.ContainsValue(id) && id != info.CurrentBodyTextID }).ToList() });
+			info.Pages.AddRange(_view.Document.Kept.Pages.Select(p => new BodyTextLinkInfoPage { Width = p.Width, Heigh = p.Height,
+				BodyTextes = p.Items.Where(i => i.Prop is BodyText).Select(i => Desc(i, info.CurrentBodyTextID)).ToList() }));
 			return info;
 		}
+		BodyTextLinkDesc Desc(MonetView.Item item, string current)
+		{
+			string id = item.Object.ID;
+			return new BodyTextLinkDesc { ID = id, OwnerID = Head(id), Location = item.Bounds, HasNextLink = _nextLink.ContainsKey(id), HasPrevLink = _nextLink.ContainsValue(id), CanBeDestin = !_nextLink.ContainsValue(id) && id != current };
+		}
+		string Head(string id) { for (int n = 0; n < _nextLink.Count && _nextLink.ContainsValue(id); n++) id = _nextLink.First(p => p.Value == id).Key; return id; }
 		public void DoLinkBodyText(string source, string destination, bool breakSourcePrev, bool breakSourceNext, bool breakDestinationPrev)
 		{
 			if (breakSourcePrev) foreach (string k in _nextLink.Where(p => p.Value == source).Select(p => p.Key).ToList()) _nextLink.Remove(k);
@@ -89,10 +96,15 @@ namespace MonetEngine.Controller
 			ViewState.Edited(_view);
 		}
 		public void DoUninkBodyText(string id) { if (id != null && _nextLink.Remove(id)) ViewState.Edited(_view); }
-		// Going along a link selects the body text at its other end.
+		// Going along a link shows the page of the body text at its other end and selects it.
 		public void DoGoPrevLink(string id) => Go(_nextLink.FirstOrDefault(p => p.Value == id).Key);
 		public void DoGoNextLink(string id) => Go(id != null && _nextLink.TryGetValue(id, out string next) ? next : null);
-		void Go(string id) { MonetView.Item i = _view.Shown.FirstOrDefault(o => o.Object.ID == id); if (i != null) _view.Select(new[] { i }); }
+		void Go(string id)
+		{
+			int page = _view.Document.Kept.Pages.FindIndex(p => p.Items.Any(o => o.Object.ID == id));
+			if (page >= 0 && page != _view.PageIndex) _view.ShowPage(page);
+			MonetView.Item i = _view.Shown.FirstOrDefault(o => o.Object.ID == id); if (i != null) _view.Select(new[] { i });
+		}
 	}
 
 	// Each insert adds one object built from its arguments; the new object becomes the selection.
