@@ -1,12 +1,12 @@
 // Stand-in for the document engine's document (MonetEngine.MonetDocument); a plain stand-in, not the engine.
 // It keeps the file name, dirty state and kind, and its content (MonetDocument.Content, what undo and revert put back):
-// the pages, each with its size in inches and its objects (MonetView.Item), the page setup, the layers, the paper stock
-// and the page-number setting. It renders nothing.
+// the pages, each with its size in inches and its objects (MonetView.Item), the page setup, the layers, the paper stock,
+// the page-number setting, the body-text links and the tab stops. It renders nothing.
 // Open reads the layout XML form that XMLTemplateAnalyser reads; a file that is not XML is a blank one-page project:
 //   ID_DOCUMENT/Property: documenttype, documentsubtype and resourcebasedtype (PADocumentType, PADocumentSubType and
 //     PADocumentResourceBasedType names), documentunits (the units per inch that page sizes are given in; 72, points,
-//     when missing), and the content's other members: setup (the page setup), layers, paperstock, pagenumberplacement
-//     and pagenumberalignment, each in the value form below;
+//     when missing), and the content's other members: setup (the page setup), layers, paperstock, pagenumberplacement,
+//     pagenumberalignment, links (body-text links, by object ID), defaulttabstop and tabstops, each in the value form below;
 //   each ID_CANVAS is a page (one letter-size page when there is none): Property/width and Property/height in
 //     document units (8.5 x 11 in when missing); each ID_OBJECT in it is an object on that page, bottom first. The
 //     object's Property holds the object's fields in the value form (object, prop, file, cell, layer, bounds...), its
@@ -78,6 +78,10 @@ namespace MonetEngine
 			public List<LayerDesc> Layers = new List<LayerDesc>();
 			public PaperStockInfo PaperStock;
 			public int PageNumberPlacement, PageNumberAlignment;
+			// Body-text links (a body text's ID to the ID of the one after it) and the tab stops, in inches.
+			public Dictionary<string, string> Links = new Dictionary<string, string>();
+			public float DefaultTabStop = 0.5f;
+			public List<float> TabStops = new List<float>();
 			public Content Copy() => (Content)MonetView.Copy(this);
 		}
 
@@ -135,8 +139,15 @@ namespace MonetEngine
 			if (content.Layers.Count == 0)
 				content.Layers.Add(new LayerDesc { LayerName = "Layer 1", Visible = true, Printable = true, IsCurrentLayer = true });
 			Kept = content;
+			List<MonetView.Item> all = All(content).ToList();
+			string[] saved = all.Select(i => i.Object.ID ?? "").ToArray();
 			foreach (MonetView.Item item in content.Pages.SelectMany(p => p.Items))
 				AssignNewID(item);
+			// The links name the objects by their new IDs.
+			Dictionary<string, string> ids = new Dictionary<string, string>();
+			for (int i = 0; i < all.Count; i++)
+				ids[saved[i]] = all[i].Object.ID;
+			content.Links = content.Links.Where(l => ids.ContainsKey(l.Key) && ids.ContainsKey(l.Value)).ToDictionary(l => ids[l.Key], l => ids[l.Value]);
 		}
 
 		// The kinds a layout's object can be, by the element that names it; the last is the kind of an object that names none.

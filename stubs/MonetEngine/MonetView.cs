@@ -65,7 +65,7 @@ namespace MonetEngine
 		public event DisplayBufferUpdatedHandler DisplayBufferUpdated;
 
 		// One object on the page: its ID and kind, its properties, the picture file it shows (a photo, a frame's photo),
-		// a calendar's current cell and cell pictures (file path, or null for a library picture), a group's objects, its layer,
+		// a calendar's current cell and cell pictures (a file path, or a library picture's library link), a group's objects, its layer,
 		// a text's alignment, its place and size on the page in inches.
 		internal class Item
 		{

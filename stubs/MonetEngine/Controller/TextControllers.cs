@@ -1,6 +1,6 @@
 // Stand-in for the engine's text, insert and tab-stop controllers: inserts add objects built from their
-// arguments to the view; it keeps the text and its settings, links and tab stops the shell sets and answers from them and from the
-// selection; it lays out and draws nothing.
+// arguments to the view; it keeps the text and its settings, and on the document the links and tab stops, that the shell sets and
+// answers from them and from the selection; it lays out and draws nothing.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,8 +16,9 @@ namespace MonetEngine.Controller
 	public class TextController
 	{
 		readonly MonetView _view;
-		readonly Dictionary<string, string> _nextLink = new Dictionary<string, string>();
 		public TextController(MonetView view) { _view = view; }
+		// The document's body-text links, which undo and save keep with its objects.
+		Dictionary<string, string> Links => _view.Document.Kept.Links;
 
 		// The selected title and body texts: the text settings apply to each of them.
 		List<MonetView.Item> Texts => MonetView.Working(_view)?.Selected.Where(i => i.Prop is TitleText || i.Prop is BodyText).ToList() ?? new List<MonetView.Item>();
@@ -85,20 +86,20 @@ namespace MonetEngine.Controller
 		BodyTextLinkDesc Desc(MonetView.Item item, string current)
 		{
 			string id = item.Object.ID;
-			return new BodyTextLinkDesc { ID = id, OwnerID = Head(id), Location = item.Bounds, HasNextLink = _nextLink.ContainsKey(id), HasPrevLink = _nextLink.ContainsValue(id), CanBeDestin = !_nextLink.ContainsValue(id) && id != current };
+			return new BodyTextLinkDesc { ID = id, OwnerID = Head(id), Location = item.Bounds, HasNextLink = Links.ContainsKey(id), HasPrevLink = Links.ContainsValue(id), CanBeDestin = !Links.ContainsValue(id) && id != current };
 		}
-		string Head(string id) { for (int n = 0; n < _nextLink.Count && _nextLink.ContainsValue(id); n++) id = _nextLink.First(p => p.Value == id).Key; return id; }
+		string Head(string id) { for (int n = 0; n < Links.Count && Links.ContainsValue(id); n++) id = Links.First(p => p.Value == id).Key; return id; }
 		public void DoLinkBodyText(string source, string destination, bool breakSourcePrev, bool breakSourceNext, bool breakDestinationPrev)
 		{
-			if (breakSourcePrev) foreach (string k in _nextLink.Where(p => p.Value == source).Select(p => p.Key).ToList()) _nextLink.Remove(k);
-			if (breakDestinationPrev) foreach (string k in _nextLink.Where(p => p.Value == destination).Select(p => p.Key).ToList()) _nextLink.Remove(k);
-			_nextLink[source] = destination;
+			if (breakSourcePrev) foreach (string k in Links.Where(p => p.Value == source).Select(p => p.Key).ToList()) Links.Remove(k);
+			if (breakDestinationPrev) foreach (string k in Links.Where(p => p.Value == destination).Select(p => p.Key).ToList()) Links.Remove(k);
+			Links[source] = destination;
 			ViewState.Edited(_view);
 		}
-		public void DoUninkBodyText(string id) { if (id != null && _nextLink.Remove(id)) ViewState.Edited(_view); }
+		public void DoUninkBodyText(string id) { if (id != null && Links.Remove(id)) ViewState.Edited(_view); }
 		// Going along a link shows the page of the body text at its other end and selects it.
-		public void DoGoPrevLink(string id) => Go(_nextLink.FirstOrDefault(p => p.Value == id).Key);
-		public void DoGoNextLink(string id) => Go(id != null && _nextLink.TryGetValue(id, out string next) ? next : null);
+		public void DoGoPrevLink(string id) => Go(Links.FirstOrDefault(p => p.Value == id).Key);
+		public void DoGoNextLink(string id) => Go(id != null && Links.TryGetValue(id, out string next) ? next : null);
 		void Go(string id)
 		{
 			int page = _view.Document.Kept.Pages.FindIndex(p => p.Items.Any(o => o.Object.ID == id));
@@ -178,22 +179,22 @@ namespace MonetEngine.Controller
 	public class TabStopsController
 	{
 		readonly MonetView _view;
-		float _default = 0.5f;
-		readonly List<float> _stops = new List<float>();
 		public TabStopsController(MonetView view) { _view = view; }
+		// The document keeps the tab stops, so that undo and save keep them.
+		MonetDocument.Content Kept => _view.Document.Kept;
 
-		public float GetDefaultTabStop() => _default;
-		public List<float> GetTabStops() => new List<float>(_stops);
-		public void SetTabStops(float defaultStop, List<float> stops) => Change(defaultStop, () => { _stops.Clear(); _stops.AddRange(stops.Distinct().OrderBy(s => s)); });
-		public void ClearTabStops(float defaultStop, List<float> stops) => Change(defaultStop, () => _stops.RemoveAll(stops.Contains));
+		public float GetDefaultTabStop() => Kept.DefaultTabStop;
+		public List<float> GetTabStops() => new List<float>(Kept.TabStops);
+		public void SetTabStops(float defaultStop, List<float> stops) => Change(defaultStop, () => { Kept.TabStops.Clear(); Kept.TabStops.AddRange(stops.Distinct().OrderBy(s => s)); });
+		public void ClearTabStops(float defaultStop, List<float> stops) => Change(defaultStop, () => Kept.TabStops.RemoveAll(stops.Contains));
 		// A change of the default or of the stops is an edit.
 		void Change(float defaultStop, Action change)
 		{
 			List<float> before = GetTabStops();
-			bool changed = _default != defaultStop;
-			_default = defaultStop;
+			bool changed = Kept.DefaultTabStop != defaultStop;
+			Kept.DefaultTabStop = defaultStop;
 			change();
-			if (changed || !before.SequenceEqual(_stops)) ViewState.Edited(_view);
+			if (changed || !before.SequenceEqual(Kept.TabStops)) ViewState.Edited(_view);
 		}
 	}
 }
