@@ -183,19 +183,13 @@ namespace MonetEngine
 
 		// Every object of the content, grouped ones included.
 		internal static IEnumerable<MonetView.Item> All(Content content) => All(content.Pages.SelectMany(p => p.Items));
-		static IEnumerable<MonetView.Item> All(IEnumerable<MonetView.Item> items) => items.SelectMany(i => new[] { i }.Concat(All(i.Members ?? new List<MonetView.Item>())));
+		internal static IEnumerable<MonetView.Item> All(IEnumerable<MonetView.Item> items) => items.SelectMany(i => new[] { i }.Concat(All(i.Members ?? new List<MonetView.Item>())));
 
-		// Gives each calendar without a current cell its first one: an hour of a day, a day of a week or of a month, as an insert does.
+		// Gives each calendar without a current cell its first one, as an insert does.
 		internal static void GiveCells(Content content)
 		{
 			foreach (MonetView.Item i in All(content).Where(i => i.Prop is MonetCalendar && i.Cell == null))
-			{
-				MonetCalendar c = (MonetCalendar)i.Prop;
-				DayOfWeek day = c.StartDate.DayOfWeek;
-				i.Cell = new MonetCalendarCell { CellDate = c.StartDate, CellText = "", CalendarType = c.CalendarType == CalendarSubType.Daily ? CalendarSubType.WeekCalendarWeekDay
-					: c.CalendarType != CalendarSubType.Weekly ? CalendarSubType.CalendarDay : day == DayOfWeek.Saturday ? CalendarSubType.WeekCalendarSaturday
-					: day == DayOfWeek.Sunday ? CalendarSubType.WeekCalendarSunday : CalendarSubType.WeekCalendarWeekDay };
-			}
+				i.Cell = InsertController.FirstCell((MonetCalendar)i.Prop);
 		}
 
 		// The stand-in shows no UI of its own while opening (unless silent, a layout's calendars ask the shell for their

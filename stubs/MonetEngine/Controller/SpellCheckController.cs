@@ -42,7 +42,7 @@ namespace MonetEngine.Controller
 		}
 
 		// The title texts among the items, grouped ones included.
-		static List<MonetView.Item> Texts(IEnumerable<MonetView.Item> items) => items.SelectMany(i => new[] { i }.Concat(Texts(i.Members ?? new List<MonetView.Item>()))).Where(i => i.Prop is TitleText).ToList();
+		static List<MonetView.Item> Texts(IEnumerable<MonetView.Item> items) => MonetDocument.All(items).Where(i => i.Prop is TitleText).ToList();
 		// Every title text of the document, on all its pages.
 		List<MonetView.Item> DocumentTexts() => Texts(_view.Document.Kept.Pages.SelectMany(p => p.Items));
 
