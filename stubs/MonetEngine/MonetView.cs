@@ -146,7 +146,14 @@ namespace MonetEngine
 		internal List<Item> Items => Page.Items;
 		internal Item SelectedItem => _selection.Count == 1 ? _selection[0] : null;
 		internal List<Item> Selected => new List<Item>(_selection);
-		internal IEnumerable<Item> Shown => Items.Where(i => !ViewState.Of(this).Hidden.Contains(i.Object.ID));
+		// Objects of a hidden layer are not shown; a click and Select All take the shown objects of unlocked layers, only the
+		// current layer's while "edit all layers" is off.
+		internal IEnumerable<Item> Shown => Items.Where(i => !ViewState.Of(this).Hidden.Contains(i.Object.ID) && LayerOf(i).Visible);
+		internal IEnumerable<Item> Selectable
+		{
+			get { bool all = true; LayerController.DoGetEditAllLayers(ref all); return Shown.Where(i => !LayerOf(i).Locked && (all || LayerOf(i).IsCurrentLayer)); }
+		}
+		private LayerDesc LayerOf(Item i) => Document.Kept.Layers.ElementAtOrDefault(i.Layer) ?? new LayerDesc { Visible = true };
 		internal bool BodyTextEditing { get; set; }
 
 		// The selected calendar's current cell, once a click on the selected calendar has picked it.
@@ -173,9 +180,7 @@ namespace MonetEngine
 		// what the caller sets up on it (after its ID is given) is part of the edit.
 		internal Item Add(SelectionType type, ObjectPropertyBase prop, string file = null, int at = -1, Action<Item> setUp = null)
 		{
-			List<LayerDesc> layers = null;
-			LayerController.DoGetLayers(ref layers);
-			Item item = new Item { Object = new SelectedObject { Type = type }, Prop = prop, File = file, Layer = layers.FindIndex(l => l.IsCurrentLayer), Bounds = Page.Middle };
+			Item item = new Item { Object = new SelectedObject { Type = type }, Prop = prop, File = file, Layer = CurrentLayer, Bounds = Page.Middle };
 			Document.AssignNewID(item);
 			setUp?.Invoke(item);
 			Items.Insert(at < 0 ? Items.Count : at, item);
@@ -184,11 +189,13 @@ namespace MonetEngine
 			return item;
 		}
 
-		// Copies (pasted or duplicated objects) are added as new objects and selected together.
+		internal int CurrentLayer => Document.Kept.Layers.FindIndex(l => l.IsCurrentLayer);
+
+		// Copies (pasted or duplicated objects) are added as new objects on the current layer and selected together.
 		internal void AddCopies(IEnumerable<Item> items)
 		{
 			List<Item> copies = items.Select(i => i.Copy()).ToList();
-			copies.ForEach(Document.AssignNewID);
+			copies.ForEach(c => { Document.AssignNewID(c); c.Layer = CurrentLayer; });
 			Items.AddRange(copies);
 			Select(copies);
 			ViewState.Edited(this);
@@ -259,6 +266,13 @@ namespace MonetEngine
 			ViewState.Edited(this);
 		}
 
+		// Drops from the selection the objects that can no longer be selected.
+		internal void Deselect()
+		{
+			if (_selection.Any(i => !Selectable.Contains(i)))
+				Select(_selection.Where(Selectable.Contains));
+		}
+
 		// Sets the selection and raises what the engine raises for it, its place and size last.
 		internal void Select(IEnumerable<Item> items)
 		{
@@ -310,7 +324,7 @@ namespace MonetEngine
 			hidden.Clear();
 			hidden.UnionWith(snapshot.Hidden);
 			_page = page;
-			Select(Items.Where(i => snapshot.Selected.Contains(i.Object.ID)));
+			Select(Selectable.Where(i => snapshot.Selected.Contains(i.Object.ID)));
 		}
 
 		// Shows the content that the document's Revert put back: the same page, nothing hidden or selected, nothing to undo.
@@ -399,7 +413,7 @@ namespace MonetEngine
 			DisplayBufferUpdated?.Invoke();
 		}
 
-		// The stand-in places nothing, so a click lands on the top shown object and selects it (nothing to select clears);
+		// The stand-in places nothing, so a click lands on the top object it can select and selects it (nothing to select clears);
 		// a click on a selected calendar picks its current cell. A double click on the selected object raises
 		// ObjectDblClicked with its properties; on a calendar whose cell a click had picked before, with a snapshot of the
 		// cell's (as GetCalendarCellProperties gives).
@@ -407,7 +421,7 @@ namespace MonetEngine
 		{
 			base.OnMouseLeftButtonDown(e);
 			LButtonDown?.Invoke();
-			Item top = Shown.LastOrDefault();
+			Item top = Selectable.LastOrDefault();
 			if (e.ClickCount == 2 && _selection.Count == 1)
 			{
 				BodyTextEditing |= _selection[0].Prop is BodyText; // a double click on a body text starts editing it
@@ -441,12 +455,13 @@ namespace MonetEngine
 			LibraryItemDropped?.Invoke(locations);
 		}
 
-		// Reports the mouse position in inches.
+		// Reports the mouse position in page inches: the page lies at the view's top left at the zoom (as ZoomController fits it).
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			base.OnMouseMove(e);
 			Point p = e.GetPosition(this);
-			PositionReport?.Invoke(new Point(p.X / 96, p.Y / 96));
+			double scale = 96 * ZoomController.GetZoom() / 100.0;
+			PositionReport?.Invoke(new Point(p.X / scale, p.Y / scale));
 		}
 
 		private ObjectController _objectController;

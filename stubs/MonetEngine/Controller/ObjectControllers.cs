@@ -82,18 +82,23 @@ namespace MonetEngine.Controller
 		static bool IsText(MonetView.Item i) => i.Prop is TitleText || i.Prop is BodyText;
 		static bool IsShape(MonetView.Item i) => i.Object.Type == SelectionType.aShape || i.Object.Type == SelectionType.SelectionSimpleGraph;
 
-		// Select All takes every shown object; Select Item every shown object of the selected one's kind.
-		public bool CanSelectAll(SelectAllType type) => type == SelectAllType.SelectItem ? ViewState.Selection(_view).Count == 1 : _view.Shown.Any();
+		// Select All takes every object that can be selected (MonetView.Selectable); Select Item every one of the selected one's kind.
+		public bool CanSelectAll(SelectAllType type) => type == SelectAllType.SelectItem ? ViewState.Selection(_view).Count == 1 : _view.Selectable.Any();
 		public void DoSelectAll(SelectAllType type)
 		{
 			if (!CanSelectAll(type)) return;
 			SelectionType? kind = _view.SelectedItem?.Object.Type; // the kind, also of a body text being edited
-			_view.Select(_view.Shown.Where(i => type != SelectAllType.SelectItem || i.Object.Type == kind && (i.Prop as ShapeEffect)?.Kind == (_view.SelectedItem.Prop as ShapeEffect)?.Kind));
+			_view.Select(_view.Selectable.Where(i => type != SelectAllType.SelectItem || i.Object.Type == kind && (i.Prop as ShapeEffect)?.Kind == (_view.SelectedItem.Prop as ShapeEffect)?.Kind));
 		}
 		public string GetSelectedItemName() { List<SelectedObject> s = ViewState.Selection(_view); return s.Count == 1 ? s[0].ID : null; }
 		public ObjectPropertyBase GetSelectionProperty() { List<SelectedObject> s = ViewState.Selection(_view); return s.Count == 1 ? _view.GetObjectProp(s[0].ID) : null; }
 		public bool CanObjectMaximize() => ViewState.Any(_view);
-		public void DoObjectMaximize() { if (CanObjectMaximize()) ViewState.Edited(_view); }
+		// Each selected object grows to the page's size in its own proportions, in the page's middle.
+		public void DoObjectMaximize()
+		{
+			MonetDocument.Page p = _view.Page;
+			if (CanObjectMaximize()) ObjectAlignController.Place(_view, b => { double s = Math.Min(p.Width / b.Width, p.Height / b.Height); return (s, (p.Width - b.Width * s) / 2 - b.X * s, (p.Height - b.Height * s) / 2 - b.Y * s); });
+		}
 		public bool CanHideSelection() => ViewState.Any(_view);
 		// Hidden objects leave the selection.
 		public void DoHideSelection()
@@ -131,16 +136,42 @@ namespace MonetEngine.Controller
 	{
 		readonly MonetView _view;
 		public ObjectAlignController(MonetView view) { _view = view; }
+
+		// Scales each selected object by s and moves it by (dx, dy), as the function gives from its bounds; a group's objects
+		// go with it. Selecting the selection again reports its new place and size.
+		internal static void Place(MonetView view, Func<Rect, (double s, double dx, double dy)> by)
+		{
+			foreach (MonetView.Item i in view.Selected)
+			{
+				var (s, dx, dy) = by(i.Bounds);
+				foreach (MonetView.Item o in MonetDocument.All(new[] { i })) o.Bounds = new Rect(o.Bounds.X * s + dx, o.Bounds.Y * s + dy, o.Bounds.Width * s, o.Bounds.Height * s);
+			}
+			view.Select(view.Selected);
+			ViewState.Edited(view);
+		}
+		// Moves the selection so that the middle of the box around it (each object's own middle, when each) lies on the
+		// point on the axes given.
+		void Move(Point to, bool x, bool y, bool each)
+		{
+			Rect box = _view.SelectionBounds.Value;
+			Place(_view, b => { Rect r = each ? b : box; return (1, x ? to.X - r.X - r.Width / 2 : 0, y ? to.Y - r.Y - r.Height / 2 : 0); });
+		}
+		Point PageMiddle => new Point(_view.Page.Width / 2, _view.Page.Height / 2);
+		Point Middle { get { Rect box = _view.SelectionBounds.Value; return new Point(box.X + box.Width / 2, box.Y + box.Height / 2); } }
+
+		// Centring moves the selection as one to the page's middle: across (horizontally), down (vertically) or both.
 		public bool CanCenterBoth() => ViewState.Any(_view);
-		public void DoCenterBoth() { if (CanCenterBoth()) ViewState.Edited(_view); }
+		public void DoCenterBoth() { if (CanCenterBoth()) Move(PageMiddle, true, true, false); }
 		public bool CanCenterHorizontally() => ViewState.Any(_view);
-		public void DoCenterHorizontally() { if (CanCenterHorizontally()) ViewState.Edited(_view); }
+		public void DoCenterHorizontally() { if (CanCenterHorizontally()) Move(PageMiddle, true, false, false); }
 		public bool CanCenterVertically() => ViewState.Any(_view);
-		public void DoCenterVertically() { if (CanCenterVertically()) ViewState.Edited(_view); }
+		public void DoCenterVertically() { if (CanCenterVertically()) Move(PageMiddle, false, true, false); }
+		// Aligning puts the objects on one line through the middle of the box around them: Align Horizontally on a horizontal
+		// line (each one's vertical middle on it, a row), Align Vertically on a vertical line (each one's horizontal middle, a column).
 		public bool CanAlignHorizontally() => ViewState.Many(_view);
-		public void DoAlignHorizontally() { if (CanAlignHorizontally()) ViewState.Edited(_view); }
+		public void DoAlignHorizontally() { if (CanAlignHorizontally()) Move(Middle, false, true, true); }
 		public bool CanAlignVertically() => ViewState.Many(_view);
-		public void DoAlignVertically() { if (CanAlignVertically()) ViewState.Edited(_view); }
+		public void DoAlignVertically() { if (CanAlignVertically()) Move(Middle, true, false, true); }
 	}
 
 	// The stacking order is the order of the view's kept objects, bottom first.

@@ -13,13 +13,15 @@ namespace MonetEngine.Controller
 	public class LayerController
 	{
 		readonly MonetView _view;
-		// The document's layers, bottom layer first: a layer's LayerIndex is its place in this list.
+		// The document's layers, bottom layer first: a layer's LayerIndex is its place in this list, as is an object's Layer.
 		List<LayerDesc> Layers => _view.Document.Kept.Layers;
+		IEnumerable<MonetView.Item> Objects => MonetDocument.All(_view.Document.Kept);
 		bool _editAll = true, _hiddenAfterFirstFace;
 		public LayerController(MonetView view) { _view = view; }
 
 		LayerDesc At(int index) => index >= 0 && index < Layers.Count ? Layers[index] : null;
-		bool Changed() { for (int i = 0; i < Layers.Count; i++) Layers[i].LayerIndex = i; ViewState.Edited(_view); return true; }
+		// A change of the layers drops from the selection what can no longer be selected (MonetView.Selectable).
+		bool Changed() { for (int i = 0; i < Layers.Count; i++) Layers[i].LayerIndex = i; _view.Deselect(); ViewState.Edited(_view); return true; }
 
 		public bool DoGetLayers(ref List<LayerDesc> layers)
 		{
@@ -27,7 +29,7 @@ namespace MonetEngine.Controller
 			return true;
 		}
 		public bool DoGetEditAllLayers(ref bool editAll) { editAll = _editAll; return true; }
-		public bool DoToggleEditAllLayers() { _editAll = !_editAll; return true; }
+		public bool DoToggleEditAllLayers() { _editAll = !_editAll; _view.Deselect(); return true; }
 		public bool DoAddLayer(string name)
 		{
 			foreach (LayerDesc l in Layers) l.IsCurrentLayer = false;
@@ -39,17 +41,21 @@ namespace MonetEngine.Controller
 			LayerDesc l = At(index);
 			if (l == null || Layers.Count == 1) return false;
 			Layers.Remove(l);
+			// The layer's objects, on every page, go with it; the objects of the layers above keep theirs.
+			_view.Document.Kept.Pages.ForEach(p => p.Items.RemoveAll(i => i.Layer == index));
+			foreach (MonetView.Item i in Objects) if (i.Layer > index) i.Layer--;
 			if (l.IsCurrentLayer) Layers[Math.Max(0, index - 1)].IsCurrentLayer = true;
 			return Changed();
 		}
 		public bool DoRenameLayer(int index, string name) { LayerDesc l = At(index); if (l == null) return false; l.LayerName = name; return Changed(); }
-		public bool DoChangeToLayer(int index) { if (At(index) == null) return false; foreach (LayerDesc l in Layers) l.IsCurrentLayer = l.LayerIndex == index; return true; }
+		public bool DoChangeToLayer(int index) { if (At(index) == null) return false; foreach (LayerDesc l in Layers) l.IsCurrentLayer = l.LayerIndex == index; _view.Deselect(); return true; }
 		public bool DoMoveBackwardOneLayer(int index) => Swap(index, index - 1);
 		public bool DoMoveForwardOneLayer(int index) => Swap(index, index + 1);
 		bool Swap(int a, int b)
 		{
 			if (At(a) == null || At(b) == null) return false;
 			LayerDesc l = Layers[a]; Layers[a] = Layers[b]; Layers[b] = l;
+			foreach (MonetView.Item i in Objects) i.Layer = i.Layer == a ? b : i.Layer == b ? a : i.Layer; // the objects go with their layers
 			return Changed();
 		}
 		public bool DoToggleLayerLocked(int index) { LayerDesc l = At(index); if (l == null) return false; l.Locked = !l.Locked; return Changed(); }
