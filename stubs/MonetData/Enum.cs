@@ -19,7 +19,8 @@ namespace MonetData.Enum
 	// Project: an ordinary project, not one of the kinds the shell's checks exclude.
 	// A card is ToCard to the paper-stock check, Card to the template preview and GreetingCard to the print preview.
 	public enum PADocumentType { Project, Face, ToCard, BookMark, ToCalendar, ToLabel, NonConvertedMergeDocument, Flyer, Poster, Banner, Booklet, Envelope, Card = ToCard, GreetingCard = ToCard }
-	public enum PaperSizeType { CM, Metric, kLegal, kLetter }
+	// Metric units are CM to the print preview and Metric to print setup; legal and letter keep the values the preferences store.
+	public enum PaperSizeType { CM, kLegal = 2, kLetter, Metric = CM }
 	public enum PreviewType { ArtworkGridView, SimulatedPrintware, PreviewPageBackground, CalendarDayCell, CalendarProperty }
 	// Select All is asked for with and without a parameter: NONE and SelectAll name the same choice.
 	public enum SelectAllType { SelectAll, SelectItem, NONE = SelectAll }

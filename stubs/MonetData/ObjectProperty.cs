@@ -134,6 +134,9 @@ namespace MonetData.ObjectProperty.ElementProperty
 	public class PhotoFrame : ObjectPropertyBase
 	{
 		public string FramePathLink { get; set; }
+		// The photo in the frame: its quarter turns clockwise (0-3) and its scale (1 as put in).
+		public int PhotoQuarterTurns { get; set; }
+		public double PhotoScale { get; set; } = 1;
 	}
 
 	public class MonetCalendar : ObjectPropertyBase

@@ -251,6 +251,10 @@ namespace MonetData.Struct
 	{
 		// The print document made on this document that holds a merged document, until it is disposed.
 		protected internal PrintDocumentOnDocDocument PrintDocument;
+		// A merged document's number of records, one copy of the document each.
+		public int Records { get; set; }
+		// The records of the merged document that this document's print document holds; none without one.
+		public int MergedRecords => PrintDocument?.Document.Records ?? 0;
 		public virtual void Dispose() { }
 	}
 
@@ -262,6 +266,7 @@ namespace MonetData.Struct
 		MonetDocDocument _document;
 		public PrintDocumentOnDocDocument(MonetDocDocument document) { _owner = _document = document; }
 		public void SetDocument(MonetDocDocument document) { _document = document; if (_owner != null) _owner.PrintDocument = document != null ? this : null; }
+		internal MonetDocDocument Document => _document;
 		public void SavePrintSetting() { }
 		public void Dispose() { if (_owner?.PrintDocument == this) _owner.PrintDocument = null; _document = null; }
 	}

@@ -2,7 +2,8 @@
 // It keeps the file name, dirty state and kind, and its content (MonetDocument.Content, what undo and revert put back):
 // the pages, each with its size in inches and its objects (MonetView.Item), the page setup, the layers, the paper stock,
 // the page-number setting, the body-text links and the tab stops. It renders nothing.
-// Open reads the layout XML form that XMLTemplateAnalyser reads; a file that is not XML is a blank one-page project:
+// Open reads the layout XML form that XMLTemplateAnalyser reads; it opens no file that is not a layout (not XML, or its
+// root is not ID_DOCUMENT), which an open copy takes as a blank one-page project:
 //   ID_DOCUMENT/Property: documenttype, documentsubtype and resourcebasedtype (PADocumentType, PADocumentSubType and
 //     PADocumentResourceBasedType names), documentunits (the units per inch that page sizes are given in; 72, points,
 //     when missing), and the content's other members: setup (the page setup), layers, paperstock, pagenumberplacement,
@@ -90,10 +91,22 @@ namespace MonetEngine
 		private Content _saved;
 		private int _count;
 
-		private MonetDocument(string path, bool silent)
+		private MonetDocument(string path, XmlElement root, bool silent)
 		{
 			PathName = Path.GetFullPath(path);
 			_name = Path.GetFileName(path);
+			Load(root);
+			bool layout = !PathName.EndsWith(".pra", StringComparison.OrdinalIgnoreCase);
+			if (!silent)
+				foreach (MonetCalendar c in All(Kept).Select(i => i.Prop).OfType<MonetCalendar>().Where(c => layout || c.StartDate == default(DateTime)))
+					MonetFramework.MonetApplication.Me.AskCalendarDates(c);
+			GiveCells(Kept);
+			_saved = Kept.Copy();
+		}
+
+		// The layout's root element; null for a file that is not a layout.
+		private static XmlElement Root(string path)
+		{
 			XmlDocument xml = new XmlDocument { XmlResolver = null, PreserveWhitespace = true };
 			try
 			{
@@ -102,15 +115,9 @@ namespace MonetEngine
 			}
 			catch (XmlException)
 			{
-				xml = null;
+				return null;
 			}
-			Load(xml?.DocumentElement?.Name == "ID_DOCUMENT" ? xml.DocumentElement : null);
-			bool layout = !PathName.EndsWith(".pra", StringComparison.OrdinalIgnoreCase);
-			if (!silent)
-				foreach (MonetCalendar c in All(Kept).Select(i => i.Prop).OfType<MonetCalendar>().Where(c => layout || c.StartDate == default(DateTime)))
-					MonetFramework.MonetApplication.Me.AskCalendarDates(c);
-			GiveCells(Kept);
-			_saved = Kept.Copy();
+			return xml.DocumentElement?.Name == "ID_DOCUMENT" ? xml.DocumentElement : null;
 		}
 
 		// Reads the kind and the content (see the header comment); every object gets a new ID.
@@ -193,16 +200,17 @@ namespace MonetEngine
 		}
 
 		// The stand-in shows no UI of its own while opening (unless silent, a layout's calendars ask the shell for their
-		// dates) and does not convert the layout to A4. A missing file opens no document (null), so the caller takes its
-		// own branch, as the start-up falls back to the blank layout.
+		// dates) and does not convert the layout to A4. A missing file, or one that is not a layout, opens no document (null),
+		// so the caller takes its own branch, as the start-up falls back to the blank layout.
 		public static MonetDocument OpenDocument(string path, bool silent, bool convertToA4 = false)
 		{
-			return File.Exists(path) ? new MonetDocument(path, silent) : null;
+			XmlElement root = File.Exists(path) ? Root(path) : null;
+			return root != null ? new MonetDocument(path, root, silent) : null;
 		}
 
 		public static MonetDocument OpenCopyDocument(string path)
 		{
-			return new MonetDocument(path, false);
+			return new MonetDocument(path, Root(path), false);
 		}
 
 		public string PathName { get; private set; }

@@ -1,6 +1,6 @@
 // Stand-in for the engine's shape, colour, special-effect and photo controllers: it keeps the effects, colours, flips,
-// rotation and skew the shell applies on the selected objects (a preview on its own copy), and the pictures of graphics and photo frames, and
-// answers from them; nothing is drawn.
+// rotation and skew the shell applies on the selected objects (a preview on its own copy), and the pictures of graphics and photo frames
+// (with a framed photo's turns and scale), and answers from them; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -250,10 +250,12 @@ namespace MonetEngine.Controller
 		public void DoActivatePhotoFrame() => StartPhotoFrameEditing();
 		public void StartPhotoFrameEditing() { _editing = Frame != null; }
 		public void EndPhotoFrameEditing() { _editing = false; }
-		public void DoEditPhotoFrameRotateCW() { if (_editing && Photo != null) Edit(); }
-		public void DoEditPhotoFrameRotateCCW() { if (_editing && Photo != null) Edit(); }
-		public void DoEditPhotoFrameIncreaseSize() { if (_editing && Photo != null) Edit(); }
-		public void DoEditPhotoFrameDecreaseSize() { if (_editing && Photo != null) Edit(); }
+		// The photo turns a quarter at a time and grows or shrinks by a tenth in its frame, kept by the frame; each is an edit.
+		void Change(Action<PhotoFrame> change) { if (_editing && Photo != null) { change(Frame); Edit(); } }
+		public void DoEditPhotoFrameRotateCW() => Change(f => f.PhotoQuarterTurns = (f.PhotoQuarterTurns + 1) % 4);
+		public void DoEditPhotoFrameRotateCCW() => Change(f => f.PhotoQuarterTurns = (f.PhotoQuarterTurns + 3) % 4);
+		public void DoEditPhotoFrameIncreaseSize() => Change(f => f.PhotoScale *= 1.1);
+		public void DoEditPhotoFrameDecreaseSize() => Change(f => f.PhotoScale /= 1.1);
 		public void DoAddPhotoToPhotoFrame(AEXLAXLocation location) => Put(MonetView.EntryFile(location));
 		public void DoAddPhotoToPhotoFrameFromFile(string path) { if (File.Exists(path)) Put(MonetView.KeepCopy(path)); } // callers delete edited files
 		// A clipboard image goes in as a photo of its own, kept in a temporary PNG file.

@@ -73,8 +73,9 @@ namespace MonetEngine.Controller
 			tags.ForEach(t => t.FieldID = names.IndexOf(t.TagName));
 			return tags;
 		}
-		// Building the merged document is the engine's layout work: the stand-in hands back an empty one.
-		public MonetDocDocument PrepareMailMerge(MailMergeSource source, List<MailMergeTag> tags, List<int> records) => new MonetDocDocument();
+		// Laying out the merged document is the engine's work: the stand-in's keeps only the number of records chosen, which
+		// the print counts read.
+		public MonetDocDocument PrepareMailMerge(MailMergeSource source, List<MailMergeTag> tags, List<int> records) => new MonetDocDocument { Records = records.Count };
 	}
 
 	public class EcardController

@@ -48,15 +48,19 @@ namespace MonetEngine.Controller
 			return setting == null || !printer.IsValid ? null : printer.PaperSizes.Cast<PaperSize>().FirstOrDefault(p => p.RawKind == setting.PaperSize);
 		}
 		// Sheets printed: one a page when fitted, else as many sheets of the printer's paper (letter when unknown), in the
-		// chosen orientation, as the printed size covers.
+		// chosen orientation, as the printed size covers. While a mail merge's print document holds the merged document, a
+		// label document prints one label a record, on as many sheets as the labels a sheet holds (after the skipped ones)
+		// take; any other kind one copy of its pages a record.
 		internal static int SheetCount(MonetDocument doc, PrinterSetting setting = null)
 		{
 			Layout l = Of(doc);
 			(double width, double height) = DesignSize(doc);
 			PaperSize paper = Paper(setting);
 			double paperWidth = paper?.Width / 100.0 ?? 8.5, paperHeight = paper?.Height / 100.0 ?? 11, sheetWidth = l.Orientation ? paperWidth : paperHeight, sheetHeight = l.Orientation ? paperHeight : paperWidth;
-			return doc.CanvasCount * (l.FitPage ? 1 : Math.Max(1, (int)Math.Ceiling(width * l.Zoom / 100 / sheetWidth - 1e-9) * (int)Math.Ceiling(height * l.Zoom / 100 / sheetHeight - 1e-9)));
+			int sheets = doc.CanvasCount * (l.FitPage ? 1 : Math.Max(1, (int)Math.Ceiling(width * l.Zoom / 100 / sheetWidth - 1e-9) * (int)Math.Ceiling(height * l.Zoom / 100 / sheetHeight - 1e-9)));
+			return !doc.IsPrintDocumentAvailable ? sheets : !IsLabel(doc) ? doc.MergedRecords * sheets : (int)Math.Ceiling(doc.MergedRecords / (double)Math.Max(1, LabelsPerSheet(doc)));
 		}
+		static bool IsLabel(MonetDocument doc) => doc.DocType == PADocumentType.ToLabel;
 		// Items across and down a sheet: the faces of the document's paper stock, else the label layout a view keeps.
 		static (int Rows, int Cols) Items(MonetDocument doc)
 		{
@@ -100,12 +104,14 @@ namespace MonetEngine.Controller
 		public static void GetRowMax(MonetDocument doc, ref int rows) { rows = Items(doc).Rows; }
 		public static void GetColMax(MonetDocument doc, ref int cols) { cols = Items(doc).Cols; }
 		// The items a sheet prints: all but those before the start row and column, which are skipped.
-		public static void GetPrintSettingItemCount(MonetDocument doc, ref int count)
+		static int LabelsPerSheet(MonetDocument doc)
 		{
 			Layout l = Of(doc);
 			(int rows, int cols) = Items(doc);
-			count = Math.Max(0, rows * cols - (l.StartRow - 1) * cols - (l.StartCol - 1));
+			return Math.Max(0, rows * cols - (l.StartRow - 1) * cols - (l.StartCol - 1));
 		}
+		// The items printed: a sheet's, or, while a mail merge's print document holds the merged label document, one label a record.
+		public static void GetPrintSettingItemCount(MonetDocument doc, ref int count) { count = doc.IsPrintDocumentAvailable && IsLabel(doc) ? doc.MergedRecords : LabelsPerSheet(doc); }
 		public static void GetIsLabelDoc(MonetDocument doc, ref bool isLabel) { isLabel = doc != null && doc.DocType == PADocumentType.ToLabel; }
 		public static void GetIsPrintSettingDirty(MonetDocument doc, ref bool dirty) { Saved s = _layouts.GetValue(doc, d => new Saved()); dirty = !s.Current.Same(s.Stored); }
 		public static void DoSavePrintSettings(MonetDocument doc) { Saved s = _layouts.GetValue(doc, d => new Saved()); s.Stored = s.Current.Copy(); }
