@@ -104,7 +104,7 @@ namespace MonetEngine.Controller
 		{
 			int page = _view.Document.Kept.Pages.FindIndex(p => p.Items.Any(o => o.Object.ID == id));
 			if (page >= 0 && page != _view.PageIndex) _view.ShowPage(page);
-			MonetView.Item i = _view.Shown.FirstOrDefault(o => o.Object.ID == id); if (i != null) _view.Select(new[] { i });
+			MonetView.Item i = _view.Selectable.FirstOrDefault(o => o.Object.ID == id); if (i != null) _view.Select(new[] { i });
 		}
 	}
 
