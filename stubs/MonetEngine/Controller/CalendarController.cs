@@ -48,7 +48,7 @@ namespace MonetEngine.Controller
 		// edits it, and the shell applies it through the Do* calls.
 		public MonetCalendarCell GetCalendarCellProperties() => (MonetCalendarCell)MonetView.Copy(View?.SelectedCell);
 		public bool CanEditCell() => View?.SelectedCell != null;
-		public void SelectCalendarOnPage() { MonetView.Item c = _view.Selectable.FirstOrDefault(i => i.Prop is MonetCalendar); if (c != null) _view.Select(new[] { c }); }
+		public void SelectCalendarOnPage() { MonetView.Item c = _view.Shown.FirstOrDefault(i => i.Prop is MonetCalendar); if (c != null) _view.Select(new[] { c }); }
 		public void ClearCellSelection() { if (View != null) View.SelectedCell = null; }
 
 		// Several changes made between StartMacro and ExecuteMacro undo as one.

@@ -41,8 +41,9 @@ namespace MonetEngine.Controller
 			LayerDesc l = At(index);
 			if (l == null || Layers.Count == 1) return false;
 			Layers.Remove(l);
-			// The layer's objects, on every page, go with it; the objects of the layers above keep theirs.
+			// The layer's objects, on every page and in groups, go with it; the objects of the layers above keep theirs.
 			_view.Document.Kept.Pages.ForEach(p => p.Items.RemoveAll(i => i.Layer == index));
+			foreach (MonetView.Item g in Objects.Where(o => o.Members != null).ToList()) g.Members.RemoveAll(i => i.Layer == index);
 			foreach (MonetView.Item i in Objects) if (i.Layer > index) i.Layer--;
 			if (l.IsCurrentLayer) Layers[Math.Max(0, index - 1)].IsCurrentLayer = true;
 			return Changed();
