@@ -46,7 +46,7 @@ namespace MonetEngine.Controller
 		public static string DefaultDocument { get => Get("DefaultDocument") as string; set => Set("DefaultDocument", value); }
 		public static string DefaultFont { get => Get("DefaultFont") as string ?? "Arial"; set => Set("DefaultFont", value); }
 		public static PaperSizeType DefaultPaperSize { get => (PaperSizeType)(Get("DefaultPaperSize") as int? ?? (int)PaperSizeType.kLetter); set => Set("DefaultPaperSize", (int)value); }
-		public static MeasurementUnitType MeasurementUnit => DefaultPaperSize == PaperSizeType.CM || DefaultPaperSize == PaperSizeType.Metric ? MeasurementUnitType.milimeters : MeasurementUnitType.INCHES;
+		public static MeasurementUnitType MeasurementUnit => DefaultPaperSize == PaperSizeType.Metric ? MeasurementUnitType.milimeters : MeasurementUnitType.INCHES;
 		public static string MeasurementLabel => MeasurementUnit == MeasurementUnitType.INCHES ? "in" : "mm";
 		// The blank layouts the start-up can open, by name, in the blank-layout folder.
 		public static Dictionary<string, string> DefaultLayoutDictionary
