@@ -118,7 +118,7 @@ namespace PAShell
 			AsyncLoadGraphic ( ) ;
 			if ( ESDVersion && PASystem.ConfigReader.AssemblyConfiguration != "PE")
 			{
-				AsyncLoadLargeGraphicThread ( ) ;
+				AsyncLoadLargeGraphic ( ) ;
 			}
 
 			string favBlankTemplateFile = ConfigReader.GetAppDataFileName ( ConfigReader.FavoriteBlankTemplateFileName ) ;
