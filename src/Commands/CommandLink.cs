@@ -277,9 +277,9 @@ namespace PAShell.Commands
         {
             foreach (WeakReference wr in Dict.Keys)
             {
-                if (wr.IsAlive)
+                UIElement el = wr.Target as UIElement;
+                if (el != null)
                 {
-                    UIElement el = wr.Target as UIElement;
                     ICommand command = el.GetValue(CommandProperty) as ICommand;
                     object param = GetParam(el);
                     IInputElement element = GetRouteStartElement(el);
