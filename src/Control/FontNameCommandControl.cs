@@ -46,7 +46,7 @@ namespace PAShell.Control
                     //    We also try to find "TH Sarabun New"  )
                     bool bFontExist = false;
                     // An empty name skips the matching and the write-back.
-                    if (name.Count() > 0)
+                    if (!string.IsNullOrEmpty(name))
                     {
                         foreach (string font in FontListComboBox.Items)
                         {
