@@ -258,9 +258,9 @@ namespace PAShell.Feature.Analyse
                         try
                         {
                             string ln;
-                            while (String.IsNullOrEmpty(ln = rdr.ReadLine()) == false)
+                            while ((ln = rdr.ReadLine()) != null)
                             {
-                                allFonts.Add(ln.Trim());
+                                if (ln.Trim().Length > 0) allFonts.Add(ln.Trim());
                             }
                         }
                         finally
@@ -287,6 +287,7 @@ namespace PAShell.Feature.Analyse
                         {
                             allFonts.Add(ff.Name);
                         }
+                        pfc.Dispose();
                     }
                 }
             }
@@ -390,7 +391,14 @@ namespace PAShell.Feature.Analyse
         {
             AsyncResult ar = (AsyncResult)iar;
             var invokedDelegate = (Func<AnalyseParam, bool>)ar.AsyncDelegate;
-            invokedDelegate.EndInvoke(iar);
+            try
+            {
+                invokedDelegate.EndInvoke(iar);
+            }
+            catch (Exception ex)
+            {
+                _status.Info = ex.Message;
+            }
             _canceling = false;
             _analysing = false;
 
@@ -428,9 +436,10 @@ namespace PAShell.Feature.Analyse
             {
                 result.DateStrings = new List<string>();
             }
+            bool opened = false;
             try
             {
-                if (param.Analyser.Open(file) == true)
+                if ((opened = param.Analyser.Open(file)) == true)
                 {
                     if (param.CheckMissingFonts == true || param.CollectUsedFonts == true)
                     {
@@ -547,6 +556,7 @@ namespace PAShell.Feature.Analyse
             }
             catch (Exception)
             {
+                if (opened == true) param.Analyser.Close();
                 result.IsCorrupted = true;
                 result.ShouldReport = true;
             }
