@@ -210,7 +210,7 @@ namespace PAShell.Feature.Batch
 
             if (result.Failed)
             {
-                wtr.WriteLine(string.Format("Template: [{0}]", path));
+                wtr.WriteLine("=>Failed to process the template");
             }
             else if (result.Updated)
             {
@@ -332,7 +332,14 @@ namespace PAShell.Feature.Batch
             if (null != ar)
             {
                 Func<TextReplaceParam, bool> dlg = ar.AsyncDelegate as Func<TextReplaceParam, bool>;
-                dlg.EndInvoke(iar);
+                try
+                {
+                    dlg.EndInvoke(iar);
+                }
+                catch (Exception e)
+                {
+                    Status.UpdateStatus(e.Message);
+                }
             }
 
             _canceling = false;
