@@ -384,11 +384,11 @@ namespace PAShell.Feature.Browser
             else
             {
                 base.OnClosing(e);
-            }
-            //added for ESD settings
-            if (_isOnlineContent)
-            {
-                ESDDownloader.EndWatchdisConnThread();
+                //added for ESD settings
+                if (_isOnlineContent)
+                {
+                    ESDDownloader.EndWatchdisConnThread();
+                }
             }
         }
 
@@ -458,7 +458,10 @@ namespace PAShell.Feature.Browser
                         aexItem.Index = imageItem.ContentIndex;
                         aexItem.Name = imageItem.Name;
                     }
-                    selectedArray.Add(aexItem);
+                    if (aexItem != null)
+                    {
+                        selectedArray.Add(aexItem);
+                    }
                 }
                 return selectedArray;
             }
@@ -556,6 +559,10 @@ namespace PAShell.Feature.Browser
         private void DoAnimateAddFav(LibraryImageItem tii)
         {
             UIElement container = this._listboxMain.ItemContainerGenerator.ContainerFromItem(tii) as UIElement;
+            if (container == null)
+            {
+                return;
+            }
             Visual visualSource = container;
             Visual visualDestination = this;
             Rect bounds = VisualTreeHelper.GetDescendantBounds(visualSource);
