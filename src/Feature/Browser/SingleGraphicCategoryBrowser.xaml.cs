@@ -328,7 +328,8 @@ namespace PAShell.Feature.Browser
                             theItem.Index = item.ContentIndex;
                             theItem.Name = item.Name;
                         }
-                        items.Add(theItem);
+                        if (theItem != null)
+                            items.Add(theItem);
                     }
                 }
 
