@@ -45,6 +45,8 @@ namespace PAShell.Feature.Calendar
         public AEXLAXLocation AEXPath { get; set; }
 
         private bool _isInitFontControl = false;
+
+        private string _editedTempPath = null;
 		
         public GraphicAction ActionToGraphic = GraphicAction.NoChange;
 
@@ -379,7 +381,7 @@ namespace PAShell.Feature.Calendar
             win.Owner = MonetApplication.Me.MainWindow;
             if (win.ShowDialog().Value)
             {
-                if (File.Exists(this.GraphicPath))
+                if (this.GraphicPath != null && this.GraphicPath == _editedTempPath && File.Exists(this.GraphicPath))
                 {
                     try
                     {
@@ -390,6 +392,7 @@ namespace PAShell.Feature.Calendar
                 }
 
                 GraphicPath = s;
+                _editedTempPath = s;
                 ActionToGraphic = GraphicAction.ReplaceFromFile;
                 _preview.CalendarController.DoRemoveDayCellGraphic(_cellProp.CellDate);
                 _preview.CalendarController.DoInsertDayCellImportGraphic(s, _cellProp.CellDate);
