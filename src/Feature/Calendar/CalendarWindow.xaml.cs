@@ -118,7 +118,8 @@ namespace PAShell.Feature.Calendar
 
         private void UpdateBeginEndDatesBySelection()
         {
-            UpdateBeginEndDatesBySelection(_type, _calendarControl.SelectedDate.Value, _calendarControl.SelectedDate.Value.DayOfWeek);
+            DateTime selectedDate = _calendarControl.SelectedDate ?? _begin;
+            UpdateBeginEndDatesBySelection(_type, selectedDate, selectedDate.DayOfWeek);
         }
 
         #endregion
