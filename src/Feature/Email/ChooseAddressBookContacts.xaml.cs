@@ -71,8 +71,9 @@ namespace PAShell.Feature.Email
                     }
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                MessageBox.Show(this, "Unable to load address book contacts: " + ex.Message, this.Title, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
             lstContacts.ItemsSource = _contacts;
         }
