@@ -210,6 +210,33 @@ namespace PAShell.Feature.Email
         // need to do clean jobs when window closed
         private void EmailWindow_Closed(object sender, EventArgs e)
         {
+            _timer.Stop();
+
+            if (mediaElement1.Source != null)
+            {
+                string tempAviFile = mediaElement1.Source.OriginalString;
+                mediaElement1.Close();
+                mediaElement1.Source = null;
+                if (File.Exists(tempAviFile))
+                {
+                    try
+                    {
+                        File.Delete(tempAviFile);
+                    }
+                    catch (IOException)
+                    {
+                        // the player may still hold the copy; leave it rather than fail the close
+                    }
+                }
+
+                // also remove the temp placeholder without the '.avi' extension
+                string placeholderFile = tempAviFile.Substring(0, (tempAviFile.Length - 4));
+                if (File.Exists(placeholderFile))
+                {
+                    File.Delete(placeholderFile);
+                }
+            }
+
             this._controller.Uninitialize();
         }
 
@@ -792,6 +819,7 @@ namespace PAShell.Feature.Email
                 System.Drawing.Bitmap saveImage = CombineImages(files);
 
                 saveImage.Save(tempFileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                saveImage.Dispose();
 
                 // post to wizard
                 StringCollection tempStrCollection = new StringCollection();
