@@ -164,13 +164,17 @@ namespace PAShell.Feature.ImageTray
             {
                 // Only the first decoded frame is used; a NotSupportedException from decoding is
                 // caught below and leaves Thumbnail unchanged.
-                PngBitmapDecoder decoder = new PngBitmapDecoder(s, BitmapCreateOptions.None, BitmapCacheOption.Default);
+                PngBitmapDecoder decoder = new PngBitmapDecoder(s, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
 
                 Thumbnail = decoder.Frames[0];
             }
             catch (NotSupportedException)
             {
 
+            }
+            finally
+            {
+                s.Dispose();
             }
 
         }
