@@ -66,6 +66,8 @@ namespace PAShell.Feature.MailMerge
 		private void AddressBookField_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
 		{
 			string itemToCopy = _lbxAddressBookField.SelectedItem as string;
+			if (_lbxInsertFied.Items.Contains(itemToCopy))
+				return;
 			_lbxInsertFied.Items.Add(itemToCopy);
 			if (AddressBookMaergeFieldChanged != null)
 				AddressBookMaergeFieldChanged();
