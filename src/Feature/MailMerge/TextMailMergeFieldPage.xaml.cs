@@ -22,15 +22,15 @@ namespace PAShell.Feature.MailMerge
         {
             List<string> insertTags = new List<string>();
             string text = _tbxText.Text;
-            text.TrimStart();
-            text.TrimEnd();
+            text = text.TrimStart();
+            text = text.TrimEnd();
             string[] tokens = text.Split(' ');
             foreach (string token in tokens)
             {
-                token.TrimStart();
-                token.TrimEnd();
-                if (string.IsNullOrEmpty(token)) continue;
-                insertTags.Add(token);
+                string trimmedToken = token.TrimStart();
+                trimmedToken = trimmedToken.TrimEnd();
+                if (string.IsNullOrEmpty(trimmedToken)) continue;
+                insertTags.Add(trimmedToken);
             }
             return insertTags;
         }
