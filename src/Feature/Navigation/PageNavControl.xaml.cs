@@ -555,6 +555,7 @@ namespace PAShell.Feature.Navigation
             }
             // Runs whether the dialog was confirmed or cancelled.
             RefreshAll();
+            UpdateButtonsStatus();
         }
         #endregion
 
