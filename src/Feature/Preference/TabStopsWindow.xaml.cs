@@ -62,7 +62,8 @@ namespace PAShell.Feature.Preference
 		private void SetTabStops(bool bSetOrClear)
 		{
 			float defaultValue = 0.500f;
-			float.TryParse(_tbxDefault.Text, out defaultValue);
+			if (!float.TryParse(_tbxDefault.Text, out defaultValue))
+				defaultValue = 0.500f;
 
 			List<float> lst = new List<float>();
 			for (int iIndex = 0, nCount = _lbxTabStop.Items.Count; iIndex < nCount; iIndex++)
