@@ -100,7 +100,7 @@ namespace PAShell.Feature.Preference {
                 }
             }
             _cbxStartProject.ItemsSource = innerDict;
-            _cbxStartProject.SelectedIndex = 0;
+            _cbxStartProject.SelectedIndex = Math.Max(0, innerDict.IndexOf(selectedStr));
 
 
             _chkCheckForUpdatesFlag.IsChecked = UserPreferenceController.CheckForUpdatesFlag;
