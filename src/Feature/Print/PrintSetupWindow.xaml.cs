@@ -447,10 +447,10 @@ namespace PAShell.Feature.Print
                 h = bPortrait ? 11 : 8.5;
             }
 
-            nIndex = MatchUserPaper(h, w);
+            nIndex = bPortrait ? MatchUserPaper(w, h) : MatchUserPaper(h, w);
             if (nIndex < 0)
             {
-                nIndex = MatchUserPaper(w, h);
+                nIndex = bPortrait ? MatchUserPaper(h, w) : MatchUserPaper(w, h);
                 if (nIndex >= 0)
                 {
                     // need to set current doc's orientation !
@@ -753,10 +753,11 @@ namespace PAShell.Feature.Print
                 PrinterController.GetPrintSettingRotate(_document, ref bRotate);
                 if (bRotate == true)
                 {
-                    sTemp += " and 'Rotate'";
+                    sTemp += (bFit == true) ? " and 'Rotate'" : "\nPrint is set to 'Rotate'";
                 }
 
-                sTemp += ".";
+                if (sTemp.Length > 0)
+                    sTemp += ".";
             }
 
             sSize += sTemp;
