@@ -34,7 +34,7 @@ namespace PAShell.Feature.ProductUpdate
             if (!DialogResult.HasValue)
             {
                 StopBackgroundWorker();
-                e.Cancel = true;
+                e.Cancel = false;
             }
         }
 
