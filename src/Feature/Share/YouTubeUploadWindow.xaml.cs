@@ -40,6 +40,7 @@ namespace PAShell.Feature.Share
                 new EventHandler(OnUploadStatusBarChanged),
                 Dispatcher);
             _timer.Start();
+            Closed += (s, e) => _timer.Stop();
 
             m_uploadStatus = PAUploadStatus.NotAttempted;
             updatePbDelegate = new
