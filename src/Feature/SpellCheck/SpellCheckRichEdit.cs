@@ -25,13 +25,25 @@ namespace PAShell.Feature.SpellCheck
 
         public void SetSel(int begin, int end)
         {
-            TextPointer start = _richTextBox.Selection.Start.GetPositionAtOffset(begin);
-            TextPointer stop = _richTextBox.Selection.Start.GetPositionAtOffset(end);
+            TextPointer start = GetPositionAtCharOffset(begin);
+            TextPointer stop = GetPositionAtCharOffset(end);
 
             if (start != null && stop != null)
             {
                 _richTextBox.Selection.Select(start, stop);
             }
+        }
+
+        // The offsets count characters from the start of the text; a TextPointer offset would
+        // also count the paragraph and run boundaries.
+        private TextPointer GetPositionAtCharOffset(int offset)
+        {
+            TextPointer position = _richTextBox.Document.ContentStart.GetInsertionPosition(LogicalDirection.Forward);
+            for (int i = 0; i < offset && position != null; i++)
+            {
+                position = position.GetNextInsertionPosition(LogicalDirection.Forward);
+            }
+            return position;
         }
 
         public void ReplaceSel(string str)
