@@ -129,6 +129,7 @@ namespace PAShell.Feature.Text
                 {
                     StyleMessageBox.Show("Document has been successfully converted for merge field. The dialog will exit for this session.\r\nPlease show this dialog again for editing.");
                     this.DialogResult = false;
+                    return;
                 }
                 PAShell.Feature.MailMerge.MailMergeTabWindow mailMergeWindow = new PAShell.Feature.MailMerge.MailMergeTabWindow();
 
@@ -165,7 +166,10 @@ namespace PAShell.Feature.Text
                     }
                 }
             }
-            catch (Exception){}
+            catch (Exception ex)
+            {
+                StyleMessageBox.Show(ex.Message);
+            }
         }
 
         private void ResizeGrip_DragDelta(object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e)
