@@ -64,7 +64,7 @@ namespace PAShell.Feature.UserExp
                     if (configValue != null)
                         value = Convert.ToBoolean(configValue);
 
-                    RegistryKey newConfigRoot = Registry.CurrentUser.CreateSubKey(PAShell.PASystem.ConfigReader.ConfigRoot);
+                    using (RegistryKey newConfigRoot = Registry.CurrentUser.CreateSubKey(PAShell.PASystem.ConfigReader.ConfigRoot))
                     if (newConfigRoot != null)
                     {
                         newConfigRoot.SetValue(PAShell.PASystem.ConfigReader.UserExpEnabledKey, value,
@@ -78,8 +78,8 @@ namespace PAShell.Feature.UserExp
 
         private static void SetIsUserExpEnabled(bool isEnabled)
         {
-            RegistryKey configRoot
-                = Registry.CurrentUser.OpenSubKey(PAShell.PASystem.ConfigReader.ConfigRoot, true);
+            using (RegistryKey configRoot
+                = Registry.CurrentUser.OpenSubKey(PAShell.PASystem.ConfigReader.ConfigRoot, true))
             if (configRoot != null)
             {
                 configRoot.SetValue(PAShell.PASystem.ConfigReader.UserExpEnabledKey,
