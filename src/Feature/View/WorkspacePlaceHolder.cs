@@ -86,9 +86,11 @@ namespace PAShell.Feature.View
                 System.Drawing.Color clr2 = System.Drawing.Color.FromArgb(endColor.R, endColor.G, endColor.B);
                 pgb.CenterColor = clr1;
                 pgb.SurroundColors = new[] { clr2};
-                gp.SetClip(this.Bounds);
+                gp.SetClip(this.ClientRectangle);
 
-                gp.FillRectangle(pgb, this.Bounds);
+                gp.FillRectangle(pgb, this.ClientRectangle);
+                pgb.Dispose();
+                gpath.Dispose();
             }
 
         }
