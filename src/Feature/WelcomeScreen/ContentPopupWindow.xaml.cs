@@ -119,6 +119,8 @@ namespace PAShell.Feature.WelcomeScreen
                                     case PADocumentResourceBasedType.LandscapeFullFold:
                                     case PADocumentResourceBasedType.PortraitFullFold:
                                         {
+                                            if (_thumbnails.Count < 4)
+                                                break;
                                             preview3d.CardType = CardType.HalffoldWide;
                                             preview3d.FaceWidth = _thumbnails[0].Thumbnail.Width;
                                             preview3d.FaceHeight = _thumbnails[0].Thumbnail.Height;
@@ -137,6 +139,8 @@ namespace PAShell.Feature.WelcomeScreen
                                     case PADocumentResourceBasedType.LandscapeHalfFold:
                                     case PADocumentResourceBasedType.PortraitHalfFold:
                                         {
+                                            if (_thumbnails.Count < 4)
+                                                break;
                                             preview3d.CardType = CardType.HalffoldTall;
                                             preview3d.FaceWidth = _thumbnails[0].Thumbnail.Width;
                                             preview3d.FaceHeight = _thumbnails[0].Thumbnail.Height;
@@ -215,6 +219,10 @@ namespace PAShell.Feature.WelcomeScreen
                             previewList.Visibility = Visibility.Visible;
                         }
                     }
+                }
+                else
+                {
+                    document.Close();
                 }
             }
 
