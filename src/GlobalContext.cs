@@ -151,8 +151,11 @@ namespace PAShell
             {
                 if (s_DigitPrefixEntries == null)
                 {
+                    var templateRoot = GlobalContext.TemplateRoot;
+                    if (templateRoot == null)
+                        return new List<DigitPrefixEntry>();
                     s_DigitPrefixEntries = new List<DigitPrefixEntry>();
-                    var allTempItems = GlobalContext.TemplateRoot.GetSearchResult(null);
+                    var allTempItems = templateRoot.GetSearchResult(null);
                     var groups = allTempItems.Select(item => (item as TemplateImageItem).DigitPrefix).Distinct().OrderBy(item => item);
                     foreach (var prefix in groups)
                     {
