@@ -46,19 +46,18 @@ public class LimitListBoxSelection
                 }
             }
 
-            // Containers are gathered first because clearing IsSelected removes items from
+            // Items are gathered first because deselecting removes them from
             // SelectedItems while it is being indexed. With a cap of 3 and 5 selected, positions 3
             // and 4 are deselected.
-            List<ListBoxItem> listItemToUnselect = new List<ListBoxItem>();
+            List<object> listItemToUnselect = new List<object>();
             _suspendEvent = true;
             for (int i = _maxCount; i <= _list.SelectedItems.Count - 1; i++)
             {
-                ListBoxItem selectedItem = _list.ItemContainerGenerator.ContainerFromItem(_list.SelectedItems[i]) as ListBoxItem;
-                listItemToUnselect.Add(selectedItem);
+                listItemToUnselect.Add(_list.SelectedItems[i]);
             }
             foreach (var item in listItemToUnselect)
             {
-                item.IsSelected = false;
+                _list.SelectedItems.Remove(item);
             }
             _suspendEvent = false;
         }
