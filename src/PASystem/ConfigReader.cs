@@ -282,8 +282,8 @@ namespace PAShell.PASystem
             if ( !string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(subKey) )
             {
                 string sPath = ConfigRoot + "\\" + key;
-                RegistryKey subkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(sPath , false);
-                if ( subkey != null )
+                using (RegistryKey subkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(sPath , false))
+                if ( subkey != null && subkey.GetValue(subKey) != null )
                 {
                     var regValueKind = subkey.GetValueKind(subKey);
 
@@ -305,7 +305,7 @@ namespace PAShell.PASystem
             if ( !string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(subKey) )
             {
                 string sPath = ConfigRoot + "\\" + key;
-                RegistryKey subkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(sPath , false);
+                using (RegistryKey subkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(sPath , false))
                 if ( subkey != null )
                 {
                     try
@@ -335,7 +335,7 @@ namespace PAShell.PASystem
 
                 try
                 {
-                    RegistryKey subkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(sPath, true);
+                    using (RegistryKey subkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(sPath, true))
                     if (subkey != null)
                     {
                         subkey.SetValue(subKey, num, RegistryValueKind.DWord);
@@ -375,7 +375,7 @@ namespace PAShell.PASystem
             if ( !string.IsNullOrEmpty(key) )
             {
                 string sPath = ConfigRoot + "\\" + key;
-                RegistryKey subkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(sPath, false);
+                using (RegistryKey subkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(sPath, false))
                 if ( subkey != null )
                 {
                     string[] subValueNames = subkey.GetValueNames();
@@ -402,7 +402,7 @@ namespace PAShell.PASystem
         {
             string strValue = string.Empty;
 
-            RegistryKey regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ConfigRoot , false);
+            using (RegistryKey regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ConfigRoot , false))
             if ( regKey != null  )
             {
                 try
@@ -518,7 +518,8 @@ namespace PAShell.PASystem
 
                 if (regKey != null)
                 {
-                    regKey.SetValue(subKey, data, RegistryValueKind.DWord);
+                    using (regKey)
+                        regKey.SetValue(subKey, data, RegistryValueKind.DWord);
                 }
             }
             catch (Exception)
