@@ -139,6 +139,7 @@ namespace PAShell
                 // receives one path.
                 Bitmap image = CombineImages(outFiles);
                 image.Save(outFile, System.Drawing.Imaging.ImageFormat.Jpeg);
+                image.Dispose();
 
                 StringCollection fileName = new StringCollection();
                 fileName.Add(outFile);
