@@ -193,8 +193,7 @@ namespace PAShell {
         #region PhotoFrameActivateCommand
         private void PhotoFrameCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            SelectionType type = MonetFramework.MonetApplication.Me.ActiveView.SelectionType;
-            e.CanExecute = (SelectionType.SelectionPhotoFrame == type);
+            e.CanExecute = this.IsViewAvailable ? (SelectionType.SelectionPhotoFrame == MonetFramework.MonetApplication.Me.ActiveView.SelectionType) : false;
             e.Handled = true;
         }
 
