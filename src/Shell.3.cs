@@ -290,9 +290,14 @@ namespace PAShell
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             { 
-
+                StyleMessageBox.Show(ex.Message);
+                if (this._view.GetAllViews().Exists(v => v.Document.IsDirty)) // keep unsaved work open
+                {
+                    e.Cancel = true;
+                    return;
+                }
             }
             
             SaveAppProperties();
@@ -606,6 +611,7 @@ namespace PAShell
 
             if (doc != null)
             {
+                res = true;
                 GlobalContext.RecentFileManager.Add(fileName);
                 GlobalContext.DependencySettings.CurrentDirectory = Path.GetDirectoryName(fileName);
            
@@ -940,23 +946,31 @@ namespace PAShell
                     else if (Path.GetExtension(location.Name).EndsWith("hpi", true, null))
                     {
                         string tmpAexFile = Path.GetTempFileName();
-                        if (AexReader.AexProcessor.ExtractImage(location.Path, location.Index, tmpAexFile))
+                        String tmpImg = null;
+                        try
                         {
-                            HPIImageData data = HPIParser.Parse(tmpAexFile);
-                            Bitmap bm = data.Image();
-                            String tmpImg = Path.GetTempFileName();
-                            bm.Save(tmpImg, System.Drawing.Imaging.ImageFormat.Png);
-                            insertDocCont.DoInsertGraphicFromFile(tmpImg);
+                            if (AexReader.AexProcessor.ExtractImage(location.Path, location.Index, tmpAexFile))
+                            {
+                                HPIImageData data = HPIParser.Parse(tmpAexFile);
+                                using (Bitmap bm = data.Image())
+                                {
+                                    tmpImg = Path.GetTempFileName();
+                                    bm.Save(tmpImg, System.Drawing.Imaging.ImageFormat.Png);
+                                }
+                                insertDocCont.DoInsertGraphicFromFile(tmpImg);
+                            }
+                        }
+                        finally
+                        {
                             if (File.Exists(tmpAexFile))
                             {
                                 File.Delete(tmpAexFile);
                             }
 
-                            if (File.Exists(tmpImg))
+                            if (tmpImg != null && File.Exists(tmpImg))
                             {
                                 File.Delete(tmpImg);
                             }
-
                         }
                     }
                     else
@@ -964,8 +978,9 @@ namespace PAShell
                         insertDocCont.DoInsertGraphicFromLibrary(location);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    StyleMessageBox.Show(ex.Message);
                 }
             }
         }
