@@ -407,6 +407,11 @@ namespace PAShell
 				if (MessageBoxResult.Yes == messageBoxResult)
 				{
 					OnFileSave(view);
+					if (view.Document.IsDirty) // save was cancelled or failed, keep the view open
+					{
+						e.Handled = true;
+						return;
+					}
 				}
 				else if (MessageBoxResult.No != messageBoxResult) // cancel the document
 				{
