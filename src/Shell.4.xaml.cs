@@ -149,7 +149,7 @@ namespace PAShell
                if(ctlret != null && ctlret.Name == name)
                   break;
             }
-            return ctlret;
+            return (ctlret != null && ctlret.Name == name) ? ctlret : null;
          }
          return null;
       }
@@ -264,7 +264,7 @@ namespace PAShell
          }
          else isWordWrap = (bool)e.Parameter;
          MonetApplication.Me.ActiveView.TextController.DoSetWordWrap(isWordWrap);
-         if(e.Parameter is MenuItem)
+         if(e.Parameter is MenuItem && textPopupControl != null)
             textPopupControl.chkWordWrap.GetBindingExpression(ToggleButton.IsCheckedProperty).UpdateTarget();
          e.Handled = true;
       }
