@@ -131,7 +131,7 @@ namespace PAShell
 
         private void PhotoFrameEditCompositionCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = MonetApplication.Me.ActiveView.PhotoFrameController.CanSetComposition();
+            e.CanExecute = (MonetApplication.Me.ActiveView != null) ? MonetApplication.Me.ActiveView.PhotoFrameController.CanSetComposition() : false;
             e.Handled = true;
         }
 
@@ -163,6 +163,7 @@ namespace PAShell
                     System.IO.File.Delete(editedPath);
                 }
             }
+            System.IO.File.Delete(filePath);
 
             // End 
             MonetApplication.Me.ActiveView.PhotoFrameController.EndPhotoFrameEditing();
@@ -203,6 +204,7 @@ namespace PAShell
                         System.IO.File.Delete(editedPath);
                     }
                 }
+                System.IO.File.Delete(filePath);
             }
 
             // End 
@@ -482,6 +484,9 @@ namespace PAShell
             System.Windows.Media.ImageSource image = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hImage, IntPtr.Zero,
                System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
 
+            DeleteGdiObject(hImage);
+            bitmap.Dispose();
+
             this.imageTopBanner.Source = image;
             this.windowsFormsHost1.Visibility = System.Windows.Visibility.Collapsed;
         }
@@ -496,9 +501,15 @@ namespace PAShell
             System.Windows.Media.ImageSource image = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hImage, IntPtr.Zero,
                System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
 
+            DeleteGdiObject(hImage);
+            bitmap.Dispose();
+
             this.imageBottomBanner.Source = image;
             this.windowsFormsHost2.Visibility = System.Windows.Visibility.Collapsed;
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
+        private static extern bool DeleteGdiObject(IntPtr hObject);
 
         #region Restore Main window Size from properties
         private void InitializeMainWindowSize()
