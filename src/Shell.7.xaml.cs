@@ -147,6 +147,7 @@ namespace PAShell
                     if (MessageBoxResult.Yes == StyleMessageBox.Show(ui.Description, "", MessageBoxButton.YesNo))
                     {
                         Process.Start(ui.RemoteFileURL);
+                        hasUpdate = true;
                     }
                 }
                 else
