@@ -305,7 +305,7 @@ namespace PAShell
 
             string strPath = ConfigReader.GetConfigValue(ConfigReader.NGPEPathForExeKey) as string;
 
-            if (strPath == "")
+            if (string.IsNullOrEmpty(strPath))
             {
                 StyleMessageBox.Show("Please enter a valid path for the NGPEPathForExe Registry key.");
                 return;
@@ -346,6 +346,7 @@ namespace PAShell
             }
             catch
             {
+                bOK = false;
             }
 
             if ((null != _lastImageFilePath))
@@ -449,6 +450,11 @@ namespace PAShell
 
                         // Delete the temp file
                         File.Delete(strNewPhotoFrameFile);
+                    }
+                    else
+                    {
+                        // Delete the temp file
+                        File.Delete(strTempPhotoFrameFile);
                     }
                 }
             }
