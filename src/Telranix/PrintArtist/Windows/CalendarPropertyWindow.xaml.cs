@@ -262,7 +262,7 @@ namespace Telranix.PrintArtist.Windows
             {
                 _ctlsContainer.Children.Add(cp.Pane);
             }
-            this._cmbCalendarElem.SelectedIndex = _lastselectIndex;
+            this._cmbCalendarElem.SelectedIndex = _lastselectIndex < _paneList.Count ? _lastselectIndex : 0;
 
             MonetData.ObjectProperty.ElementProperty.MonetCalendar cal = (MonetCalendar)this.DataContext;
             this._checkShowMiniMonth.IsChecked = cal.IsMiniMonthVisible;
