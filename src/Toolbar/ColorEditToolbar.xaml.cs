@@ -21,10 +21,12 @@ namespace PAShell.Toolbar
         public ColorEditToolbar()
         {
             InitializeComponent();
+            Unloaded += (s, args) => ColorEyedropper.OnPreUpdatePixelColor -= new ColorEyedropper.OnPreToUpdatePixelColor(ColorEyedropper_OnPreUpdatePixelColor);
         }
 
         private void ColorEditToolbar_Loaded(object sender, RoutedEventArgs e)
         {
+            ColorEyedropper.OnPreUpdatePixelColor -= new ColorEyedropper.OnPreToUpdatePixelColor(ColorEyedropper_OnPreUpdatePixelColor);
             ColorEyedropper.OnPreUpdatePixelColor += new ColorEyedropper.OnPreToUpdatePixelColor(ColorEyedropper_OnPreUpdatePixelColor);
         }
 
