@@ -127,5 +127,16 @@ namespace PAShell
             this.DialogResult = false;
             Close();
         }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            watcher.EnableRaisingEvents = false;
+            watcher.Changed -= OnFileChanged;
+            watcher.Created -= OnFileChanged;
+            watcher.Deleted -= OnFileChanged;
+            watcher.Dispose();
+            _process.Dispose();
+            base.OnClosed(e);
+        }
     }
 }
