@@ -101,6 +101,7 @@ namespace PAShell.WinForms
    System.Drawing.Image image = (System.Drawing.Image)converter.ConvertFrom ( block ) ;
 
    System.Drawing.Bitmap btmap = new System.Drawing.Bitmap ( image ) ;
+   image.Dispose ( ) ;
 
    pbxPreview.Image = btmap ;
   }
