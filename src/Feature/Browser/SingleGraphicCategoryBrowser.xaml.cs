@@ -252,7 +252,7 @@ namespace PAShell.Feature.Browser
                 base.OnClosing(e);
             }
 
-            if (Shell.ESDVersion)
+            if (Shell.ESDVersion && !IsModaless)
             {
                 ESDDownloader.EndWatchdisConnThread();
             }
@@ -269,7 +269,7 @@ namespace PAShell.Feature.Browser
                 DialogResult = false;
             }
 
-            if (Shell.ESDVersion)
+            if (Shell.ESDVersion && !IsModaless)
             {
                 ESDDownloader.EndWatchdisConnThread();
             }
@@ -422,7 +422,7 @@ namespace PAShell.Feature.Browser
                 this.DialogResult = true;
             }
 
-            if (Shell.ESDVersion)
+            if (Shell.ESDVersion && !IsModaless)
             {
                 ESDDownloader.EndWatchdisConnThread();
             }
