@@ -1105,6 +1105,8 @@ namespace PAShell.Feature.Browser
         {
             // get object1.
             UIElement root = _listMain.ItemContainerGenerator.ContainerFromItem(tii) as UIElement;
+            if (root == null)
+                return;
 
             // get final position 1.
             Rect rectFrom = VisualTreeHelper.GetDescendantBounds(root);
