@@ -444,7 +444,7 @@ namespace PAShell.PASystem
         {
             byte[] ba = null;
 
-            RegistryKey regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ConfigRoot, false);
+            using (RegistryKey regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ConfigRoot, false))
             if (regKey != null)
             {
                 try
@@ -469,8 +469,7 @@ namespace PAShell.PASystem
         {
             try
             {
-                RegistryKey regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ConfigRoot, true);
-
+                using (RegistryKey regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ConfigRoot, true))
                 if (regKey != null)
                 {
                     regKey.SetValue(subKey, data, RegistryValueKind.Binary);
@@ -486,7 +485,7 @@ namespace PAShell.PASystem
         {
             int dwordValue = 0;
 
-            RegistryKey regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ConfigRoot, false);
+            using (RegistryKey regKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ConfigRoot, false))
             if (regKey != null)
             {
                 try
