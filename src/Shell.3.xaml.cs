@@ -629,6 +629,7 @@ namespace PAShell
 			{
 				Bitmap combine = CombineImages(jpegFilesCollection);
 				((System.Drawing.Image)combine).Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+				combine.Dispose();
 
 				//pass combined image to facebook
 				StringCollection combineFilesCollection = new StringCollection();
