@@ -29,6 +29,7 @@ namespace PAShell.Feature.CheckESDContent
                     new EventHandler(OnTimer),
                     this.Dispatcher);
             this._timer.Start();
+            this.Closed += (s, args) => this._timer.Stop();
         }
         /// <summary>
         /// Timer's implementing functions.

@@ -53,6 +53,7 @@ namespace PAShell.Feature.ClearESDCache
 
             _timer = new System.Windows.Threading.DispatcherTimer(TimeSpan.FromMilliseconds(100), System.Windows.Threading.DispatcherPriority.Send, new EventHandler(OnTimer), this.Dispatcher);
             _timer.Start();
+            Closed += (s, args) => _timer.Stop();
             int maxCount = 0;
 
             // Delete the local cache folder
