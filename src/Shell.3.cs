@@ -182,7 +182,7 @@ namespace PAShell
             this.nWelcomeScreenActive = 0;
         }
 
-        private void PreShutdownApplication()
+        private bool PreShutdownApplication()
         {
             List<MonetView> viewlist = this._view.GetAllViews();
 
@@ -224,12 +224,17 @@ namespace PAShell
                     if (MessageBoxResult.Yes == MsgResult)
                     {
                         this.OnFileSave(view);
+                        if (view.Document.IsDirty) // save was cancelled or failed, keep the view open
+                        {
+                            return false;
+                        }
                     }
                 }
                 view.Destory(true, true);
             }
 
             SaveAppProperties();
+            return true;
         }
        
         private void Window_Closing(object sender, CancelEventArgs e)
@@ -272,6 +277,11 @@ namespace PAShell
                         if (MessageBoxResult.Yes == MsgResult)
                         {
                             this.OnFileSave(view);
+                            if (view.Document.IsDirty) // save was cancelled or failed, keep the window open
+                            {
+                                e.Cancel = true;
+                                return;
+                            }
                             view.Destory(true, true);
                         }
                         else if (MessageBoxResult.No == MsgResult)

@@ -197,9 +197,7 @@ namespace PAShell
                             }
                             else
                             {
-                                PreShutdownApplication();
-
-                                if (NovaUpdateService.ProductUpdater.InstallUpdates(ui.LocalFilename))
+                                if (PreShutdownApplication() && NovaUpdateService.ProductUpdater.InstallUpdates(ui.LocalFilename))
                                 {
                                     Application.Current.Shutdown();
                                 }
