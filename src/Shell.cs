@@ -509,6 +509,11 @@ namespace PAShell
                         // Delete the temp file
                         File.Delete(strNewPhotoFrameFile);
                     }
+                    else
+                    {
+                        // Delete the temp file
+                        File.Delete(strTempPhotoFrameFile);
+                    }
                 }
 
             }
