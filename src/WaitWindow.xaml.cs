@@ -130,6 +130,10 @@ namespace PAShell
 
         protected override void OnClosed(EventArgs e)
         {
+            if (_timer != null)
+            {
+                _timer.Stop();
+            }
             watcher.EnableRaisingEvents = false;
             watcher.Changed -= OnFileChanged;
             watcher.Created -= OnFileChanged;
