@@ -89,7 +89,7 @@ namespace PAShell
                         if (tempIsSelected != null && tempIsSelected.Value == true)
                         {
                             AEXLAXLocation location = browser.SelectedItem;
-                            if (ESDVersion)
+                            if (ESDVersion && location != null)
                             {
                                 ESDImageProcessor.ESDImgProcessor esdImpProc = new ESDImageProcessor.ESDImgProcessor();
                                 string locationUnzipped = string.Empty;
