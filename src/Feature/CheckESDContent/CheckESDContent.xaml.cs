@@ -266,6 +266,7 @@ namespace PAShell.Feature.CheckESDContent
             // Send priority on this window's dispatcher lets ticks run ahead of other queued UI
             // work while the worker is busy.
             _timer.Start();
+            Closed += (s, args) => _timer.Stop();
 
             //work on seperate thread for optimizing UI
             Thread t = new Thread(new ParameterizedThreadStart(CheckESDContentThread));
