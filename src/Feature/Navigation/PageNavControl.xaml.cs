@@ -209,10 +209,10 @@ namespace PAShell.Feature.Navigation
 
 
         /// <summary>
-        /// 为了解决DFT090822号问题而加的函数
+        /// Moves the first Middle thumbnail to just before the first Right thumbnail.
         /// </summary>
         /// <param name="thumbnails"></param>
-        public static void DFT090822Fix(ObservableCollection<NavigationItemObject> thumbnails)
+        public static void PutMiddleBeforeRight(ObservableCollection<NavigationItemObject> thumbnails)
         {
 
             //修改排序。
@@ -346,8 +346,7 @@ namespace PAShell.Feature.Navigation
                 }
             }
 
-            //为了解决DFT090822号问题而加。
-            DFT090822Fix(_thumbnails);
+            PutMiddleBeforeRight(_thumbnails);
           
         }
 

@@ -108,7 +108,7 @@ namespace PAShell.Feature.WelcomeScreen
 
                     if (GetThumbnails())
                     {
-                        PageNavControl.DFT090822Fix(_thumbnails);
+                        PageNavControl.PutMiddleBeforeRight(_thumbnails);
 
                         bool bNoSpread = true;
                         switch (document.DocType)
