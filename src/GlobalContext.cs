@@ -180,12 +180,12 @@ namespace PAShell
             {
                 if (null == _blankTemplateRoot)
                 {
-                    String camesFolder = ConfigReader.GetConfigValue(ConfigReader.ScratchesKey) as String;
-                    String blankTreeFile = System.IO.Path.Combine(camesFolder, "en-US");
+                    String scratchesFolder = ConfigReader.GetConfigValue(ConfigReader.ScratchesKey) as String;
+                    String blankTreeFolder = System.IO.Path.Combine(scratchesFolder, "en-US");
 
                     _blankTemplateRoot = new TemplateCategoryItem();
                     _blankTemplateRoot.IsESDVersion = ESD;
-                    _blankTemplateRoot.LoadContentTree(System.IO.Path.Combine(blankTreeFile, "ContentTree.xml"));
+                    _blankTemplateRoot.LoadContentTree(System.IO.Path.Combine(blankTreeFolder, "ContentTree.xml"));
                 }
                 return _blankTemplateRoot;
             }

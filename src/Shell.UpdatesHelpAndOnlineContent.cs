@@ -322,8 +322,8 @@ namespace PAShell
 
         private bool CheckContentTreeFile()
         {          
-            bool layoutDifferent = true;
-            bool graphicsDifferent = true;
+            bool layoutUnchanged = true;
+            bool graphicsUnchanged = true;
             string localDataFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + ConfigReader.ConfigRoot.Substring(ConfigReader.ConfigRoot.IndexOf('\\'));
             
             //Layouts file path
@@ -350,22 +350,22 @@ namespace PAShell
             byte[] remoteMD5_g = ESDContentTreeDownload.GetFileHash(graphicsConfigFile);
 
             if (localMD5 != null)
-                layoutDifferent = localMD5.SequenceEqual(remoteMD5);
+                layoutUnchanged = localMD5.SequenceEqual(remoteMD5);
             else
-                layoutDifferent = true;
+                layoutUnchanged = true;
 
-           if (localMD5 == null || !layoutDifferent) 
+           if (localMD5 == null || !layoutUnchanged) 
                ConfigReader.SetUserConfigValueBinary(ConfigReader.ContentTreeTemplateFileHash, remoteMD5);
            
            if (localMD5_g != null) 
-               graphicsDifferent = localMD5_g.SequenceEqual(remoteMD5_g);
+               graphicsUnchanged = localMD5_g.SequenceEqual(remoteMD5_g);
            else
-               graphicsDifferent = true;
+               graphicsUnchanged = true;
 
-           if (localMD5_g == null || !graphicsDifferent) 
+           if (localMD5_g == null || !graphicsUnchanged) 
                ConfigReader.SetUserConfigValueBinary(ConfigReader.ContentTreeGraphicFileHash, remoteMD5_g);
 
-            return (layoutDifferent & graphicsDifferent);
+            return (layoutUnchanged & graphicsUnchanged);
         }
 
         #region CheckAndDownloadContent

@@ -188,25 +188,25 @@ namespace PAShell.Feature.Preview3D
         private static void FaceWidthPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             CardPreview3D cp = d as CardPreview3D;
-            double ct = (double)e.NewValue;
-            cp.RecreateMesh(cp.CardType, ct, cp.FaceHeight);  // 根据卡片宽度新建面部模型
-            cp.ResetCameraPos(cp.CardType, ct, cp.FaceHeight);  // 重置摄像机位置
+            double width = (double)e.NewValue;
+            cp.RecreateMesh(cp.CardType, width, cp.FaceHeight);  // 根据卡片宽度新建面部模型
+            cp.ResetCameraPos(cp.CardType, width, cp.FaceHeight);  // 重置摄像机位置
         }
 
         private static void FaceHeightPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             CardPreview3D cp = d as CardPreview3D;
-            double ct = (double)e.NewValue;
-            cp.RecreateMesh(cp.CardType, cp.FaceWidth, ct);  // 根据卡片高度新建面部模型
-            cp.ResetCameraPos(cp.CardType, cp.FaceWidth, ct);  // 重置摄像机位置
+            double height = (double)e.NewValue;
+            cp.RecreateMesh(cp.CardType, cp.FaceWidth, height);  // 根据卡片高度新建面部模型
+            cp.ResetCameraPos(cp.CardType, cp.FaceWidth, height);  // 重置摄像机位置
         }
 
         private static void Face1PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             CardPreview3D cp = d as CardPreview3D;
-            ImageSource is1 = e.NewValue as ImageSource;
+            ImageSource face = e.NewValue as ImageSource;
             ImageSource img = null;
-            if (cp.CombineFace(cp.CardType, is1, cp.Face2, out img))   // 根据卡片类型合并面部贴图
+            if (cp.CombineFace(cp.CardType, face, cp.Face2, out img))   // 根据卡片类型合并面部贴图
             {
                 cp._FirstTexture = img;         // 缓存贴图
                 cp.ResetTexture();              // 重置贴图
@@ -216,9 +216,9 @@ namespace PAShell.Feature.Preview3D
         private static void Face2PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             CardPreview3D cp = d as CardPreview3D;
-            ImageSource is1 = e.NewValue as ImageSource;
+            ImageSource face = e.NewValue as ImageSource;
             ImageSource img = null;
-            if (cp.CombineFace(cp.CardType, cp.Face1, is1, out img))   // 根据卡片类型合并面部贴图
+            if (cp.CombineFace(cp.CardType, cp.Face1, face, out img))   // 根据卡片类型合并面部贴图
             {
                 cp._FirstTexture = img;         // 缓存贴图
                 cp.ResetTexture();              // 重置贴图
@@ -228,9 +228,9 @@ namespace PAShell.Feature.Preview3D
         private static void Face3PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             CardPreview3D cp = d as CardPreview3D;
-            ImageSource is1 = e.NewValue as ImageSource;
+            ImageSource face = e.NewValue as ImageSource;
             ImageSource img = null;
-            if (cp.CombineFace(cp.CardType, is1, cp.Face4, out img))   // 根据卡片类型合并面部贴图
+            if (cp.CombineFace(cp.CardType, face, cp.Face4, out img))   // 根据卡片类型合并面部贴图
             {
                 cp._SecondTexture = img;         // 缓存贴图
                 cp.ResetTexture();               // 重置贴图
@@ -240,9 +240,9 @@ namespace PAShell.Feature.Preview3D
         private static void Face4PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             CardPreview3D cp = d as CardPreview3D;
-            ImageSource is1 = e.NewValue as ImageSource;
+            ImageSource face = e.NewValue as ImageSource;
             ImageSource img = null;
-            if (cp.CombineFace(cp.CardType, cp.Face3, is1, out img))   // 根据卡片类型合并面部贴图
+            if (cp.CombineFace(cp.CardType, cp.Face3, face, out img))   // 根据卡片类型合并面部贴图
             {
                 cp._SecondTexture = img;         // 缓存贴图
                 cp.ResetTexture();               // 重置贴图
