@@ -581,7 +581,7 @@ namespace PAShell.PASystem
         public static readonly string NGPEImageTrayFolderKey = "ImageTrayFolder";
         public static readonly string NGPEPathForExeKey = "NGPEPathForExe";
         public static readonly string PaperSizeKey = "PaperSize";
-        //P55 CDS-5122 ESD PA456342 2999: LS-CR-022 Tracked Upgrade Messages - Upgrade URL
+        //Tracked Upgrade Messages - Upgrade URL
         public static readonly string UpgradeInfoUrl = "http://www.cardvendor.example/cardtrial";
         public static readonly string UpgradeUrl = "http://www.cardvendor.example/trial";
 

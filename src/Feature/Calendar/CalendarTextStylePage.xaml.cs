@@ -454,7 +454,7 @@ namespace PAShell.Feature.Calendar
             bool bPartialCellFormatHorAlign = (isCellFormatting && style.TextStatus.MultipleHorAlign);
             bool bPartialCellFormatVerAlign = (isCellFormatting && style.TextStatus.MultipleVerAlign);
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (bPartialCellFormatStyle)
             {
@@ -567,7 +567,7 @@ namespace PAShell.Feature.Calendar
         private void _buttonHoriRightAlign_Click(object sender, RoutedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -579,7 +579,7 @@ namespace PAShell.Feature.Calendar
         private void _buttonHoriCenterAlign_Click(object sender, RoutedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -591,7 +591,7 @@ namespace PAShell.Feature.Calendar
         private void _buttonHoriLeftAlign_Click(object sender, RoutedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -603,7 +603,7 @@ namespace PAShell.Feature.Calendar
         private void _buttonVertTopAlign_Click(object sender, RoutedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if(null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -615,7 +615,7 @@ namespace PAShell.Feature.Calendar
         private void _buttonVertMidlleAlign_Click(object sender, RoutedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -627,7 +627,7 @@ namespace PAShell.Feature.Calendar
         private void _buttonVertBottomAlign_Click(object sender, RoutedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -639,7 +639,7 @@ namespace PAShell.Feature.Calendar
         private void _buttonUnderline_Click(object sender, RoutedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -651,7 +651,7 @@ namespace PAShell.Feature.Calendar
         private void _buttonItalic_Click(object sender, RoutedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -663,7 +663,7 @@ namespace PAShell.Feature.Calendar
         private void _buttonBold_Click(object sender, RoutedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -675,7 +675,7 @@ namespace PAShell.Feature.Calendar
         private void _comboBoxFont_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -692,7 +692,7 @@ namespace PAShell.Feature.Calendar
             }
 
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {
@@ -725,7 +725,7 @@ namespace PAShell.Feature.Calendar
             float fSize = ParseFontSize();
 
             fSize += 1.0f;
-            if (fSize > 100f)  //CO20402
+            if (fSize > 100f)
             {
                 fSize = 100f;
             }
@@ -761,7 +761,7 @@ namespace PAShell.Feature.Calendar
         private void _textBoxSize_TextChanged(object sender, TextChangedEventArgs e)
         {
             //
-            // CO16028 - Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
+            // Fix bugs relating to mini-month and day cells formatting dialogs.  Specifically for Multiple cell selection.
             //
             if (null != ((MonetCalendar)DataContext).CellTextStyle.TextStatus)
             {

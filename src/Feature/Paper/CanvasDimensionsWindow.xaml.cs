@@ -7,7 +7,7 @@ using MonetData.Struct;
 using MonetEngine;
 using MonetEngine.Controller;
 
-// *** This source file uses the measurement units from control box instead of passed in measurement units - Bug #1940
+// *** This source file uses the measurement units from control box instead of passed in measurement units
 
 namespace PAShell.Feature.Paper
 {
@@ -71,7 +71,7 @@ namespace PAShell.Feature.Paper
 		public void SetPreviewControl(MonetPreviewView view)
 		{
 			_thePreview = view;
-			_previewHolder.Content = view;		// Bug #1841
+			_previewHolder.Content = view;
 		}
 
 		private void ForePreview()
@@ -86,7 +86,7 @@ namespace PAShell.Feature.Paper
 
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
-			//Set groupbox title to indicate the current unit - fixed #1651
+			//Set groupbox title to indicate the current unit
 			sizeGroupBox.Header = App.StrDict["strSize"] + "(" + UserPreferenceController.MeasurementLabel + ")";
 
 			UpdateDimensionsData(false);

@@ -13,7 +13,7 @@ namespace PAShell.Feature.Preference
 	public partial class TabStopsWindow : Window
 	{
 		double _maxDefaultTabs = 20;	//maximum for users to enter
-		double _maxTabStops = 10000;		//maximum for users to enter for Specific tab stop - Bug #1548
+		double _maxTabStops = 10000;		//maximum for users to enter for Specific tab stop
 		public TabStopsWindow()
 		{
 			InitializeComponent();
@@ -25,7 +25,7 @@ namespace PAShell.Feature.Preference
 			if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
 				return;
 
-			//Bug #1588 We won't use XAML binding because the contrl's value range is controled by UserPreferenceControlle.MeasurementUnit
+			//We won't use XAML binding because the contrl's value range is controled by UserPreferenceControlle.MeasurementUnit
 			float defaultTabStop = MonetFramework.MonetApplication.Me.ActiveView.TabStopsController.GetDefaultTabStop();
 			_tbxDefault.Text = defaultTabStop.ToString("F02");
 
@@ -124,7 +124,7 @@ namespace PAShell.Feature.Preference
 			if (bOK && dbl > 0.00001)
 			{
 				dbl -= 0.10f;
-				//block the value equal 0 - Bug #1573
+				//block the value equal 0
 				if (dbl > 0.000001)
 					_tbxDefault.Text = dbl.ToString("F02");
 			}
@@ -145,7 +145,6 @@ namespace PAShell.Feature.Preference
 						_lbxTabStop.Items.Add(strText);
 					}
 
-					//Bug #1514
 					if (String.IsNullOrEmpty(_tbxDefault.Text))
 						_tbxDefault.Text = dbl.ToString("F02");
 				}

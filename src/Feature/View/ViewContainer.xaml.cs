@@ -349,7 +349,7 @@ namespace PAShell.Feature.View
 
         private void OnCloseTab(object sender, RoutedEventArgs e)
         {
-            // Fix Bug #12355 - Passing variables through strings is not a safe practice.  Use normal pointers instead.
+            // Passing variables through strings is not a safe practice.  Use normal pointers instead.
             DependencyObject parent = sender as DependencyObject;
             while (!(parent is TabItem) && parent != null)
             {
