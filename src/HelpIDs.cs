@@ -1,6 +1,6 @@
 namespace PAShell
 {
-    // Help topics of the background and border lists (the replace browsers in Shell.PrintAndDialogCommands.cs use the same numbers).
+    // Help topics of the background and border lists.
     public enum HelpIDs
     {
         InsertBackgroundList = 103,

@@ -506,13 +506,13 @@ namespace PAShell {
                             // We are replacing background
                             directory = Path.GetDirectoryName(directory);
                             browser = new SingleGraphicCategoryBrowser(this, directory, null, fileName, "Replace Background", false);
-                            (browser as SingleGraphicCategoryBrowser).HelpID = 103;
+                            (browser as SingleGraphicCategoryBrowser).HelpID = (int)HelpIDs.InsertBackgroundList;
                             isBackground = true;
                         }
                         else if (String.Compare(aexName, "Borders.aex", true) == 0) {
                             // We are replacing border
                             browser = new SingleGraphicCategoryBrowser(this, directory, null, fileName, "Replace Border", false);
-                            (browser as SingleGraphicCategoryBrowser).HelpID = 105;
+                            (browser as SingleGraphicCategoryBrowser).HelpID = (int)HelpIDs.InsertBorderList;
                             isBorder = true;
                         }
                         else {
