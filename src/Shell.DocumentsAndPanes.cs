@@ -606,7 +606,7 @@ namespace PAShell
                         // cancel opening              
                         if (fromHomeScreen)
                         {
-                            PAShell.Commands.ApplicationCommands.GoToWelcomeScreen2Command.Execute(null, App.Shell as IInputElement);
+                            PAShell.Commands.ApplicationCommands.GoToWelcomeScreen2Command.Execute(null, App.Shell);
                             return false;
                         }
                     }

@@ -525,7 +525,7 @@ namespace PAShell
             dlg.FileDlgOkCaption = App.StrDict["strDialogExportGraphicOKbtnCaption"];
             dlg.FileDlgInitialDirectory = string.IsNullOrEmpty(Settings.Default.LastGraphicOpenPath) ?
                Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) : Settings.Default.LastGraphicOpenPath;
-            System.Windows.Interop.WindowInteropHelper helper = new System.Windows.Interop.WindowInteropHelper(parentWindow as System.Windows.Window);
+            System.Windows.Interop.WindowInteropHelper helper = new System.Windows.Interop.WindowInteropHelper(parentWindow);
             if(dlg.ShowDialog(new FileDialogControlBase.WindowWrapper(helper.Handle)) == System.Windows.Forms.DialogResult.OK)
             {
                int nType = dlg.Type;

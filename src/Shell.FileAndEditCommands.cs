@@ -326,7 +326,7 @@ namespace PAShell
 			String title = "";
 			if (PASystem.ConfigReader.AssemblyConfiguration == "PE")
 			{
-				title = (String)App.StrDict["strChooseProject"];
+				title = App.StrDict["strChooseProject"];
 			}
 			TemplateBrowser templateBrowser = new TemplateBrowser(this, pathName, true, title);
 			templateBrowser.Owner = this;
@@ -352,7 +352,7 @@ namespace PAShell
 			String title = "";
 			if (PASystem.ConfigReader.AssemblyConfiguration == "PE")
 			{
-				title = (String)App.StrDict["strDesignFromScratch"];
+				title = App.StrDict["strDesignFromScratch"];
 			}
 			TemplateBrowser templateBrowser = new TemplateBrowser(this, PAShell.Properties.Settings.Default.LastScratchOpenPath, false, title);
 			templateBrowser.ZoomValue = PAShell.Properties.Settings.Default.BrowserProjectZoomValue;
@@ -454,21 +454,21 @@ namespace PAShell
 
 			if (MonetEngine.Controller.UserPreferenceController.ApplicationDesignerMode)
 			{
-				saveFileDialog.DefaultExt = (String)App.StrDict["strDesignerModeDefSaveExt"];
-				saveFileDialog.Filter = (String)App.StrDict["strDesignerModeSaveFilter"];
+				saveFileDialog.DefaultExt = App.StrDict["strDesignerModeDefSaveExt"];
+				saveFileDialog.Filter = App.StrDict["strDesignerModeSaveFilter"];
 			}
 			else
 			{
-				saveFileDialog.DefaultExt = (String)App.StrDict["strUserModeSaveExt"];
-				saveFileDialog.Filter = (String)App.StrDict["strUserModeSaveFilter"];
+				saveFileDialog.DefaultExt = App.StrDict["strUserModeSaveExt"];
+				saveFileDialog.Filter = App.StrDict["strUserModeSaveFilter"];
 				if ("TS" == Shell.Configuration)
 				{
-					saveFileDialog.Filter = (String)App.StrDict["strUserModeSaveTSFilter"];
+					saveFileDialog.Filter = App.StrDict["strUserModeSaveTSFilter"];
 				}
 				if ("PE" == Shell.Configuration)
 				{
-					saveFileDialog.DefaultExt = (String)App.StrDict["strUserModeSavePSExt"];
-					saveFileDialog.Filter = (String)App.StrDict["strUserModeSavePSFilter"];
+					saveFileDialog.DefaultExt = App.StrDict["strUserModeSavePSExt"];
+					saveFileDialog.Filter = App.StrDict["strUserModeSavePSFilter"];
 				}                
 			}
 
@@ -490,7 +490,7 @@ namespace PAShell
                 }
                 else
                 {
-                    StyleMessageBox.Show((String)App.StrDict["strUnableToSaveDocument"]);
+                    StyleMessageBox.Show(App.StrDict["strUnableToSaveDocument"]);
                     if (UserExp.IsEnabled)
                     {
                         UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT_FAILED, null);
@@ -531,7 +531,7 @@ namespace PAShell
 			}
 			else
 			{
-				StyleMessageBox.Show((String)App.StrDict["strUnableToSaveDocument"]);
+				StyleMessageBox.Show(App.StrDict["strUnableToSaveDocument"]);
 				if (UserExp.IsEnabled)
 				{
 					UserExp.Log(UEEventType.Command, UEEvent.SAVE_PROJECT_FAILED, null);
@@ -607,8 +607,8 @@ namespace PAShell
 		{
 			//save project as jpeg
 			string fileName = System.IO.Path.GetTempFileName();
-			String failMessage = (String)App.StrDict["strUnablecreateeCardtoFacebook"];
-			String facebookTitle = (String)App.StrDict["strFacebook"];
+			String failMessage = App.StrDict["strUnablecreateeCardtoFacebook"];
+			String facebookTitle = App.StrDict["strFacebook"];
 			if (String.IsNullOrEmpty(fileName))
 			{
 				StyleMessageBox.Show(failMessage, facebookTitle);
@@ -628,7 +628,7 @@ namespace PAShell
 			if (jpegFilesCollection.Count > 1)
 			{
 				Bitmap combine = CombineImages(jpegFilesCollection);
-				((System.Drawing.Image)combine).Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+				combine.Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
 				combine.Dispose();
 
 				//pass combined image to facebook
@@ -709,7 +709,7 @@ namespace PAShell
 		private void RevertCommand_Executed(object sender, ExecutedRoutedEventArgs e)
 		{
 			EndPhotoFrameEditing.DoIt();
-			if (MessageBoxResult.OK == StyleMessageBox.Show((String)App.StrDict["strRevertWarningMsg"], (String)App.StrDict["strWarning"], MessageBoxButton.OKCancel, MessageBoxImage.Question))
+			if (MessageBoxResult.OK == StyleMessageBox.Show(App.StrDict["strRevertWarningMsg"], App.StrDict["strWarning"], MessageBoxButton.OKCancel, MessageBoxImage.Question))
 			{
 				bool bRevert = ActiveView.Document.Revert();
 				if (bRevert)
@@ -733,15 +733,15 @@ namespace PAShell
 			// pop up a file dialog for user to specify the pdf export location
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
 			saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-			saveFileDialog.DefaultExt = (String)App.StrDict["strExportPdfDefExt"];
-			saveFileDialog.Filter = (String)App.StrDict["strExportPdfFilter"];
+			saveFileDialog.DefaultExt = App.StrDict["strExportPdfDefExt"];
+			saveFileDialog.Filter = App.StrDict["strExportPdfFilter"];
 
 			if (!(saveFileDialog.ShowDialog() ?? false))
 				return;
 
             if (!MonetApplication.Me.ActiveView.Document.ExportAsPDF(saveFileDialog.FileName, bOpenFullScreen, false, lPDFResolution))
             {
-                StyleMessageBox.Show((String)App.StrDict["strUnableToSaveDocument"]);
+                StyleMessageBox.Show(App.StrDict["strUnableToSaveDocument"]);
                 return;
             }
 			if (bOpenAfterSave)
@@ -776,15 +776,15 @@ namespace PAShell
 
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
 			saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-			saveFileDialog.DefaultExt = (String)App.StrDict["strExportHtmDefExt"];
-			saveFileDialog.Filter = (String)App.StrDict["strExportHtmFilter"];
+			saveFileDialog.DefaultExt = App.StrDict["strExportHtmDefExt"];
+			saveFileDialog.Filter = App.StrDict["strExportHtmFilter"];
 
 			if (!(saveFileDialog.ShowDialog() ?? false))
 				return;
 
 			if (!ActiveView.Document.ExportAsHTML(saveFileDialog.FileName))
 			{
-				StyleMessageBox.Show((String)App.StrDict["strUnableToSaveDocument"]);
+				StyleMessageBox.Show(App.StrDict["strUnableToSaveDocument"]);
 			}
 			if (UserExp.IsEnabled)
 			{
@@ -805,15 +805,15 @@ namespace PAShell
 
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
 			saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-			saveFileDialog.DefaultExt = (String)App.StrDict["strExportJpgDefExt"];
-			saveFileDialog.Filter = (String)App.StrDict["strExportJpgFilter"];
+			saveFileDialog.DefaultExt = App.StrDict["strExportJpgDefExt"];
+			saveFileDialog.Filter = App.StrDict["strExportJpgFilter"];
 
 			if (!(saveFileDialog.ShowDialog() ?? false))
 				return;
 
 			if (!ActiveView.Document.ExportAsJPG(saveFileDialog.FileName))
 			{
-				StyleMessageBox.Show((String)App.StrDict["strUnableToSaveDocument"]);
+				StyleMessageBox.Show(App.StrDict["strUnableToSaveDocument"]);
 			}
 			if (UserExp.IsEnabled)
 			{

@@ -16,7 +16,7 @@ namespace HPILib
         public uint pngOffset;
         public uint pngByteCount;
         public uint reserved;
-        static public readonly byte[] kHPIHeaderID = {(byte) 137, (byte) 72, (byte) 80, (byte) 73, 13, 10, 26, 10};
+        static public readonly byte[] kHPIHeaderID = {137, 72, 80, 73, 13, 10, 26, 10};
 
         public bool ReadHeader(BinaryReader reader)
         {

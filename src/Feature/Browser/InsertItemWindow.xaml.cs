@@ -744,7 +744,7 @@ namespace PAShell.Feature.Browser
                     {
                         PAShell.Feature.UserExp.UEEvent evt = Feature.UserExp.UEEvent.Ignorable;
                         string contentData = "";
-                        if (this.Title == (string)App.StrDict["strWndTitleInsertGraphic"])
+                        if (this.Title == App.StrDict["strWndTitleInsertGraphic"])
                         {
                             evt = PAShell.Feature.UserExp.UEEvent.GRAPHIC_ADDFROMLIBRARY;
                             contentData = PASystem.ConfigReader.GetConfigValue(

@@ -588,7 +588,7 @@ namespace PAShell.Feature.Browser
             // and a 300×90 banner becomes 200×60; the height uses the horizontal factor too.
             if (PAShell.PASystem.ConfigReader.AssemblyConfiguration == "Zuma")
             {
-                PresentationSource presentationSource = PresentationSource.FromVisual(this) as PresentationSource;
+                PresentationSource presentationSource = PresentationSource.FromVisual(this);
                 // transform matrix (device depend)
                 Matrix matrix = presentationSource.CompositionTarget.TransformToDevice;
                 
@@ -868,7 +868,7 @@ namespace PAShell.Feature.Browser
             System.Windows.Controls.Image img = sender as System.Windows.Controls.Image;
             if(null == img)
                 return;
-            DependencyObject d = img as DependencyObject;
+            DependencyObject d = img;
             bool Found = false;
             PAShell.Feature.WelcomeScreen.ContentPopupWindow lpw = null;
 
@@ -1073,7 +1073,7 @@ namespace PAShell.Feature.Browser
             if (null == img)
                 return;
 
-            DependencyObject d = img as DependencyObject;
+            DependencyObject d = img;
             ListBoxItem lbi = null;
             do
             {
@@ -1436,7 +1436,7 @@ namespace PAShell.Feature.Browser
             // coasting scroll.
             if (GetScrollViewer().ComputedVerticalScrollBarVisibility == System.Windows.Visibility.Visible)
             {
-                HitTestResult  htResult = VisualTreeHelper.HitTest(this._listMain as Visual,e.GetPosition(this._listMain as IInputElement));
+                HitTestResult  htResult = VisualTreeHelper.HitTest(this._listMain,e.GetPosition(this._listMain));
                 if (null != htResult)
                 {
                     bool bHitValid = false;
@@ -1444,7 +1444,7 @@ namespace PAShell.Feature.Browser
                     if (htResult.VisualHit is ScrollViewer)
                         bHitValid = true;
                     else
-                        if (null != (lbiFinder = (FindVisualParent<ListBoxItem>(htResult.VisualHit) as ListBoxItem)))
+                        if (null != (lbiFinder = FindVisualParent<ListBoxItem>(htResult.VisualHit)))
                     {
                         // if we do have clicked on an item, we should make it selected and
                         // show it into the view.

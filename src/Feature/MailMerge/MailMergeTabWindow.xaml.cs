@@ -675,26 +675,26 @@ namespace PAShell.Feature.MailMerge
             }
 
             int j = 0;
-            this.Field_01 = (string)rowData[j++];
-            this.Field_02 = (string)rowData[j++];
-            this.Field_03 = (string)rowData[j++];
-            this.Field_04 = (string)rowData[j++];
-            this.Field_05 = (string)rowData[j++];
-            this.Field_06 = (string)rowData[j++];
-            this.Field_07 = (string)rowData[j++];
-            this.Field_08 = (string)rowData[j++];
-            this.Field_09 = (string)rowData[j++];
-            this.Field_10 = (string)rowData[j++];
-            this.Field_11 = (string)rowData[j++];
-            this.Field_12 = (string)rowData[j++];
-            this.Field_13 = (string)rowData[j++];
-            this.Field_14 = (string)rowData[j++];
-            this.Field_15 = (string)rowData[j++];
-            this.Field_16 = (string)rowData[j++];
-            this.Field_17 = (string)rowData[j++];
-            this.Field_18 = (string)rowData[j++];
-            this.Field_19 = (string)rowData[j++];
-            this.Field_20 = (string)rowData[j++];
+            this.Field_01 = rowData[j++];
+            this.Field_02 = rowData[j++];
+            this.Field_03 = rowData[j++];
+            this.Field_04 = rowData[j++];
+            this.Field_05 = rowData[j++];
+            this.Field_06 = rowData[j++];
+            this.Field_07 = rowData[j++];
+            this.Field_08 = rowData[j++];
+            this.Field_09 = rowData[j++];
+            this.Field_10 = rowData[j++];
+            this.Field_11 = rowData[j++];
+            this.Field_12 = rowData[j++];
+            this.Field_13 = rowData[j++];
+            this.Field_14 = rowData[j++];
+            this.Field_15 = rowData[j++];
+            this.Field_16 = rowData[j++];
+            this.Field_17 = rowData[j++];
+            this.Field_18 = rowData[j++];
+            this.Field_19 = rowData[j++];
+            this.Field_20 = rowData[j++];
         }
 
         public bool Selected { get; set; }

@@ -427,18 +427,18 @@ namespace PAShell.Feature.Paper
 			long canvas_width = currentInfo.lCanvas_Width;
 			long face_height = currentInfo.lFace_Height;
 			long face_width = currentInfo.lFace_Width;
-			double factor = (double)1;
+			double factor = 1;
 
 			double _hPreview = _preview.Height - 3;
 			double _wPreview = _preview.Width - 3;
 
 			if (canvas_height >= canvas_width && canvas_width > 0)
 			{
-				factor = (double)_hPreview / (double)canvas_height;
+				factor = _hPreview / (double)canvas_height;
 			}
 			else
 			{
-				factor = (double)_wPreview / (double)canvas_width;
+				factor = _wPreview / (double)canvas_width;
 			}
 
 			face_height = (long)(face_height * factor);
@@ -461,21 +461,21 @@ namespace PAShell.Feature.Paper
 
 			if (canvas_height >= canvas_width)
 			{
-				beginPos.X = (int)(((double)_wPreview - (double)canvas_width * factor) / 2);
+				beginPos.X = (int)((_wPreview - canvas_width * factor) / 2);
 				beginPos.Y = 1;
 				Canvas.SetLeft(rect, beginPos.X);
 				Canvas.SetTop(rect, beginPos.Y);
-				rect.Width = (double)canvas_width * factor;
-				rect.Height = (double)_hPreview;
+				rect.Width = canvas_width * factor;
+				rect.Height = _hPreview;
 			}
 			else
 			{
 				beginPos.X = 1;
-				beginPos.Y = (int)(((double)_hPreview - (double)canvas_height * factor) / 2);
+				beginPos.Y = (int)((_hPreview - canvas_height * factor) / 2);
 				Canvas.SetLeft(rect, beginPos.X);
 				Canvas.SetTop(rect, beginPos.Y);
-				rect.Width = (double)_wPreview;
-				rect.Height = (double)canvas_height * factor;
+				rect.Width = _wPreview;
+				rect.Height = canvas_height * factor;
 			}
 
 			rect_canvas.Children.Add(rect);

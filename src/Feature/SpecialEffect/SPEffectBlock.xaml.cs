@@ -119,12 +119,12 @@ namespace PAShell.Feature.SpecialEffect
 			// Slider handlers are detached so the four assignments below do not each apply a
 			// partial combination and raise SpecialEffectChanged.
 			UnregisterEventHandlers();
-            Slider_Type.Value = (double)selectType.IdentifyID;
-            Slider_Strata.Value = (double)selectShade.IdentifyID;
+            Slider_Type.Value = selectType.IdentifyID;
+            Slider_Strata.Value = selectShade.IdentifyID;
             // Inverse of the mapping in ApplySpecialEffect. With 8 directions, ID 3 gives 3*360/8
             // = 135 degrees, which maps back to index 3.
-            Knob.Angle = (double)(selectDirection.IdentifyID * 360 / _blockDirections.Count);
-            Slider_BlockTools.Value = (double)selectDepth.IdentifyID;
+            Knob.Angle = selectDirection.IdentifyID * 360 / _blockDirections.Count;
+            Slider_BlockTools.Value = selectDepth.IdentifyID;
 			RegisterEventHandlers();
         }
         

@@ -70,7 +70,7 @@ namespace PAShell.Feature.WelcomeScreen
                     // Thickness is a struct, so the margin is copied, changed and assigned back;
                     // assigning to imgBkg.Margin.Top directly would not compile.
                     Thickness imgBkgMargin = imgBkg.Margin;
-                    imgBkgMargin.Top = (double)18;
+                    imgBkgMargin.Top = 18;
                     imgBkg.Margin = imgBkgMargin;
                 }
 
@@ -90,7 +90,7 @@ namespace PAShell.Feature.WelcomeScreen
                 {
                     imgBkg.Source = bkgImg;
                     Thickness imgBkgMargin = imgBkg.Margin;
-                    imgBkgMargin.Top = (double)18;
+                    imgBkgMargin.Top = 18;
                     imgBkg.Margin = imgBkgMargin;
                 }
                 img_Crafts.Visibility = Visibility.Hidden;
@@ -106,7 +106,7 @@ namespace PAShell.Feature.WelcomeScreen
                 {
                     imgBkg.Source = bkgImg;
                     Thickness imgBkgMargin = imgBkg.Margin;
-                    imgBkgMargin.Top = (double)18;
+                    imgBkgMargin.Top = 18;
                     imgBkg.Margin = imgBkgMargin;
                 }
                 img_Crafts.Visibility = Visibility.Hidden;
