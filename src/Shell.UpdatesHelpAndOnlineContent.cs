@@ -26,7 +26,6 @@ using PAShell.Toolbar;
 using PAShell.PASystem;
 using ESDImageProcessor;
 using System.Timers;
-using MonetFramework;
 using NovaRegister;
 using NovaUpdateService;
 using System.Linq;
