@@ -553,7 +553,7 @@ namespace PAShell
                 doc = this.OpenDocument(filePath, false);
                 if (doc != null)
                 {
-                    MonetView view = MonetView.CreateView(doc, true);
+                    MonetView.CreateView(doc, true);
                     ShowDocMenuItems();
                 }
             }

@@ -243,10 +243,7 @@ namespace PAShell {
             DuplexPrintingWizWindow dlg = new DuplexPrintingWizWindow();
             dlg.Owner = MonetApplication.Me.MainWindow;
 
-            bool? b_result = dlg.ShowDialog();
-            if (b_result.HasValue) {
-                bool result = b_result.Value;
-            }
+            dlg.ShowDialog();
 
             if (UserExp.IsEnabled)
             {
@@ -272,7 +269,7 @@ namespace PAShell {
                 CalendarPropertyWindow dlg = new CalendarPropertyWindow(calendar.CalendarType);
                 dlg.Owner = this;
                 dlg.DataContext = calendar;
-                bool? retVal = dlg.ShowDialog();
+                dlg.ShowDialog();
                 e.Handled = true;
             }
         }
@@ -422,7 +419,7 @@ namespace PAShell {
             bool? b_result = dlg.ShowDialog();
             if (b_result.HasValue && b_result.Value) {
                 global::PAShell.Properties.Settings.Default.LastGraphicOpenPath = Path.GetDirectoryName(dlg.FileName);
-                int hr = MonetApplication.Me.ActiveView.PhotoGraphicController.ReplaceObjectWithGraphic(dlg.FileName, false);
+                MonetApplication.Me.ActiveView.PhotoGraphicController.ReplaceObjectWithGraphic(dlg.FileName, false);
             }
             e.Handled = true;
         }

@@ -269,7 +269,6 @@ namespace PAShell
 
 		private void OnShowInsertToolbar(object sender, RoutedEventArgs e)
 		{
-			MenuItem menuitem = sender as MenuItem;
 		}
 		private void OnShowColorPicker(object sender, RoutedEventArgs e)
 		{
