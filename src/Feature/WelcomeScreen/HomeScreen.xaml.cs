@@ -47,11 +47,12 @@ namespace PAShell.Feature.WelcomeScreen
             }
 
             // The edition word is the last space-separated word of the product name, kept with its
-            // leading space: a name ending in "Pro " trims to "... Pro" and yields " Pro".
+            // leading space: a name ending in "Pro " trims to "... Pro" and yields " Pro"; a name
+            // without a space yields the whole name.
             string strEdition = PAShell.PASystem.ConfigReader.ProductName;
             strEdition = strEdition.TrimEnd();
             int iStartEditionPos = strEdition.LastIndexOf(" ");
-            strEdition = strEdition.Substring(iStartEditionPos);
+            strEdition = strEdition.Substring(Math.Max(0, iStartEditionPos));
 
             // The title checks run in sequence and each one assigns the edition, so when a title
             // holds several keywords the last matching branch wins.
