@@ -42,6 +42,7 @@ namespace PAShell.Feature.Calendar
 
             this.Loaded += new RoutedEventHandler(CalendarTextStylePage_Loaded);
             CalendarPropertyWindow.eventDateChanged += new CalendarPropertyWindow.OnDateChanged(CalendarPropertyWindow_eventDateChanged);
+            this.Unloaded += (s, args) => CalendarPropertyWindow.eventDateChanged -= CalendarPropertyWindow_eventDateChanged;
             RegisterSelectionEvent();
         }
 
