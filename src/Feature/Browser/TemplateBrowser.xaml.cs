@@ -149,8 +149,8 @@ namespace PAShell.Feature.Browser
                 cgp.totalSize = EsdProcessor.GetLayoutAndGraphicSize(tii.ContentPath + "\\" + tii.Name, downloadList);
 
             // Sorts the sized entries: a size of 0 outside a \graphics\ folder is recorded as not
-            // found, while every non-zero size is appended to sizeList, the list the UI uses to
-            // split the second half of the bar.
+            // found, while every other size is appended to sizeList, the list the UI uses to split
+            // the second half of the bar, so that it holds one size for each file fetched below.
             foreach (KeyValuePair<string, int> d in downloadList)
             {
                 if (0 == d.Value)
@@ -160,6 +160,12 @@ namespace PAShell.Feature.Browser
                         if (null == cgp.unfoundList)
                             cgp.unfoundList = new List<string>();
                         cgp.unfoundList.Add(d.Key);
+                    }
+                    else
+                    {
+                        if (null == cgp.sizeList)
+                            cgp.sizeList = new List<int>();
+                        cgp.sizeList.Add(0);
                     }
                 }
                 else
@@ -172,8 +178,8 @@ namespace PAShell.Feature.Browser
 
             // Not-found entries leave downloadList so no fetch is tried for them, but they stay in
             // unfoundList, which makes the UI ask the user before opening. Example: sizes {a.lay:
-            // 0, b\graphics\c.png: 0, d.png: 500} give unfoundList [a.lay] and sizeList [500], and
-            // downloadList keeps the last two keys.
+            // 0, b\graphics\c.png: 0, d.png: 500} give unfoundList [a.lay] and sizeList [0, 500],
+            // and downloadList keeps the last two keys.
             if (null != cgp.unfoundList && 0 < cgp.unfoundList.Count)
             {
                 foreach (string d in cgp.unfoundList)
