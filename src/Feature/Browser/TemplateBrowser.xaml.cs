@@ -210,12 +210,14 @@ namespace PAShell.Feature.Browser
                 {
                     break;
                 }
-                // After each file the UI is signalled to move the bar to that file's target. The
-                // UI thread closes both events once its loop ends, after which Set or WaitOne
-                // throws; the catch ends the worker instead of letting an exception escape a
-                // background thread, which would end the process.
+                // After each file the UI is signalled to move the bar to that file's target, and
+                // the worker waits for the UI's answer to this signal before the next file. The
+                // UI thread closes both events once its loop ends, after which Reset, Set or
+                // WaitOne throws; the catch ends the worker instead of letting an exception escape
+                // a background thread, which would end the process.
                 try
                 {
+                pgSetupEvent.Reset();
                 downloadEvent.Set();
                 pgSetupEvent.WaitOne();
             }
